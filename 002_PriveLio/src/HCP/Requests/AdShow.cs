@@ -1,0 +1,58 @@
+using PriveLio;
+using UnityEngine;
+using PriveLio.Promotion;
+using HCP.Responses;
+using HCP.SimpleJSON;
+
+namespace HCP.Requests
+{
+    public class AdShow : JobRequest
+    {
+        public AdShow(JSONClass json) : base(json) { }
+
+        public string AdType { get { return Data["adtype"];}}
+        public string Network { get { return Data["network"];}}
+        public string Key1 { get { return Data["key1"];}}
+        public string Key2 { get { return Data["key2"];}}
+        
+        public override JobResponse Process()
+        {
+            switch (AdType)
+            {
+                case "banner":
+                    Banner banner = Banner.Create(Network, Key1, true);
+                    banner.Initialize();
+                    banner.Load(s =>
+                    {
+                        Debug.Log("banner load : " + s);
+                        if (s)
+                        {
+                            banner.Show();
+                        }
+                    });
+                    break;
+                case "interstitial":
+                    Interstitial inter = Interstitial.Create(Network, Key1);
+                    inter.Load(lres =>
+                    {
+                        Debug.Log("interstitial load : " + Network + " res:" + lres);
+                        if (lres)
+                        {
+                            inter.Show( "appium", null, r =>
+                            {
+                                Debug.Log("interstitial show : " + Network + " click:" + r);
+                            });
+                        }
+                    });
+                    break;
+                case "video":
+                    Video vid = Video.Create(Network, Key1);
+                    break;
+                default:
+                    Debugger.LogError("Unknown adType: " + AdType);
+                    break;
+            }
+            return new StringResponse();
+        }   
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace PriveLio
+{
+    [Serializable]
+    public class Price
+    {
+        public string name;
+        public string priceID;
+
+        public Price()
+        {
+        }
+    }
+}

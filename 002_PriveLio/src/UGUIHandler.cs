@@ -1,0 +1,7 @@
+using UnityEngine;
+using PriveLio;
+
+public abstract class UGUIHandler : CachedMonoBehaviour
+{
+    public abstract void DoDataExchange();
+}
