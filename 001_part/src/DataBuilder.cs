@@ -1389,7 +1389,7 @@ public sealed class DataBuilder : TypeModel
     /// Dispatches on the key from GetKeyImpl. A key outside 0 to 14 writes nothing and raises no
     /// error.
     /// </summary>
-    protected internal override void Serialize(int key, object value, ProtoWriter dest)
+    protected override void Serialize(int key, object value, ProtoWriter dest)
     {
         switch (key)
         {
@@ -1448,7 +1448,7 @@ public sealed class DataBuilder : TypeModel
     /// Mirrors Serialize, using the same key-to-type mapping. An unknown key returns null without
     /// consuming any input.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, ProtoReader source)
+    protected override object Deserialize(int key, object value, ProtoReader source)
     {
         switch (key)
         {
