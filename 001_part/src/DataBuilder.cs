@@ -118,7 +118,7 @@ public sealed class DataBuilder : TypeModel
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         // Each element is read into a fresh instance because null is passed.
                         // Elements are never merged into existing entries.
-                        item = Read(null, reader);
+                        item = Read((Data.StringForArray)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list79.Add(item);
                     } while (reader.TryReadFieldHeader(num2));
@@ -375,7 +375,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.KeyValue item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.KeyValue)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list89.Add(item);
                     } while (reader.TryReadFieldHeader(num4));
@@ -678,7 +678,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.DrawPoint item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.DrawPoint)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list151.Add(item);
                     } while (reader.TryReadFieldHeader(num6));
@@ -699,7 +699,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.DrawPoint item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.DrawPoint)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list153.Add(item);
                     } while (reader.TryReadFieldHeader(num7));
@@ -720,7 +720,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.HintData item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.HintData)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list155.Add(item);
                     } while (reader.TryReadFieldHeader(num8));
@@ -859,7 +859,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.Level item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.Level)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list109.Add(item);
                     } while (reader.TryReadFieldHeader(num2));
@@ -1068,7 +1068,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.Package item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.Package)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list11.Add(item);
                     } while (reader.TryReadFieldHeader(num8));
@@ -1115,7 +1115,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.StorePopupItem item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.StorePopupItem)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list17.Add(item);
                     } while (reader.TryReadFieldHeader(num9));
@@ -1136,7 +1136,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.EventNotification item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.EventNotification)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list19.Add(item);
                     } while (reader.TryReadFieldHeader(num10));
@@ -1157,7 +1157,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.DailyPuzzleCondition item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.DailyPuzzleCondition)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list21.Add(item);
                     } while (reader.TryReadFieldHeader(num11));
@@ -1215,7 +1215,7 @@ public sealed class DataBuilder : TypeModel
                     {
                         Data.SevenDayRewardPerDay item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
-                        item = Read(null, reader);
+                        item = Read((Data.SevenDayRewardPerDay)null, reader);
                         ProtoReader.EndSubItem(token, reader);
                         list183.Add(item);
                     } while (reader.TryReadFieldHeader(num7));

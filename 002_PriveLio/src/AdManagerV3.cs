@@ -12,15 +12,7 @@ using PriveLio.Promotion;
 /// <summary>
 /// Ad manager v3.
 /// </summary>
-public class AdManagerV3 : MonoBehaviour {
-    public enum AdType
-    {
-        NONE,
-        INTERSTITIAL,   // 전면광고
-        BANNER,         // 빠뿟배너
-        VIDEO           // 동영상광고
-	}
-	 	
+public class AdManagerV3 : AdManager {
 	public string admobID;
 
 	public event Action <AdType> OnPrevShow;   
@@ -31,7 +23,10 @@ public class AdManagerV3 : MonoBehaviour {
 	public Video CurrentVideo { get; private set; } 
 	public Banner CurrentBanner { get; private set; }
 	public Interstitial CurrentInterstitial { get; private set; } 
-	public static Configuration Config { get; private set; }
+	public Interstitial InterstitialInst { get { return CurrentInterstitial ?? (interstitialOrderList.Count > 0 ? interstitialOrderList[0] : null); } }
+	public Banner BannerInst { get { return CurrentBanner ?? (bannerOrderList.Count > 0 ? bannerOrderList[0] : null); } }
+	public Video VideoInst { get { return CurrentVideo ?? (videoOrderList.Count > 0 ? videoOrderList[0] : null); } }
+	public bool VideoAdShown { get; set; }
  
 	static float intervalMultiplier = 1;
 
@@ -80,6 +75,7 @@ public class AdManagerV3 : MonoBehaviour {
 	bool bannerReloading = false;
 
 	float timeOfEndSkip = 0;
+	bool skipOnce = false;
 
 	List<Banner> bannerOrderList;
 	List<Interstitial> interstitialOrderList;
@@ -126,25 +122,22 @@ public class AdManagerV3 : MonoBehaviour {
 				{
 					var banner = Banner.Create(order.adNetwork, order.primaryKey, true);
 					if (banner != null) {
-						banner.AdNetwork = order.adNetwork;
 						bannerOrderList.Add(banner);
 					}
 					break;
 				}
 				case AdType.INTERSTITIAL:
 				{
-					var interstitial = Interstitial.Create(order.adNetwork, order.primaryKey, order.placementID); 
+					var interstitial = Interstitial.Create(order.adNetwork, order.primaryKey); 
 					if(interstitial != null) {
-						interstitial.AdNetwork = order.adNetwork;
 						interstitialOrderList.Add(interstitial);
 					} 
 					break;
 				}
 				case AdType.VIDEO: 
 				{
-					var video = Video.Create(order.adNetwork, order.primaryKey, order.placementID);
+					var video = Video.Create(order.adNetwork, order.primaryKey);
 					if(video != null) {
-						video.AdNetwork = order.adNetwork;
 						videoOrderList.Add(video);
 					} 
 					break;
@@ -191,16 +184,8 @@ public class AdManagerV3 : MonoBehaviour {
 		StopCoroutine("CoRefreshInterstitial");
         StopCoroutine("CoRefreshBanner");
 		if( CurrentBanner != null ) {
-			if( !CurrentBanner.IsLoading ) {
-				CurrentBanner.Destroy();
-				CurrentBanner = null;
-			}
-			else {
-				CurrentBanner.loadCallback += () => {
-					CurrentBanner.Destroy();
-					CurrentBanner = null;
-				};
-			}
+			CurrentBanner.Destroy();
+			CurrentBanner = null;
 		}
 		Running = false;
 	}
@@ -221,10 +206,8 @@ public class AdManagerV3 : MonoBehaviour {
 			
 			foreach(var video in videoOrderList) {
 				
-				if(video.IsFailed) continue;
-				
 				if(video.IsLoadable) {
-					video.Load();
+					video.Load(null);
 				}
 				break;
 			}
@@ -245,8 +228,6 @@ public class AdManagerV3 : MonoBehaviour {
 			else {
 				
 				foreach(var interstitial in interstitialOrderList) {
-					
-					if(interstitial.IsFailed) continue;
 					
 					if(interstitial.IsLoadable) {
 						interstitial.Load();
@@ -277,10 +258,6 @@ public class AdManagerV3 : MonoBehaviour {
 		}
 	}	
 
-	void StopCoShowBanner() {
-		StopCoroutine( CoShowBanner() );
-	}
-
 	IEnumerator CoShowBanner()
 	{
 		Banner pickBanner = null;
@@ -289,10 +266,12 @@ public class AdManagerV3 : MonoBehaviour {
 		foreach(var banner in bannerOrderList)
 		{
 			banner.Initialize();
+			bool loading = true;
 
 			banner.Load((success)=>{
+					loading = false;
 					pickBanner = banner;
-					Debugger.Log("AdManager.CoShowBanner :" + pickBanner.AdType + "-" + pickBanner.AdNetwork + " result : " + (success ? "loaded" : "fail"));
+					Debugger.Log("AdManager.CoShowBanner :" + pickBanner.AdType + " result : " + (success ? "loaded" : "fail"));
 
 					if(success)  
 					{
@@ -303,11 +282,12 @@ public class AdManagerV3 : MonoBehaviour {
 						pickBanner.Show();
 						CurrentBanner = pickBanner;
 						bannerReloading = false;
-						StopCoShowBanner();
+						isStopped = true;
 					}
 				});
 						
-			while(banner.IsLoading) yield return null;
+			while(loading) yield return null;
+			if(isStopped) yield break;
 		}
 	}
 
@@ -316,6 +296,11 @@ public class AdManagerV3 : MonoBehaviour {
 	{
 		Debugger.Log("AdManager.SkipInterstitial : " + seconds);
 		timeOfEndSkip = Time.realtimeSinceStartup + seconds;
+	}
+
+	public void SkipInterstitialOnce()
+	{
+		skipOnce = true;
 	}
 
 	public bool IsPossibleToShowVideo() {
@@ -372,6 +357,7 @@ public class AdManagerV3 : MonoBehaviour {
 	public bool IsTimeToShow(string zoneName, bool isEnter) {
 
 		if(timeOfEndSkip >  Time.realtimeSinceStartup) return false;
+		if(skipOnce) { skipOnce = false; return false; }
 
 		var zone = Config.GetZoneByCondition(zoneName, isEnter);
 		if(zone == null) {
@@ -482,7 +468,7 @@ public class AdManagerV3 : MonoBehaviour {
 
 		interstitial.Show( zone, () => {
 			Platform.SafeCallback(OnShown, interstitial.AdType);
-		}, (success, adapterName) => {
+		}, (success) => {
 			StopCoroutine("SetCurrentInstanceNull");
 
 			innerOnClose.SafeCallback(success);
@@ -515,16 +501,9 @@ public class AdManagerV3 : MonoBehaviour {
 			CurrentVideo = null;
 			Platform.SafeCallback(OnClosed, video.AdType);
 			
-		}, level);
+		});
 	} // end of ShowVideoAd
 	
-
-	public static int GetBannerHeightInPixel()
-	{
-		var ratio = NativeInterface.GetScreenDPI() / 160f;
-		return  NativeInterface.GetBannerHeightInPixel(AdSize.SmartBanner) + (int)ratio;
-	}
-
 	void OnApplicationPause(bool pause)
 	{
 		Debug.Log("AdManagerV3.OnApplicationPause: " + pause);	

@@ -1,4 +1,4 @@
-using PriveLio.Context;
+using static PriveLio.Context;
 using Data;
 using GameCore;
 using Holoville.HOTween;

@@ -15,7 +15,7 @@ using System;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
 using Holoville.HOTween.Plugins.Core;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio;
 using Fabric.Crashlytics;
 
@@ -512,6 +512,8 @@ public static class CBUtility
 
     public static void JsonToBinary()
     {
+        using (var stream = System.IO.File.Create(Application.persistentDataPath + "/levelData.bin.bytes"))
+            new DataBuilder().Serialize(stream, DataContainer<Data.Root>.Data);
     }
 
     public static Tweener BounceInLocal(this GameObject go, float offsetY, int count, float period = 0.2f, string tweenId = null)

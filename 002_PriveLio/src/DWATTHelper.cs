@@ -12,7 +12,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio;
 
 public class DWATTHelper : MonoBehaviour

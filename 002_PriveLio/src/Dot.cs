@@ -34,4 +34,9 @@ public class Dot
         return x == other.x && y == other.y;
     }
 
+    public override int GetHashCode()
+    {
+        return x * 1024 + y;
+    }
+
 }

@@ -1,5 +1,5 @@
 using PriveLio;
-using PriveLio.Context;
+using static PriveLio.Context;
 using PriveLio.Diagnostics;
 using PriveLio.Social;
 using Data;

@@ -1,5 +1,5 @@
 using System;
-using PriveLio.Context;
+using static PriveLio.Context;
 using UnityEngine;
 using UnityEngine.UI;
 

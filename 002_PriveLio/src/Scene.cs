@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using Holoville.HOTween;
 using PriveLio;
-using PriveLio.Context;
 using PriveLio.Promotion;
 using PriveLio.Store;
 

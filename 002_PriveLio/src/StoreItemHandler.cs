@@ -195,7 +195,7 @@ public class StoreItemHandler : ScrollItem
 					// unlock again
 					storePopup.UnlockImpl();
 					SingletonMonoBehaviour<UGUIRoot>.Instance.HideIndicatorWithMessage();
-				}, sourceType);
+				}, (int)sourceType);
 			}
 			else
 			{

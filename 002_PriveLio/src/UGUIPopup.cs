@@ -5,7 +5,6 @@ using PriveLio;
 using PriveLio.Promotion;
 using PriveLio.Store;
 using Firebase.Analytics;
-using PriveLio.Context;
 
 public abstract class UGUIPopup : UGUIViewController {
 

@@ -1,0 +1,9 @@
+public enum DIRECTION
+{
+	NONE,
+	UP,
+	DOWN,
+	LEFT,
+	RIGHT,
+	RANDOM,
+}

@@ -1,0 +1,12 @@
+// Holders that DataCenter creates and nothing reads yet.
+public class LocalizationByUI
+{
+}
+
+public class LocalizationGeneral
+{
+}
+
+public class KeepAssertPoint
+{
+}

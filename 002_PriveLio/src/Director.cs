@@ -1,0 +1,40 @@
+using UnityEngine;
+using Firebase;
+
+// Sits in the "Play" scene: runs the UI coroutines and opens the first screen.
+public class Director : UGUIDirector<Director>
+{
+	public static DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
+
+	public static bool IsAvailableFirebase
+	{
+		get { return dependencyStatus == DependencyStatus.Available; }
+	}
+
+	public static void StopActivityIndicator()
+	{
+		Handheld.StopActivityIndicator();
+	}
+
+	public override void DoDataExchange()
+	{
+	}
+
+	void Start()
+	{
+		if (TutorialManager.IsLaunchableBasicTutorial())
+		{
+			TutorialManager.BeginBasicTutorial("firstscene", string.Empty, 0, PlaySceneGameMode.PACKAGE);
+		}
+		else
+		{
+			MainSceneHandler.MoveToMainScene();
+			StopActivityIndicator();
+		}
+
+		UGUIRoot.Instance.EnableAndroidEscapeEvent = true;
+
+		if (PriveLio.Context.AdManager != null)
+			PriveLio.Context.AdManager.Run();
+	}
+}
