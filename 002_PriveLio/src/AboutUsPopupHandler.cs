@@ -176,6 +176,6 @@ public class AboutUsPopupHandler : UGUIPopup
     
     public void HandleOnClickScreen()
     {
-        Close();
+        Close(null);
     }
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 using TMPro;
 using PriveLio;
 using Holoville.HOTween;
-using DataBuilder;
 
 public class DailyPuzzleClearPopupHandler : UGUIPopup
 {
@@ -113,7 +112,7 @@ public class DailyPuzzleClearPopupHandler : UGUIPopup
     {
         IxneTix.Play("14_reward_get", false);
 
-        Close();
+        Close(null);
     }
 
     public void HandleOnClickRewardButton()

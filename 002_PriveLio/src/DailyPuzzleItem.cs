@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using SeltaVex;
 using TMPro;
 using PriveLio;
-using DataBuilder;
 
 public class DailyPuzzleItem : CachedMonoBehaviour
 {

@@ -1,4 +1,3 @@
-using DataBuilder;
 using UnityEngine;
 
 public class DailyPuzzlePlayMorePopupHandler : UGUIPopup

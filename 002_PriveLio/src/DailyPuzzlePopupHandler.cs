@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using PriveLio;
-using DataBuilder;
 
 public class DailyPuzzlePopupHandler : UGUIPopup
 {
@@ -30,7 +29,7 @@ public class DailyPuzzlePopupHandler : UGUIPopup
 
     public override void OnEscape()
     {
-        Close();
+        Close(null);
     }
 
     // override
@@ -96,7 +95,7 @@ public class DailyPuzzlePopupHandler : UGUIPopup
         {
             DailyPuzzleUnlockPopupHandler.OpenDailyPuzzleUnlockPopup(delegate ()
             {
-                Close();
+                Close(null);
             });
         }
         else if (item.clearStatus == 1) // 2 == firstCleared
@@ -128,6 +127,6 @@ public class DailyPuzzlePopupHandler : UGUIPopup
 
     public void HandleOnClickCloseButton()
     {
-        Close();
+        Close(null);
     }
 }

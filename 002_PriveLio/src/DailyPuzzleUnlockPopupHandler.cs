@@ -23,7 +23,7 @@ public class DailyPuzzleUnlockPopupHandler : UGUIPopup
 
     public override void OnEscape()
     {
-        Close();
+        Close(null);
     }
 
     // override
@@ -92,7 +92,7 @@ public class DailyPuzzleUnlockPopupHandler : UGUIPopup
                 }
                 else
                 {
-                    Close();
+                    Close(null);
                 }
             });
         }
@@ -105,6 +105,6 @@ public class DailyPuzzleUnlockPopupHandler : UGUIPopup
 
     public void HandleOnClickCloseButton()
     {
-        Close();
+        Close(null);
     }
 }

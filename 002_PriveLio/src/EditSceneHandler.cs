@@ -211,7 +211,7 @@ public class EditSceneHandler : UGUIScene
     public override void OnLeaveView()
     {
         LineObject.ClearAll();
-        DotObject.ClearAll();
+        DotObject.ClearAll(false);
         LineShineEffect.ClearAll();
     }
 

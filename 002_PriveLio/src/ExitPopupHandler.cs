@@ -45,7 +45,7 @@ public class ExitPopupHandler : UGUIPopup
         __zone = enterParameter["zone"].ToString();
         __packageName = enterParameter["packageName"].ToString();
 
-        if (enterParameter.paramMap.ContainsKey("onClose"))
+        if (enterParameter["onClose"] != null)
         {
             __onClose = (Action)enterParameter["onClose"];
         }

@@ -107,7 +107,7 @@ public class FacebookAuthWithFirebase
                     Email = dic["email"].ToString();
                     FirebaseLoginWithFB(aToken, email, pictureUrl, callback);
                 }
-                , null);
+                , (IDictionary<string, string>)null);
             }
             else
             {
@@ -146,7 +146,7 @@ public class FacebookAuthWithFirebase
                 Email = dic["email"].ToString();
                 FirebaseLoginWithFB(aToken, email, pictureUrl, null, justConnect:true);
             }
-            , null);
+            , (IDictionary<string, string>)null);
         }
         else
         {
@@ -179,7 +179,7 @@ public class FacebookAuthWithFirebase
                             Email = dic["email"] as string;
                             FirebaseLoginWithFB(aToken, email, url, callback);
                         }
-                        , null);
+                        , (IDictionary<string, string>)null);
                     }
                     else
                     {
@@ -192,7 +192,7 @@ public class FacebookAuthWithFirebase
                         callback(false);
                 }
             }
-            , null);
+            , (IDictionary<string, string>)null);
         }
         else
         {

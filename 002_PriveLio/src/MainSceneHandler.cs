@@ -96,7 +96,7 @@ public class MainSceneHandler : UGUIScene
 			return;
 		}
 
-		ExitPopupHandler.ShowExitPopup("MainScene");
+		ExitPopupHandler.ShowExitPopup("MainScene", string.Empty);
 	}
 
 	public override void OnLeaveView()

@@ -8,3 +8,4 @@ namespace PriveLio.Extension { }
 namespace PriveLio.ThirdParty.AdForce { }
 namespace Animations { }
 namespace HighlightingSystem { }
+namespace UGUIPopupCommons { }

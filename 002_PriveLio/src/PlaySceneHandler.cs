@@ -1065,7 +1065,7 @@ public class PlaySceneHandler : UGUIScene
 
 	public void HandleOnStep(PuzzleCtrl.ActionType actionType)
 	{
-        if (actionType == PuzzleCtrl.ActionType.ACTION_STEP)
+        if (actionType == PuzzleCtrl.ActionType.NORMAL)
 		{
 			__moveCount += 1;
 			__moveCountForOneSession += 1;
@@ -1081,7 +1081,7 @@ public class PlaySceneHandler : UGUIScene
 		
 		CheckButtonStatus(actionType);
 
-		if (actionType == PuzzleCtrl.ActionType.ACTION_STEP)
+		if (actionType == PuzzleCtrl.ActionType.NORMAL)
 		{
             // 판을 채운 경우에만 HintTongTon을 시도함. 자동으로 지우는 경우에는 발동되어서는 안됨.
             HintTongTong();
@@ -1550,7 +1550,7 @@ public class PlaySceneHandler : UGUIScene
 		else
 		{
 			TweenParms param = new TweenParms().Prop("color", new Color(0f, 0f, 0f, 0f))
-												.OnComplete(delegate { sprClearEffectBackground.gameObject.SetActiveOptimizely(false); });
+												.OnComplete(delegate () { sprClearEffectBackground.gameObject.SetActiveOptimizely(false); });
 			__clearTween = HOTween.To(sprClearEffectBackground, 0.5f, param);
 		}
 	}
@@ -1676,7 +1676,7 @@ public class PlaySceneHandler : UGUIScene
 												{
 													puzzleCtrl.CachingDotScreenPos();
 												})
-											.OnComplete(delegate
+											.OnComplete(delegate ()
 												{
 													ReCalculatePuzzleMeter();
 

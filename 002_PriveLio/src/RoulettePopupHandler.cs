@@ -317,7 +317,7 @@ public class RoulettePopupHandler : UGUIPopup
                 }
                 else
                 {
-                    this.Close();
+                    this.Close(null);
                 }
             }, 0);
         });
@@ -397,6 +397,6 @@ public class RoulettePopupHandler : UGUIPopup
         HOTween.Kill(this.canvasGroup);
         HOTween.To(this.canvasGroup, 0.5f, "alpha", 0.0f);
 
-        this.Close();
+        this.Close(null);
     }
 }

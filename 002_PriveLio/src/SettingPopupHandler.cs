@@ -90,7 +90,7 @@ public class SettingPopupHandler : UGUIPopup
 	
 	public void HandleOnClickCloseButton()
 	{
-		this.Close ();	
+		this.Close (null);	
 	}
 	
 	public void HandleOnClickMusic(bool isOn)

@@ -39,10 +39,10 @@ public class SevenDayRewardPopupHandler : UGUIPopup
         Debugger.Log("SevenDayRewardPopupHandler.Attendance.Success:" + today, "[DEBUG]", true);
         today--;
         ShowPopup("SevenDayRewardPopup",
-                new Parameter()
+                new UGUIRoot.Parameter()
                     .Set("rewarded", rewardedList)
                     .Set("today", today),
-                delegate (Parameter parameter)
+                delegate (UGUIRoot.Parameter parameter)
                 {
                     onClose();
                 });
@@ -68,7 +68,7 @@ public class SevenDayRewardPopupHandler : UGUIPopup
         objItemSource.ObjCached.SetActiveOptimizely(false);
     }
 
-    public override void OnPreEnterView(Parameter enterParameter)
+    public override void OnPreEnterView(UGUIRoot.Parameter enterParameter)
     {
         base.OnPreEnterView(enterParameter);
         Initialize();
@@ -79,7 +79,7 @@ public class SevenDayRewardPopupHandler : UGUIPopup
         }
     }
 
-    public override void OnEnterView(Parameter enterParameter)
+    public override void OnEnterView(UGUIRoot.Parameter enterParameter)
     {
 
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UGUIPopupCommons;
 using SeltaVex;
 
-public class SpecialOfferRewardPopupHandler : UGUIPopupCommons.UGUIPopup
+public class SpecialOfferRewardPopupHandler : UGUIPopup
 {
     int __count;
     string __itemName;
@@ -36,13 +36,13 @@ public class SpecialOfferRewardPopupHandler : UGUIPopupCommons.UGUIPopup
             return false;
         }
 
-        UGUIPopupCommons.UGUIPopup.ShowPopup("SpecialOfferRewardPopup", new UGUIPopupCommons.UGUIRoot.Parameter().Set("name", itemDifinitionName).Set("count", 1));
+        UGUIPopup.ShowPopup("SpecialOfferRewardPopup", new UGUIRoot.Parameter().Set("name", itemDifinitionName).Set("count", 1));
         return true;
     }
 
     public static bool OpenFakeRewardPopup(string itemName, System.Action callback)
     {
-        UGUIPopupCommons.UGUIPopup.ShowPopup("SpecialOfferRewardPopup", new UGUIPopupCommons.UGUIRoot.Parameter().Set("name", itemName).Set("count", 1).Set("depth", 26), delegate (UGUIPopupCommons.UGUIRoot.Parameter param)
+        UGUIPopup.ShowPopup("SpecialOfferRewardPopup", new UGUIRoot.Parameter().Set("name", itemName).Set("count", 1).Set("depth", 26), delegate (UGUIRoot.Parameter param)
         {
             if (callback != null)
             {
@@ -105,7 +105,7 @@ public class SpecialOfferRewardPopupHandler : UGUIPopupCommons.UGUIPopup
 
     public void HandleOnClickCloseButton()
     {
-        Close();
+        Close(null);
     }
 
     public override void DoDataExchange()
@@ -150,7 +150,7 @@ public class SpecialOfferRewardPopupHandler : UGUIPopupCommons.UGUIPopup
 
     public override void OnEscape()
     {
-        Close();
+        Close(null);
     }
 
     IEnumerator CoItemAnimation()
@@ -209,7 +209,7 @@ public class SpecialOfferRewardPopupHandler : UGUIPopupCommons.UGUIPopup
 
     public void HandleOnClickClosePopup()
     {
-        Close();
+        Close(null);
     }
 
 }

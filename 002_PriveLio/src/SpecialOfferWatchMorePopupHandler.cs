@@ -126,6 +126,6 @@ public class SpecialOfferWatchMorePopupHandler : UGUIPopup
 
     void CloseWatchMorePopup()
     {
-        Close();
+        Close(null);
     }
 }

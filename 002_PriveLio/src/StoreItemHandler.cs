@@ -147,7 +147,7 @@ public class StoreItemHandler : ScrollItem
 
 	private void HandleOnEarnHint()
 	{
-		CBUtility.Gain("hint", 1, source: "StorePopup");
+		CBUtility.Gain("hint", 1, where: "StorePopup");
 	}
 
 	public void HandleOnClickBuyButton()

@@ -38,6 +38,7 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public float orthographicSize = Screen.height / 2f;
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 

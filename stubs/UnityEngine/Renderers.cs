@@ -1,5 +1,5 @@
 // Stand-in for Unity's Renderer, LineRenderer, TrailRenderer and Material: plain holders of what the game sets
-// (enabled, material, widths, colours, positions, texture scales); nothing is drawn.
+// (enabled, material, its colour, widths, colours, positions, texture scales); nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +7,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Vector2> textureScales = new Dictionary<string, Vector2>();
+
+		public Color color { get; set; } = Color.white;
 
 		public void SetTextureScale(string name, Vector2 value) { textureScales[name] = value; }
 	}

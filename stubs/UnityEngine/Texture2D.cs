@@ -90,5 +90,8 @@ namespace UnityEngine
 
 		public Rect rect { get { return area; } }
 		public Rect textureRect { get { return area; } }
+		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(area.width / PixelsPerUnit, area.height / PixelsPerUnit, 0f)); } }
+
+		const float PixelsPerUnit = 100f;
 	}
 }

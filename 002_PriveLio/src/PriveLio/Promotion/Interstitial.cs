@@ -20,7 +20,8 @@ namespace PriveLio.Promotion
       Init,
       Loading,
       Loaded,
-      Show
+      Show,
+      Error
     }
 
     public Interstitial() 

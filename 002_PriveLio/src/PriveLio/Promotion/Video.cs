@@ -23,7 +23,8 @@ namespace PriveLio.Promotion
 			Init,
 			Loading,
 			Loaded,
-			Show
+			Show,
+			Error
 		}
 
 		public Video()
