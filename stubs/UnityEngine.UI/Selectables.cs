@@ -137,7 +137,7 @@ namespace UnityEngine.UI
 
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
-		[SerializeField] ToggleGroup m_Group;
+		ToggleGroup m_Group;
 		[SerializeField] bool m_IsOn;
 
 		public ToggleGroup group

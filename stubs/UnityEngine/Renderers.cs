@@ -1,5 +1,6 @@
 // Stand-in for Unity's Renderer, LineRenderer, TrailRenderer and Material: plain holders of what the game sets
-// (enabled, material, its colour, widths, colours, positions, texture scales); nothing is drawn.
+// (enabled, material, its colour, widths, colours, positions, texture scales); nothing is drawn. A renderer
+// always has a material (a blank one until one is set).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,8 +16,10 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
+		Material mat;
+
 		public bool enabled { get; set; } = true;
-		public Material material { get; set; }
+		public Material material { get { return mat ?? (mat = new Material()); } set { mat = value; } }
 	}
 
 	public class TrailRenderer : Renderer { }
