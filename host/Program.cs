@@ -3,7 +3,8 @@
 //   tap <Method> [args]        call that public HandleOnClick... method of the view on top
 //   drag <x1> <y1> <x2> <y2>   drag on the board from one grid point to another (fractions allowed)
 //   back | wait <frames> | quit
-// After each it prints the view on top and the texts it shows. "--editor" starts the engine in editor mode.
+// After each it prints the view on top and the texts it shows. "--editor" starts the engine in editor mode;
+// HOST_PERSISTENT_DATA names the folder for saved progress (default: PersistentData beside the program).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,6 +19,9 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Engine.IsEditor = args.Contains("--editor");
+		string folder = Environment.GetEnvironmentVariable("HOST_PERSISTENT_DATA");
+		if (!string.IsNullOrEmpty(folder))
+			Application.persistentDataPath = folder;
 		Host.Start();
 		Console.WriteLine(Host.Screen());
 		string line;

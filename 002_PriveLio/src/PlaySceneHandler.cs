@@ -1550,7 +1550,7 @@ public class PlaySceneHandler : UGUIScene
 		else
 		{
 			TweenParms param = new TweenParms().Prop("color", new Color(0f, 0f, 0f, 0f))
-												.OnComplete(delegate () { sprClearEffectBackground.gameObject.SetActiveOptimizely(false); });
+												.OnComplete(delegate { sprClearEffectBackground.gameObject.SetActiveOptimizely(false); });
 			__clearTween = HOTween.To(sprClearEffectBackground, 0.5f, param);
 		}
 	}
@@ -1676,7 +1676,7 @@ public class PlaySceneHandler : UGUIScene
 												{
 													puzzleCtrl.CachingDotScreenPos();
 												})
-											.OnComplete(delegate ()
+											.OnComplete(delegate
 												{
 													ReCalculatePuzzleMeter();
 

@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static string companyName { get { return "DefaultCompany"; } }
 		public static string productName { get { return "Game"; } }
 		public static string identifier { get { return "com.DefaultCompany.Game"; } }
-		public static string version { get { return "1.0"; } }
+		public static string version { get { return "1.5.0"; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string loadedLevelName { get; internal set; } = "";
 

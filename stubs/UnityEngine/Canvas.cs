@@ -15,7 +15,7 @@ namespace UnityEngine
 		public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
 		public Camera worldCamera;
 
-		public static void ForceUpdateCanvases() { }
+		public static void ForceUpdateCanvases() { UnityEngine.UI.GridLayoutGroup.LayoutAll(); }
 		internal static void RaiseWillRender()
 		{
 			if (willRenderCanvases == null) return;
