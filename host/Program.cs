@@ -1,6 +1,6 @@
 // The host: plays the engine's part for the game. It registers the game's scenes and prefabs on the engine
 // stand-in, loads the first scene, runs frames, and reads the player's actions from standard input, one a line:
-//   tap <Method> [args]        call that public HandleOnClick... method of the view on top
+//   tap <Method> [args]        call that public Handle... method of the view on top (HandleOnClick may be left out)
 //   drag <x1> <y1> <x2> <y2>   drag on the board from one grid point to another (fractions allowed)
 //   back | wait <frames> | quit
 // After each it prints the view on top and the texts it shows. "--editor" starts the engine in editor mode;
@@ -63,7 +63,7 @@ public static class Host
 			root.tfmOverlayParent.SetParent(root.transform);
 			root.alwaysOnHandler = new GameObject("AlwaysOn").AddComponent<UGUIAlwaysOnHandler>();
 			root.alwaysOnHandler.transform.SetParent(root.transform);
-			root.gameObject.AddComponent<UGUIResourceLinker>();
+			PlayArt.Link(root.gameObject.AddComponent<UGUIResourceLinker>());
 			root.gameObject.AddComponent<EventCallbackManager>();
 			new GameObject("Director").AddComponent<Director>();
 		});
@@ -79,6 +79,7 @@ public static class Host
 		Engine.RegisterPrefab("Prefab/DotObject", typeof(DotObject));
 		Engine.RegisterPrefab("Prefab/LineObject", typeof(LineObject));
 		Engine.RegisterPrefab("Prefab/LineShineEffect", typeof(LineShineEffect));
+		PlayArt.Register();
 	}
 
 	public static void Start()
@@ -124,7 +125,7 @@ public static class Host
 	static void Tap(string method, string[] args)
 	{
 		UGUIViewController top = Top;
-		if (!method.StartsWith("HandleOnClick"))
+		if (!method.StartsWith("Handle"))
 			method = "HandleOnClick" + method;
 		MethodInfo info = top.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 			.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length);

@@ -138,6 +138,7 @@ public class AdManagerV3 : AdManager {
 				{
 					var video = Video.Create(order.adNetwork, order.primaryKey);
 					if(video != null) {
+						video.Initialize();
 						videoOrderList.Add(video);
 					} 
 					break;

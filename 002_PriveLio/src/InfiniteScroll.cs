@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // Lists limited.max items in the ScrollRect on its object with a few recycled cells: the
-// ScrollItem children of the content (the first one is copied when more are needed). Items
+// ScrollItem children of its content, none without one (the first is copied when more are needed). Items
 // lie one after another along the scroll (horizontal when the ScrollRect scrolls
 // horizontally, else top down), each as long as GetVirtualLength says; the content is as
 // long as all of them. Only the items in view and the next one have a cell. The page is the
@@ -56,7 +56,7 @@ public class InfiniteScroll : MonoBehaviour
 		__scroll = GetComponent<ScrollRect>();
 		__cells.Clear();
 		Transform content = __scroll.content;
-		for (int i = 0; i < content.childCount; i++)
+		for (int i = 0; content != null && i < content.childCount; i++)
 		{
 			ScrollItem cell = content.GetChild(i).GetComponent<ScrollItem>();
 			if (cell != null)

@@ -34,7 +34,7 @@ public class SnapScrollRect : ScrollRect
 	public override void OnEndDrag(PointerEventData eventData)
 	{
 		base.OnEndDrag(eventData);
-		if (moveCriticalPointSize <= 0f)
+		if (moveCriticalPointSize <= 0f || content == null)
 			return;
 
 		Vector2 drag = eventData.position - eventData.pressPosition;

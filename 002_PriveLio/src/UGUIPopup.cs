@@ -68,7 +68,7 @@ public abstract class UGUIPopup : UGUIViewController {
 			SingletonMonoBehaviour<UGUIRoot>.Instance.HideIndicatorWithMessage();
 		};
 
-		AdManager.ShowInterstitial(popupName, false, interstitialClose);
+		AdManager.ShowInterstitial(popupName, isIn, interstitialClose);
 	}
 
 	bool IsShownAd(string name, bool isEnter){

@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<Object> doomed = new List<Object>();
 		internal static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>();
+		internal static readonly Dictionary<string, Action<GameObject>> prefabArt = new Dictionary<string, Action<GameObject>>();
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysQueued = new HashSet<KeyCode>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -43,6 +44,7 @@ namespace UnityEngine
 			doomed.Clear();
 			scenes.Clear();
 			prefabs.Clear();
+			prefabArt.Clear();
 			Resources.cache.Clear();
 			PlayerPrefs.Forget();
 			keysDown.Clear();
@@ -57,6 +59,8 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		public static void RegisterPrefab(string resourcePath, params Type[] components) { prefabs[resourcePath] = components; }
+		// The prefab's art: run on the filled placeholder, whose new objects are part of the asset.
+		public static void RegisterPrefabArt(string resourcePath, Action<GameObject> art) { prefabArt[resourcePath] = art; }
 		public static void PressKey(KeyCode key) { keysQueued.Add(key); }
 
 		public static void LoadScene(string name)

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Resources and TextAsset: text assets from <dataPath>/Resources/<path>.txt|.json|.bytes,
 // and for a path the host registered (Engine.RegisterPrefab) a blank prefab placeholder: an asset GameObject (no
-// life cycle until instantiated) with the registered components and blank-filled serialized fields.
+// life cycle until instantiated) with the registered components and blank-filled serialized fields, then the
+// art the host registered for it (Engine.RegisterPrefabArt).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,8 @@ namespace UnityEngine
 				var go = new GameObject(Path.GetFileName(path));
 				foreach (var t in types) go.AddComponent(t);
 				foreach (var c in go.components.ToArray()) Engine.Fill(c, go.transform, 0);
+				Action<GameObject> art;
+				if (Engine.prefabArt.TryGetValue(path, out art)) art(go);
 				return go;
 			}
 			finally { Engine.assetDepth--; }
