@@ -28,6 +28,16 @@ public static class PlayArt
 			{
 				PlaySceneHandler play = go.GetComponent<PlaySceneHandler>();
 				play.sprBoardSkinResourceArray = Sprites(BoardSkins);
+				// The board's centre scaler: the space between top and bottom is ample, so the centre keeps scale 1.
+				var scaler = new UGUIViewController.AnchorTriplePair { rtfmCenterArray = new[] { Rect(go, 0f) }, originalHeight = 100f };
+				scaler.rtfmTop = Rect(go, 2000f);
+				scaler.rtfmBottom = Rect(go, -2000f);
+				play.centerScalerArray = new[] { scaler };
+				foreach (PuzzleCtrl board in new[] { play.puzzleCtrl, play.minimapCtrl })
+				{
+					board.rtfmGrid = (RectTransform)board.grid.transform;
+					board.rtfmFixedDotGrid = (RectTransform)board.fixedDotGrid.transform;
+				}
 				TangleTangle spring = play.puzzleCtrl.cursor.tweeningLineDrawer;
 				spring.lineRenderer = spring.gameObject.AddComponent<LineRenderer>();
 				IngameItemElement skin = play.ingameItemRoot.itemSource.objSource;
@@ -38,7 +48,50 @@ public static class PlayArt
 				skin.objDotCommon = Children(skin.gameObject, 1)[0];
 				skin.objBoardCommon = Children(skin.gameObject, 1)[0];
 				skin.objBlock = Children(skin.gameObject, 1)[0];
+				skin.objCheckmark = Children(skin.gameObject, 1)[0];
+				// The skin and colour menus point at their own play screen, not at blank ones.
+				foreach (PlaySceneHandler blank in go.GetComponentsInChildren<PlaySceneHandler>(true))
+					if (blank != play) Object.DestroyImmediate(blank.gameObject);
+				play.ingameItemRoot.playSceneHandler = skin.playSceneHandler = play;
+				play.ingameLineSelectRoot.playSceneHandler = play.ingameLineSelectRoot.itemSource.playSceneHandler = play;
+				if (scene == "Scene/PlayScene")
+					TwoColourTutorial(play);
 			});
+	}
+
+	// The two-colour tutorial's hidden objects at the paths the play screen finds them by; the colour selector among them.
+	static void TwoColourTutorial(PlaySceneHandler play)
+	{
+		GameObject submenu = Named(play.gameObject, "Canvas - Submenu(order:5)");
+		GameObject area = Named(Named(Named(submenu, "AnchorCenter"), "PuzzleCtrlTracker"), "area");
+		GameObject top = Named(area, "AnchorTop"), topLeft = Named(area, "TopLeft");
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject back = Named(submenu, "[Tutorial]Back" + i);
+			if (i == 2) back.AddComponent<PuzzleEventTrigger>();
+			GameObject pointer = Named(topLeft, "[Tutorial]Pointer" + i);
+			Named(pointer, "Finger").AddComponent<Image>();
+			foreach (GameObject hidden in new[] { back, pointer, Named(top, "[Tutorial]Message" + i) })
+				hidden.SetActive(false);
+		}
+		Named(topLeft, "[Tutorial]InvisibleItemRoot").SetActive(false);
+		Named(topLeft, "[Tutorial]Light").SetActive(false);
+		play.ingameLineSelectRoot.name = "IngameLineSelectRoot";
+		play.ingameLineSelectRoot.transform.SetParent(topLeft.transform, false);
+	}
+
+	static GameObject Named(GameObject parent, string name)
+	{
+		var child = new GameObject(name);
+		child.transform.SetParent(parent.transform, false);
+		return child;
+	}
+
+	static RectTransform Rect(GameObject parent, float y)
+	{
+		var rect = (RectTransform)Children(parent, 1)[0].transform;
+		rect.localPosition = new Vector3(0f, y, 0f);
+		return rect;
 	}
 
 	static GameObject[] Children(GameObject parent, int count)

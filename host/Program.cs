@@ -1,8 +1,13 @@
 // The host: plays the engine's part for the game. It registers the game's scenes and prefabs on the engine
 // stand-in, loads the first scene, runs frames, and reads the player's actions from standard input, one a line:
-//   tap <Method> [args]        call that public Handle... method of the view on top (HandleOnClick may be left out)
-//   drag <x1> <y1> <x2> <y2>   drag on the board from one grid point to another (fractions allowed)
+//   tap <Method> [args]        call that public Handle... method of the view on top (HandleOnClick may be left out);
+//                              tap <Type>[n].<Method>: of the n-th (default first) active <Type> under the view on top
+//                              a component argument: its object's name, or n for the n-th active one on the view
+//   drag <x1> <y1> <x2> <y2> [frames]   drag on the board from one grid point to another (fractions allowed)
+//                              over 10 frames or the frames given (a press held in place: the same point twice)
+//   doubletap <x> <y>          two quick touches at a grid point
 //   back | wait <frames> | quit
+//   set | key | edit | apply | validate: the Unity editor's part in the editor tools (see Inspector.cs)
 // After each it prints the view on top and the texts it shows. "--editor" starts the engine in editor mode;
 // HOST_PERSISTENT_DATA names the folder for saved progress (default: PersistentData beside the program).
 using System;
@@ -25,7 +30,7 @@ public static class Program
 		Host.Start();
 		Console.WriteLine(Host.Screen());
 		string line;
-		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		while (!Engine.QuitRequested && (line = ReadLine()) != null)
 		{
 			if (line.Trim() == "quit")
 				break;
@@ -35,6 +40,15 @@ public static class Program
 		}
 		PlayerPrefs.Save();
 		return 0;
+	}
+
+	// While no line has come, frames keep running when the remote test server (HCP) is on, so it can answer.
+	static string ReadLine()
+	{
+		var read = System.Threading.Tasks.Task.Run(() => Console.ReadLine());
+		while (!read.Wait(1000 / 60))
+			if (GameObject.Find("AppiumServer") != null) Engine.Frame();
+		return read.Result;
 	}
 }
 
@@ -63,9 +77,18 @@ public static class Host
 			root.tfmOverlayParent.SetParent(root.transform);
 			root.alwaysOnHandler = new GameObject("AlwaysOn").AddComponent<UGUIAlwaysOnHandler>();
 			root.alwaysOnHandler.transform.SetParent(root.transform);
+			root.alwaysOnHandler.rtfmStretchedOverlay = new GameObject("Overlay").AddComponent<UnityEngine.UI.Image>().rectTransform;
+			root.alwaysOnHandler.rtfmStretchedCameraSpace = (RectTransform)new GameObject("CameraSpace").transform;
+			root.alwaysOnHandler.rtfmStretchedCameraSpace.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 			PlayArt.Link(root.gameObject.AddComponent<UGUIResourceLinker>());
+			EditorArt.Root(root);
 			root.gameObject.AddComponent<EventCallbackManager>();
 			new GameObject("Director").AddComponent<Director>();
+			var services = new GameObject("Analytics");
+			services.AddComponent<DWATTHelper>();
+			services.AddComponent<AppsFlyerManager>();
+			var flurry = services.AddComponent<FlurryHelper>();
+			flurry.API_KEY = flurry.API_KEY_tablet = "flurry-key";
 		});
 		foreach (Type type in typeof(UGUIRoot).Assembly.GetTypes())
 		{
@@ -80,6 +103,10 @@ public static class Host
 		Engine.RegisterPrefab("Prefab/LineObject", typeof(LineObject));
 		Engine.RegisterPrefab("Prefab/LineShineEffect", typeof(LineShineEffect));
 		PlayArt.Register();
+		EditorArt.Register();
+		RewardsArt.Register();
+		StoreArt.Register();
+		NavArt.Register();
 	}
 
 	public static void Start()
@@ -97,8 +124,10 @@ public static class Host
 		switch (words[0])
 		{
 			case "tap": Tap(words[1], words.Skip(2).ToArray()); break;
-			case "drag": Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4])); break;
+			case "drag": Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]), words.Length > 5 ? int.Parse(words[5]) : 10); break;
+			case "doubletap": for (int i = 0; i < 2; i++) Drag(Number(words[1]), Number(words[2]), Number(words[1]), Number(words[2]), 1); break;
 			case "back": Engine.PressKey(KeyCode.Escape); break;
+			case "set": case "key": case "edit": case "apply": case "validate": Inspector.Do(words); break;
 			case "wait": Engine.RunFrames(int.Parse(words[1])); return;
 			default: throw new ArgumentException("unknown command: " + words[0]);
 		}
@@ -124,7 +153,14 @@ public static class Host
 
 	static void Tap(string method, string[] args)
 	{
-		UGUIViewController top = Top;
+		MonoBehaviour top = Top;
+		int dot = method.IndexOf('.');
+		if (dot > 0)
+		{
+			string[] part = method.Substring(0, dot).Split('[', ']');
+			top = top.GetComponentsInChildren<MonoBehaviour>().Where(b => b.GetType().Name == part[0]).ElementAt(part.Length > 1 ? int.Parse(part[1]) : 0);
+			method = method.Substring(dot + 1);
+		}
 		if (!method.StartsWith("Handle"))
 			method = "HandleOnClick" + method;
 		MethodInfo info = top.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -139,6 +175,8 @@ public static class Host
 	{
 		if (type.IsEnum)
 			return Enum.Parse(type, text, true);
+		if (typeof(Component).IsAssignableFrom(type) && int.TryParse(text, out int n))
+			return Top.GetComponentsInChildren<Component>().Where(type.IsInstanceOfType).ElementAt(n);
 		if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
 		{
 			Transform found = Top.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == text);
@@ -150,25 +188,21 @@ public static class Host
 
 	static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
 
-	// Screen position of a grid point, from the board's dot objects (x to the right, y down).
-	static Vector2 GridToScreen(float x, float y)
+	// Screen position of a grid point, from the board's dot objects (x to the right, y down); the minimap is no board.
+	static Vector2 GridToScreen(Board board, float x, float y)
 	{
-		var dots = Top.GetComponentsInChildren<DotObject>().Where(d => d.dot != null && d.ActiveObject).ToList();
-		DotObject origin = dots.First(d => d.dot.x == 0 && d.dot.y == 0);
-		DotObject right = dots.First(d => d.dot.x == 1 && d.dot.y == 0);
-		DotObject down = dots.First(d => d.dot.x == 0 && d.dot.y == 1);
-		Vector3 o = origin.cachedScreenSpacePos;
-		Vector3 p = o + (right.cachedScreenSpacePos - o) * x + (down.cachedScreenSpacePos - o) * y;
+		Vector3 o = board[0, 0].dotObject.cachedScreenSpacePos;
+		Vector3 p = o + (board[1, 0].dotObject.cachedScreenSpacePos - o) * x + (board[0, 1].dotObject.cachedScreenSpacePos - o) * y;
 		return new Vector2(p.x, p.y);
 	}
 
-	static void Drag(float x1, float y1, float x2, float y2)
+	static void Drag(float x1, float y1, float x2, float y2, int steps)
 	{
-		PuzzleEventTrigger trigger = Top.GetComponentInChildren<PuzzleEventTrigger>();
-		Vector2 from = GridToScreen(x1, y1), to = GridToScreen(x2, y2);
+		PuzzleCtrl ctrl = Top.GetComponentsInChildren<PuzzleCtrl>().First(c => !(c is MiniCtrl));
+		PuzzleEventTrigger trigger = ctrl.eventTrigger;
+		Vector2 from = GridToScreen(ctrl.board, x1, y1), to = GridToScreen(ctrl.board, x2, y2);
 		var data = new PointerEventData(null) { position = from, pressPosition = from };
 		trigger.OnPointerDown(data);
-		const int steps = 10;
 		for (int i = 1; i <= steps; i++)
 		{
 			Engine.Frame();

@@ -2,11 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Keeps which background music and looping effects play and logs every change; there is no
-// audio device, so nothing is heard. Disabled music or effects are not started.
+// audio device, so nothing is heard. Disabled music or effects are not started; both start as the saved
+// options (GameOption's record) set them.
 public static class BMSoundHelper
 {
-	static bool __enableBGM = true;
-	static bool __enableSFX = true;
+	static bool __enableBGM = DataContainer<Data.Root>.Data.gameOption.record.bgm;
+	static bool __enableSFX = DataContainer<Data.Root>.Data.gameOption.record.sfx;
 	static string __bgm;
 	static readonly List<string> __loops = new List<string>();
 

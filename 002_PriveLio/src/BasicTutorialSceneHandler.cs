@@ -122,7 +122,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
         get
         {
             if (__tutorialTrailRenderer == null)
-                __tutorialTrailRenderer = TutorialPointer.GetComponentInChildren<TrailRenderer>();
+                __tutorialTrailRenderer = TutorialPointer.GetComponentInChildren<TrailRenderer>(true);
             return __tutorialTrailRenderer;
         }
     }
@@ -405,7 +405,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
     {
         GameConfiguration.allowDragLine = true;
         GameConfiguration.AllowDragOnlyOneLine(null);
-        GameConfiguration.allowPressDot = false;
+        GameConfiguration.allowPressDot = true;
 
         SingletonMonoBehaviour<EventCallbackManager>.Instance.Clear();
 

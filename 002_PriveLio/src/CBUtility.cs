@@ -512,6 +512,7 @@ public static class CBUtility
 
     public static void JsonToBinary()
     {
+        DataContainer<Data.Root>.Reload();
         using (var stream = System.IO.File.Create(Application.persistentDataPath + "/levelData.bin.bytes"))
             new DataBuilder().Serialize(stream, DataContainer<Data.Root>.Data);
     }
@@ -676,6 +677,7 @@ public static class CBUtility
         }
 
         Wallet.Gain(item, count, where);
+        Wallet.Save();
 
         Debugger.Log("Gain:" + item + "," + count + "," + where, @"[GAIN]", true);
         return true;

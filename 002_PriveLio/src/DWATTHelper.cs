@@ -173,7 +173,7 @@ public class DWATTHelper : MonoBehaviour
 
     void OnApplicationQuit()
     {
-        onEndSession();
+        StartCoroutine(onEndSession());
     }
 
     /// <summary>

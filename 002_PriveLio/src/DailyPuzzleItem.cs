@@ -53,6 +53,7 @@ public class DailyPuzzleItem : CachedMonoBehaviour
         }
         else
         {
+            SetButtonAsEnterable();
             if (isLocked)
             {
                 objLocked.SetActiveOptimizely(true);
@@ -91,6 +92,8 @@ public class DailyPuzzleItem : CachedMonoBehaviour
 
     private void SetButtonAsEnterable()
     {
+        btn.enabled = true;
+        btn.interactable = true;
     }
 
     private void SetButtonAsVideoViewable()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Firebase;
 
-// Sits in the "Play" scene: runs the UI coroutines and opens the first screen.
+// Sits in the "Play" scene: runs the UI coroutines, loads the saved stars, brings the level and package locks up to date and opens the first screen.
 public class Director : UGUIDirector<Director>
 {
 	public static DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
@@ -22,6 +22,9 @@ public class Director : UGUIDirector<Director>
 
 	void Start()
 	{
+		DataCenter.star.Load();
+		DataCenter.levelUnlocker.UpdateLevelLockingStatus();
+		DataCenter.packageUnlocker.UpdatePackageLockingStatus();
 		if (TutorialManager.IsLaunchableBasicTutorial())
 		{
 			TutorialManager.BeginBasicTutorial("firstscene", string.Empty, 0, PlaySceneGameMode.PACKAGE);

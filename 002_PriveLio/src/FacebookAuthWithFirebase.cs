@@ -230,7 +230,7 @@ public class FacebookAuthWithFirebase
 
         Log("[FIREBASE] SignInWithCredentialAsync");
         DataCenter.realtimeDB.auth.SignInWithCredentialAsync(credential).
-            ContinueWith(task =>
+            ContinueWith(task => TaskManager.ExecuteOnMainThread(() =>
             {
                 if (task.IsCanceled)
                 {
@@ -304,7 +304,7 @@ public class FacebookAuthWithFirebase
                     if (callback != null)
                         callback(false);
                 }
-            });
+            }));
     }
 
     public void RemoveLocalData()

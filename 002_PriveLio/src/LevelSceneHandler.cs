@@ -176,7 +176,7 @@ public class LevelSceneHandler : UGUIScene
             var childCount = toggleGroup.transform.childCount;
             var toggle = toggleGroup.transform.GetChild(childCount - 1).GetComponent<Toggle>();
 
-            toggleList.RemoveAt(childCount - 1);
+            toggleList.RemoveAt(toggleList.Count - 1);
             DestroyImmediate(toggle.gameObject);
         }
 

@@ -193,6 +193,8 @@ public class MainSceneHandler : UGUIScene
 			return;
 		}
 
+		DataCenter.attendance.Initialize();
+		DataCenter.attendance.Visit(out DataCenter.attendance.willBeReceived);
 		if (SevenDayRewardPopupHandler.ShowSevenDayRewardPopup(CheckPopup) == true)
 		{
 			return;
@@ -396,7 +398,7 @@ public class MainSceneHandler : UGUIScene
 					Debugger.LogWarning("SocialInit Fail", "[DEBUG]");
 				}
 
-				UpdateButtonStatus(success);
+				UpdateButtonStatus(!success);
 				UGUIRoot.Instance.HideIndicatorWithMessage();
 				UnlockImpl();
 			});

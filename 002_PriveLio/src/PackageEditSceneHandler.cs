@@ -155,16 +155,19 @@ public class PackageEditSceneHandler : UGUIScene {
 		int targetLevelIndex = this.insertTarget.levelIndex;
 
 		for(int i=toBeInsertedList.Count-1; i>=0; i--) {
-			dstLevelList.Insert(targetLevelIndex, this.toBeInsertedList[i]);
+			dstLevelList.Insert(targetLevelIndex, this.toBeInsertedList[i].Copy());
 		}
 
 		this.toBeInsertedList.Clear ();
 
 		for(int i=0; i<dstLevelList.Count; i++) {
 			dstLevelList[i].levelIndex = i;
+			dstLevelList[i].key = "packages." + this.dstPackage.packageName + ".levels." + i;
 		}
 
 		this.dstPackage.levelArray = dstLevelList.ToArray ();
+		System.IO.File.WriteAllText(Application.dataPath + "/Data/text/" + CBUtility.GetPostDir() + this.dstPackage.key.Split('.')[1] + "Package.txt",
+			JsonFx.Json.JsonWriter.Serialize(this.dstPackage.levelArray));
 
 
 		SingletonMonoBehaviour<UGUIRoot>.Instance.alwaysOnHandler.FadeOut (-1f);

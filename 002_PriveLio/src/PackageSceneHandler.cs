@@ -138,7 +138,7 @@ public class PackageSceneHandler : UGUIScene
 		{
 			int count = toggleGroup.transform.childCount;
 			Toggle removeItem = toggleGroup.transform.GetChild (count - 1).GetComponent<Toggle> ();
-			toggleList.RemoveAt (count - 1);
+			toggleList.RemoveAt (toggleList.Count - 1);
 			GameObject.DestroyImmediate (removeItem.gameObject);
 		}
 

@@ -461,17 +461,8 @@ public class PlaySceneHandler : UGUIScene
 
 			if (lineColor == 0)
 			{
-				DataCenter.inventory.StepLineToNext();
 				realDropdownIndex.Clear();
-				realDropdownIndex.Add(randomColorIndex);
-				puzzleCtrl.currentColorIndex = randomColorIndex;
-				puzzleCtrl.cursor.colorIndex = randomColorIndex;
-				puzzleCtrl.cursor.UpdateLineColor();
-				randomColorIndex += 1;
-				if (randomColorIndex > 5)
-				{
-					randomColorIndex = 1;
-				}
+				realDropdownIndex.Add(puzzleCtrl.currentColorIndex);
 			}
 
 			else
@@ -825,7 +816,7 @@ public class PlaySceneHandler : UGUIScene
 	public void HandleOnClickZoomOutButton()
 	{
 		CBUtility.ClickButton("PlayScene.ZoomOut");
-		__zoomIn = true;
+		__zoomIn = false;
 		btnZoomIn.gameObject.SetActiveOptimizely(true);
 		btnZoomOut.gameObject.SetActiveOptimizely(false);
 
@@ -1181,8 +1172,8 @@ public class PlaySceneHandler : UGUIScene
 		DataCenter.achievementReporter.ReportAllAchievement();
 		DataCenter.leaderboardReporter.ReportAllLeaderboard();
 		DataCenter.levelUnlocker.UpdateLevelLockingStatus();
-		DataCenter.packageUnlocker.UpdatePackageLockingStatus();
 		DataCenter.packageUnlocker.UpdatePackageClearStatus();
+		DataCenter.packageUnlocker.UpdatePackageLockingStatus();
 
 		DataCenter.achievementReporter.ReportAllAchievement();
 		DataCenter.leaderboardReporter.ReportAllLeaderboard();

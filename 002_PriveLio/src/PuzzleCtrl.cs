@@ -162,6 +162,9 @@ public class PuzzleCtrl : MonoBehaviour
             case 5:
                 width = 550f;
                 break;
+            case 4:
+                width = 440f;
+                break;
             case 3:
                 width = 330f;
                 break;
@@ -998,7 +1001,7 @@ public class PuzzleCtrl : MonoBehaviour
             bool twoColorMode = IsTwoColorLevel();
             bool currentColor = ((line.color == currentColorIndex) || (twoColorMode == false));
 
-            if (dist > 0.0f && dist < min && dist < limit && currentColor == true)
+            if (dist < min && dist < limit && currentColor == true)
             {
                 min = dist;
                 lineNearest = line;

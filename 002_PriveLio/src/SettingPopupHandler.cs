@@ -101,7 +101,7 @@ public class SettingPopupHandler : UGUIPopup
         DataContainer<Data.Root>.Data.gameOption.SaveContext();
 		this.Set();
 
-        PriveLio.Context.AdManager.SetAdsMuted(DataContainer<Data.Root>.Data.gameOption.record.bgm);
+        PriveLio.Context.AdManager.SetAdsMuted(!DataContainer<Data.Root>.Data.gameOption.record.bgm);
 
         if (isOn)
         {

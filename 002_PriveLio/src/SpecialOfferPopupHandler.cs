@@ -162,7 +162,7 @@ public class SpecialOfferPopupHandler : UGUIPopup
             DoDataExchange();
             if (success)
             {
-
+                CBUtility.Gain("hint", 1, "SpecialOfferPopup");
                 PlaySceneHandler.UpdateItemRootIfCurrentSceneIsPlayScene();
 
                 Close(null, delegate (UGUIRoot.Parameter param1)
@@ -180,7 +180,10 @@ public class SpecialOfferPopupHandler : UGUIPopup
     {
         Close(null, delegate (UGUIRoot.Parameter param)
         {
-            ShowPopup("StorePopup");
+            ShowPopup("StorePopup", null, delegate (UGUIRoot.Parameter param1)
+            {
+                cancelCallback.Invoke();
+            });
         });
     }
 

@@ -153,6 +153,7 @@ public class UGUIRoot : SingletonMonoBehaviour<UGUIRoot>
     public void Initialize()
     {
         CBUtility.SetActiveOptimizely(alwaysOnHandler.ObjCached, true);
+        SetGameObjectState();
 
         UpdateBannerStatus(PriveLio.Store.UncleBill.IsRich);
     }

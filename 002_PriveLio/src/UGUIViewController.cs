@@ -266,7 +266,7 @@ public abstract class UGUIViewController : UGUIHandler
         if (canvasViewStack.Count > 0)
         {
             currentHandler = canvasViewStack.Peek();
-            AssignMe();
+            currentHandler.AssignMe();
         }
     }
 

@@ -93,6 +93,7 @@ public class Validator
     {
         // Android 용
         string resultpath = Application.dataPath.Replace("Assets", "keys/iap.android.json");
+        Directory.CreateDirectory(Path.GetDirectoryName(resultpath));
         List<IAPInfo> list = MakeDefaultItems(true);
         for (int i = 0; i < DataContainer<Data.Root>.Data.packageArray.Length; i++)
         {

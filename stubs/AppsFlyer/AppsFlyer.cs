@@ -1,6 +1,8 @@
 // Stand-in for the AppsFlyer attribution plug-in's static AppsFlyer class with no network: every
-// call is written to the log ("[AppsFlyer] ..."); nothing is sent and no callback is raised. The
-// AppsFlyer id, one per install on a device, is made from the install folder (persistentDataPath).
+// call is written to the log ("[AppsFlyer] ..."); nothing is sent. Callbacks go by SendMessage to the
+// named object as the plug-in sends them: init reports an organic install (no campaign can reach this
+// machine), and a receipt validation reports failure (no server to validate with). The AppsFlyer id, one
+// per install on a device, is made from the install folder (persistentDataPath).
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
@@ -11,16 +13,31 @@ public static class AppsFlyer
 {
 	public static void setAppsFlyerKey(string key) { Log("key " + key); }
 	public static void setAppID(string appleAppId) { Log("app id " + appleAppId); }
-	public static void init(string key, string callbackObject) { Log("init " + key + ", callbacks to " + callbackObject); }
+	static string validateObject, validateFailedMethod;
+
+	public static void init(string key, string callbackObject)
+	{
+		Log("init " + key + ", callbacks to " + callbackObject);
+		Send(callbackObject, "didReceiveConversionData", "{\"af_status\":\"Organic\",\"is_first_launch\":\"true\"}");
+	}
 
 	public static void createValidateInAppListener(string aObject, string callbackMethod, string callbackFailedMethod)
 	{
 		Log("validate listener " + aObject + "." + callbackMethod + "/" + callbackFailedMethod);
+		validateObject = aObject;
+		validateFailedMethod = callbackFailedMethod;
 	}
 
 	public static void validateReceipt(string publicKey, string purchaseData, string signature, string price, string currency, Dictionary<string, string> extraParams)
 	{
 		Log("validate receipt " + price + " " + currency + " " + Describe(extraParams));
+		if (validateObject != null) Send(validateObject, validateFailedMethod, "no network");
+	}
+
+	static void Send(string objectName, string method, string message)
+	{
+		GameObject target = GameObject.Find(objectName);
+		if (target != null) target.SendMessage(method, message, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)

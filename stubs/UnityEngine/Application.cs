@@ -1,5 +1,6 @@
 // Stand-in for Unity's Application, Time, Screen, Handheld and UnityEngine.SceneManagement: paths, platform and
-// editor flag from Engine's setting, scene loads through Engine, and a fixed frame clock of 1/60 s.
+// editor flag from Engine's setting, network reachability from HOST_OFFLINE, scene loads through Engine, and a
+// fixed frame clock of 1/60 s.
 using System;
 using System.IO;
 
@@ -20,7 +21,10 @@ namespace UnityEngine
 		public static string productName { get { return "Game"; } }
 		public static string identifier { get { return "com.DefaultCompany.Game"; } }
 		public static string version { get { return "1.5.0"; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static NetworkReachability internetReachability
+		{
+			get { return string.IsNullOrEmpty(Environment.GetEnvironmentVariable("HOST_OFFLINE")) ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+		}
 		public static string loadedLevelName { get; internal set; } = "";
 
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }

@@ -59,8 +59,13 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		public static void RegisterPrefab(string resourcePath, params Type[] components) { prefabs[resourcePath] = components; }
-		// The prefab's art: run on the filled placeholder, whose new objects are part of the asset.
-		public static void RegisterPrefabArt(string resourcePath, Action<GameObject> art) { prefabArt[resourcePath] = art; }
+		// The prefab's art: run on the filled placeholder, whose new objects are part of the asset; art registered
+		// again for a path runs after the earlier.
+		public static void RegisterPrefabArt(string resourcePath, Action<GameObject> art)
+		{
+			Action<GameObject> earlier;
+			prefabArt[resourcePath] = prefabArt.TryGetValue(resourcePath, out earlier) ? earlier + art : art;
+		}
 		public static void PressKey(KeyCode key) { keysQueued.Add(key); }
 
 		public static void LoadScene(string name)

@@ -65,9 +65,9 @@ namespace UnityEngine
 			return null;
 		}
 		public T[] GetComponents<T>() { return Collect<T>(false, false, true); }
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			var all = Collect<T>(true, false, false);
+			var all = Collect<T>(true, false, includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, false); }

@@ -33,11 +33,13 @@ namespace HCP.Requests
                     break;
                 case "interstitial":
                     Interstitial inter = Interstitial.Create(Network, Key1);
+                    bool shown = false; // the listener keeps this callback for the reload after the close: show once
                     inter.Load(lres =>
                     {
                         Debug.Log("interstitial load : " + Network + " res:" + lres);
-                        if (lres)
+                        if (lres && !shown)
                         {
+                            shown = true;
                             inter.Show( "appium", null, r =>
                             {
                                 Debug.Log("interstitial show : " + Network + " click:" + r);
