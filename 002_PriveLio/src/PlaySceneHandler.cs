@@ -1025,7 +1025,7 @@ public class PlaySceneHandler : UGUIScene
 
 	private bool UseHint()
 	{
-		return PriveLio.Wallet.Use("hint", 1);
+		return PriveLio.Wallet.Use("hint", 1) && PriveLio.Wallet.Save();
 	}
 
 	public virtual void HideHint()

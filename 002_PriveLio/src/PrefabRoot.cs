@@ -59,15 +59,6 @@ public class PrefabRoot : SingletonMonoBehaviour<PrefabRoot>
 			items.Clear();
 	}
 
-	// Every pool's items destroyed (BMPool.Clear).
-	internal static void RemoveAll()
-	{
-		if (Instance == null)
-			return;
-		foreach (string pool in new List<string>(Instance.__pools.Keys))
-			AbandonAll(pool, true);
-	}
-
 	List<RecycledPrefab> GetPool(string pool)
 	{
 		List<RecycledPrefab> items;
@@ -89,11 +80,3 @@ public class PrefabRoot : SingletonMonoBehaviour<PrefabRoot>
 	}
 }
 
-// The old framework's pool: the recycled items of PrefabRoot.
-public static class BMPool
-{
-	public static void Clear()
-	{
-		PrefabRoot.RemoveAll();
-	}
-}

@@ -1,9 +1,0 @@
-public enum DIRECTION
-{
-	NONE,
-	UP,
-	DOWN,
-	LEFT,
-	RIGHT,
-	RANDOM,
-}
