@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 using Holoville.HOTween;
 using PriveLio;
+using PriveLio.Context;
 using PriveLio.Promotion;
 using PriveLio.Store;
 
