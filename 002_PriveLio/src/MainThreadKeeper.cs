@@ -1,23 +1,12 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 // Runs queued actions on the main thread in its Update. AddQueue may be called from any thread;
-// the delayed forms are main-thread calls and make a keeper when the scene has none.
+// the delayed forms are main-thread calls run by TaskManager.
 public class MainThreadKeeper : SingletonMonoBehaviour<MainThreadKeeper>
 {
 	static readonly Queue<Action> __queue = new Queue<Action>();
-
-	static MainThreadKeeper Keeper
-	{
-		get
-		{
-			if (Instance == null)
-				new GameObject("MainThreadKeeper").AddComponent<MainThreadKeeper>().Initialize();
-			return Instance;
-		}
-	}
 
 	public void Initialize()
 	{
@@ -32,25 +21,12 @@ public class MainThreadKeeper : SingletonMonoBehaviour<MainThreadKeeper>
 
 	public static void AddQueueAfterSeveralFrames(int frames, Action action)
 	{
-		Keeper.StartCoroutine(CoAfterFrames(frames, action));
+		TaskManager.DoNextFrame(action, frames);
 	}
 
 	public static void AddQueueAfterSeveralSeconds(float seconds, Action action)
 	{
-		Keeper.StartCoroutine(CoAfterSeconds(seconds, action));
-	}
-
-	static IEnumerator CoAfterFrames(int frames, Action action)
-	{
-		for (int i = 0; i < frames; i++)
-			yield return null;
-		action();
-	}
-
-	static IEnumerator CoAfterSeconds(float seconds, Action action)
-	{
-		yield return new WaitForSeconds(seconds);
-		action();
+		TaskManager.DoSecondsAfter(action, seconds);
 	}
 
 	void Update()
