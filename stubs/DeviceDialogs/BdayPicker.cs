@@ -1,6 +1,7 @@
 /*
- * Asks the player's birthday on a first run. The console host answers it: one line "yyyy-MM-dd"
- * read from Input, or from standard input when Input is not set. No answer, or one that is not a
+ * Stand-in for the device's birthday date picker (a native dialog) that the game opens on a first run.
+ * The player answers it on the host's console: one line "yyyy-MM-dd" read from Input, or from standard
+ * input when Input is not set. No answer, or one that is not a
  * date, gives DateTime.MinValue, which Profile does not store, so the next run asks again.
  */
 using System;
