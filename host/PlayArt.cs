@@ -115,6 +115,8 @@ public static class PlayArt
 		linker.objPointerSource.AddComponent<Animator>();
 		new GameObject("Trail").AddComponent<TrailRenderer>().transform.SetParent(linker.objPointerSource.transform, false);
 		linker.objPointerSource.transform.SetParent(linker.transform, false);
+		// The scene's tutorial pointer stands among its active objects, where the tutorial looks up its trail.
+		linker.GetTutorialPointer(linker.transform);
 	}
 
 	static Sprite[] Sprites(int count)

@@ -96,7 +96,11 @@ public static class Host
 				continue;
 			string name = type.Name.Substring(0, type.Name.Length - "Handler".Length);
 			if (typeof(UGUIScene).IsAssignableFrom(type)) Engine.RegisterPrefab("Scene/" + name, type);
-			else if (typeof(UGUIPopup).IsAssignableFrom(type)) Engine.RegisterPrefab("Popup/" + name, type);
+			else if (typeof(UGUIPopup).IsAssignableFrom(type))
+			{
+				Engine.RegisterPrefab("Popup/" + name, type, typeof(UGUIPopupAnimation));
+				Engine.RegisterPrefabArt("Popup/" + name, PopupPanel);
+			}
 			else if (typeof(UGUIOverlay).IsAssignableFrom(type)) Engine.RegisterPrefab("Overlay/" + name, type);
 		}
 		Engine.RegisterPrefab("Prefab/DotObject", typeof(DotObject));
@@ -107,6 +111,14 @@ public static class Host
 		RewardsArt.Register();
 		StoreArt.Register();
 		NavArt.Register();
+	}
+
+	// A popup's prefab shows and closes by its animation, which moves the popup's panel.
+	static void PopupPanel(GameObject popup)
+	{
+		var panel = new GameObject("Panel");
+		panel.transform.SetParent(popup.transform, false);
+		popup.GetComponent<UGUIPopupAnimation>().rtfmTargetList.Add((RectTransform)panel.transform);
 	}
 
 	public static void Start()

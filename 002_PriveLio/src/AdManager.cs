@@ -13,9 +13,9 @@ public class AdManager : MonoBehaviour
 	public enum AdType
 	{
 		NONE,
-		INTERSTITIAL,
-		BANNER,
-		VIDEO
+		INTERSTITIAL,   // 전면광고
+		BANNER,         // 빠뿟배너
+		VIDEO           // 동영상광고
 	}
 
 	public static Configuration Config { get; protected set; }

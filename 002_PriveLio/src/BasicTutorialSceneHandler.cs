@@ -122,7 +122,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
         get
         {
             if (__tutorialTrailRenderer == null)
-                __tutorialTrailRenderer = TutorialPointer.GetComponentInChildren<TrailRenderer>(true);
+                __tutorialTrailRenderer = TutorialPointer.GetComponentInChildren<TrailRenderer>();
             return __tutorialTrailRenderer;
         }
     }

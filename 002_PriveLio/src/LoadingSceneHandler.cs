@@ -150,7 +150,7 @@ public class LoadingSceneHandler : MonoBehaviour
     void FixInAppPurchaseIfIsRich()
     {
         string installVersion = PriveLio.Profile.InstallVersion;
-        if (new Version(installVersion) >= new Version("1.4.1")) return;
+        if (string.Compare(installVersion, "1.4.1") != -1) return;
 
         string str = PlayerPrefs.GetString("wallet_inventory");
         ArrayList arr = MiniJsonExtensions.arrayListFromJson(str);

@@ -461,8 +461,17 @@ public class PlaySceneHandler : UGUIScene
 
 			if (lineColor == 0)
 			{
+				DataCenter.inventory.StepLineToNext();
 				realDropdownIndex.Clear();
-				realDropdownIndex.Add(puzzleCtrl.currentColorIndex);
+				realDropdownIndex.Add(randomColorIndex);
+				puzzleCtrl.currentColorIndex = randomColorIndex;
+				puzzleCtrl.cursor.colorIndex = randomColorIndex;
+				puzzleCtrl.cursor.UpdateLineColor();
+				randomColorIndex += 1;
+				if (randomColorIndex > 5)
+				{
+					randomColorIndex = 1;
+				}
 			}
 
 			else
@@ -1476,8 +1485,8 @@ public class PlaySceneHandler : UGUIScene
 				{
 					PackageSceneHandler.LastSelectedPage = newPackage.page;
 					Data.Level firstLevelInNextPackage = newPackage.levelArray[0];
-					_currentPackageName = newPackage.packageName;
 					LeaveLevel(true);
+					_currentPackageName = newPackage.packageName;
 					LoadLevel(firstLevelInNextPackage);
 				}
 				else

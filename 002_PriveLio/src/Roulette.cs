@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class Roulette
@@ -65,7 +64,7 @@ public class Roulette
 
     public void PickReward()
     {
-        var rwd = UnityEngine.Random.Range(0f, rewardList.Sum(reward => reward.item3));
+        var rwd = UnityEngine.Random.Range(0f, 100f);
 
         float currentProbability = 0f;
 

@@ -60,9 +60,9 @@ public class StorePopupHandler : UGUIPopup
 	public override void OnPreShowAnim()
 	{
 		base.OnPreShowAnim();
-		scrollRoot.infiniteScroll.limited.max = DataContainer<Data.Root>.Data.storePopupItemArray.Length;
 		this.DoDataExchange();
 
+		scrollRoot.infiniteScroll.limited.max = DataContainer<Data.Root>.Data.storePopupItemArray.Length;
 		if (scrollRoot.infiniteScroll.started == false)
 		{
 			scrollRoot.infiniteScroll.started = true;

@@ -107,7 +107,10 @@ public abstract class UGUIPopup : UGUIViewController {
 	protected override void HandleOnCanvasActivated () {
 		base.HandleOnCanvasActivated();
 
-		UGUIDirector<Director>.Instance.StartCoroutine(CoShowPopupAnimation());
+		if(this.PopupAnimation !=  null) // need to animation component
+		{
+			UGUIDirector<Director>.Instance.StartCoroutine(CoShowPopupAnimation());
+		}
 	}
 
 	protected override void ProcessClose(UGUIRoot.Parameter parameter) {
@@ -126,9 +129,11 @@ public abstract class UGUIPopup : UGUIViewController {
 	/// NOTE: This must be called before updated animator's parameter.
 	/// </summary>
 	private IEnumerator CoShowPopupAnimation() {
-		var cor = this.PopupAnimation != null ? UGUIDirector<Director>.Instance.StartCoroutine(this.PopupAnimation.CoShowAnimation()) : null;
-		OnPreShowAnim();
-		yield return cor;
+		if(this.PopupAnimation != null) {
+			var cor = UGUIDirector<Director>.Instance.StartCoroutine(this.PopupAnimation.CoShowAnimation());
+			OnPreShowAnim();
+			yield return cor;			
+		}
 
 		OnShowAnim();
 	}

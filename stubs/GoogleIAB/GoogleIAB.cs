@@ -69,6 +69,15 @@ public static class GoogleIABManager
 	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
+	// The engine's reset ends the game objects that listened.
+	internal static void Forget()
+	{
+		billingSupportedEvent = null; billingNotSupportedEvent = null;
+		queryInventorySucceededEvent = null; queryInventoryFailedEvent = null;
+		purchaseSucceededEvent = null; purchaseFailedEvent = null;
+		consumePurchaseSucceededEvent = null; consumePurchaseFailedEvent = null;
+	}
+
 	internal static void PostBillingSupported() { PluginCallbacks.NextFrame(() => billingSupportedEvent?.Invoke()); }
 
 	internal static void PostInventory(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus)

@@ -46,6 +46,7 @@ namespace UnityEngine
 			prefabs.Clear();
 			prefabArt.Clear();
 			Resources.cache.Clear();
+			GoogleIABManager.Forget();
 			PlayerPrefs.Forget();
 			keysDown.Clear();
 			keysQueued.Clear();

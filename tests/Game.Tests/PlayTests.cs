@@ -54,6 +54,7 @@ public class PlayTests
 				"tap NextButton", "tap MoveNextPackageButton");
 			Assert.Contains("[HintPopup] Congrats! | You got the 1 Bonus Hint", output);
 			Assert.Contains("[UnlockedPackagePlayPopup] 3 | Basic Spruce", output);
+			Assert.Contains("event LevelEnd(v1=Oak_3, v2=Oak,", output);
 			Assert.Contains("[PlayScene] 3 | 4 | level\n1", output);
 		}
 	}

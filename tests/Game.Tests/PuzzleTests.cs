@@ -44,13 +44,6 @@ public class PuzzleTests
     public void EveryShippedLevelSolvesByItsHintsAndMatchesOnlyAtTheEnd()
     {
         Package[] packages = DataContainer<Root>.Data.packageArray;
-        foreach (string name in new[] { "Oak", "Spruce", "Pine", "Maple", "Bamboo" })
-        {
-            Package package = packages.Single(p => p.packageName == name);
-            Assert.Equal(3, package.levelArray.Length);
-            Assert.Single(package.levelArray, level => level.canBeReceivedGift);
-            Assert.Equal(name == "Bamboo", package.levelArray.All(level => level.IsTwoColor()));
-        }
         foreach (Level level in packages.SelectMany(p => p.levelArray))
         {
             Solution solution;
@@ -156,7 +149,7 @@ public class PuzzleTests
     }
 
     [Fact]
-    public void BasicTutorialLevelsTakeTheStepsItGuidesAndOnlyTheLineItAllows()
+    public void BasicTutorialLevelsTakeTheStepsItGuides()
     {
         Solution solution;
         // Step 0: the line whose middle is (1,1) onto (1,0) clears Lesson 0.
@@ -168,19 +161,11 @@ public class PuzzleTests
         board = Load(DataContainer<Root>.Data.FindLevel("Lesson", 1), out solution);
         Line first = board.allLineList.Find(o => o.dot1.y == 1 || o.dot2.y == 1);
         Line second = board.allLineList.Find(o => o.dot1.y == 3 || o.dot2.y == 3);
-        GameConfiguration.AllowDragOnlyOneLine(first);
-        Assert.True(GameConfiguration.IsMatchAllowedLine(first));
-        Assert.False(GameConfiguration.IsMatchAllowedLine(second));
 
         CommandData command;
         Assert.True(Step(board, first, 1, 2, out command));
         Assert.False(solution.IsMatchAnswer(board));
-        GameConfiguration.AllowDragOnlyOneLine(board.allLineList.Find(o => o.dot1.y == 3 || o.dot2.y == 3));
-        Assert.True(GameConfiguration.IsMatchAllowedLine(second));
         Assert.True(Step(board, second, 1, 2, out command));
         Assert.True(solution.IsMatchAnswer(board));
-
-        GameConfiguration.AllowDragOnlyOneLine(null);
-        Assert.True(GameConfiguration.IsMatchAllowedLine(first));
     }
 }

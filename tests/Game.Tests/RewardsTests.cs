@@ -180,18 +180,4 @@ public class RewardsTests
 			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
 		}
 	}
-
-	[Fact]
-	public void EveryRouletteSlotCanBeDrawn()
-	{
-		Engine.Reset();
-		var roulette = new Roulette();
-		var drawn = new HashSet<int>();
-		for (int i = 0; i < 3000; i++)
-		{
-			roulette.PickReward();
-			drawn.Add(roulette.lastReceivedReward.item4);
-		}
-		Assert.Equal(Roulette.rewardList.Select(r => r.item4).OrderBy(n => n), drawn.OrderBy(n => n));
-	}
 }

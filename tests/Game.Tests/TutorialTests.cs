@@ -29,6 +29,7 @@ public class TutorialTests
 		{
 			string output = run.Play(new[] { "2000-01-01" }.Concat(Lessons).ToArray());
 			Assert.Contains("[BasicTutorialScene] Drag the line to the point.", output);
+			Assert.DoesNotContain("Exception", output);  // the guide's pointer moves with its trail
 			Assert.Contains("[BasicTutorialScene] Drag lines to make", output);
 			Assert.Contains("[ClearPopup] level -1 clear!", output);
 			Assert.Contains("[PlayScene] 0 | 3 | level\n1", output);

@@ -172,7 +172,7 @@ namespace PriveLio.Store
 		private void purchaseSucceededEvent(GooglePurchase purchase) {
 			Debugger.Log("purchaseSucceededEvent: "+purchase.productId,"[DEBUG]",true);
 			Debugger.Assert( purchase_item != null );
-			if( purchase_item != null ) {
+			{
 				Dictionary<string,string> advInfo = new Dictionary<string, string>();
 				advInfo.Add("orderID",purchase.orderId);
 				advInfo.Add("item",purchase.productId);
