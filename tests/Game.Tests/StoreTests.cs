@@ -28,6 +28,7 @@ public class StoreTests : IDisposable
 		GoogleIAB.testPaid = false;
 		Context.BMPlatform.storeType = PlatformContext.StoreType.GoogleStore;
 		BdayPicker.Input = null;
+		AlertDialog.Input = null;
 		run.Dispose();
 	}
 
@@ -85,6 +86,7 @@ public class StoreTests : IDisposable
 		StorePopupHandler store = OpenStore();
 		Assert.True(store.restoreButton.activeSelf);
 
+		AlertDialog.Input = new StringReader("ok");
 		Host.Do("tap RestoreButton");
 		Assert.False(UGUIStoreService.isRestoreProcessInProgress);
 		Assert.False(store.IsLocked());

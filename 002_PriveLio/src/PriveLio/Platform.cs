@@ -1,8 +1,8 @@
 /*
  * The platform layer: Init marks the first run, starts the profile, the platform object with its
  * store (UncleBill) and ad manager, and the Firebase dependency check. Consent flags are kept in
- * PlayerPrefs under the CONSENT names. A system alert has no device dialog here: it is logged and
- * answered "ok".
+ * PlayerPrefs under the CONSENT names. A system alert is the device's alert dialog (AlertDialog), which
+ * the player answers.
  */
 using System;
 using System.Globalization;
@@ -69,8 +69,7 @@ namespace PriveLio
 
 		public static void SystemAlert(string title, string message, string ok, string cancel, Action<bool> callback)
 		{
-			Debug.Log("[Alert] " + title + ": " + message + " [" + ok + "/" + cancel + "] -> " + ok);
-			SafeCallback(callback, true);
+			AlertDialog.Show(title, message, ok, cancel, answer => SafeCallback(callback, answer));
 		}
 
 		public static void BroadcastMessage(string methodName, object parameter)
