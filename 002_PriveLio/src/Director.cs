@@ -1,7 +1,8 @@
 using UnityEngine;
 using Firebase;
 
-// Sits in the "Play" scene: runs the UI coroutines, loads the saved stars, brings the level and package locks up to date and opens the first screen.
+// Sits in the "Play" scene: runs the UI coroutines, loads the saved stars, brings the level and package locks up to date and opens the first screen;
+// each frame it gives the profile the frame rate (the session report's average FPS).
 public class Director : UGUIDirector<Director>
 {
 	public static DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
@@ -39,5 +40,10 @@ public class Director : UGUIDirector<Director>
 
 		if (PriveLio.Context.AdManager != null)
 			PriveLio.Context.AdManager.Run();
+	}
+
+	void Update()
+	{
+		PriveLio.Profile.UpdateFPSHistory(1f / Time.unscaledDeltaTime);
 	}
 }

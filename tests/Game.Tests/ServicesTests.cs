@@ -119,12 +119,28 @@ public class ServicesTests
 		{
 			var output = new StringBuilder();
 			Finish(Start(run, "HOST_OFFLINE", "1", output), Then("back", "tap Exit"));
-			Assert.StartsWith("&e=session&v1=", (string)Saved(run, "PlayerPrefs.json")["DWATTLogQueue"]);
+			Assert.Matches(@"^&e=session&v1=.*&v4=\d+(\.\d+)?\|$", (string)Saved(run, "PlayerPrefs.json")["DWATTLogQueue"]);  // v4: the average FPS
 
 			string online = run.Play("wait 120");
 			Assert.Contains("DWATTLogQueue:&e=session", online);
 			Assert.Contains("Param : &e=session&v1=", online);
 			Assert.Equal("", (string)Saved(run, "PlayerPrefs.json")["DWATTLogQueue"]);
+		}
+	}
+
+	[Fact]
+	public void AGermanAdultRefusingPersonalisedAdsKeepsThatAfterARestartAndGetsNonPersonalisedAds()
+	{
+		using (var run = new HostRun())
+		{
+			var first = new StringBuilder();
+			Finish(Start(run, "LC_ALL", "de_DE.UTF-8", first), "2000-01-01", "agree", "no");
+			var next = new StringBuilder();
+			Finish(Start(run, "LC_ALL", "de_DE.UTF-8", next));
+			Assert.Contains("[Alert] ads -> no", first.ToString());
+			Assert.DoesNotContain("[Alert]", next.ToString());
+			Assert.Contains("[Ads] banner loaded ca-app-pub-3940256099942544/6300978111 (npa=1)", next.ToString());
+			Assert.Equal("no", (string)Saved(run, "PlayerPrefs.json")["Targeting_Ads_Agreed"]);
 		}
 	}
 
