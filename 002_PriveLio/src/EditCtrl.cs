@@ -404,9 +404,37 @@ public class EditCtrl : PuzzleCtrl
 
     public static bool CheckInvalidHintLevel()
     {
-        bool isFail = true;
+        bool isFail = false;
 
-        return isFail;
+        foreach (var package in DataContainer<Data.Root>.Data.packageArray)
+        {
+            foreach (var level in package.levelArray)
+            {
+                // 시작점에서 힌트를 순서대로 두어 정답이 되어야 한다 (보드 밖의 점은 실패)
+                var board = new Board();
+                var solution = new Solution();
+                int hintDataIndex;
+                bool isValid;
+                try
+                {
+                    board.LoadLevel(level);
+                    solution.LoadLevelByBoard(board, level);
+                    isValid = solution.Simulation(board, out hintDataIndex, false) && hintDataIndex == 0;
+                }
+                catch (IndexOutOfRangeException)
+                {
+                    isValid = false;
+                }
+
+                if (!isValid)
+                {
+                    Debugger.LogError("유효성 검사 실패! \n힌트 레벨 : " + level.key);
+                    isFail = true;
+                }
+            }
+        }
+
+        return !isFail;
     }
 
     public void ForcedUpdateInvalidHint()

@@ -18,8 +18,7 @@ public class Validator
     [ValidateMethod]
     public static bool ValidateLevels()
     {
-        EditCtrl.ProcessValidation();
-        return true;
+        return EditCtrl.ProcessValidation();
     }
 
     public class IAPInfo

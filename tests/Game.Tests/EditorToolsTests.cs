@@ -154,7 +154,7 @@ public class EditorToolsTests : IDisposable
 	}
 
 	[Fact]
-	public void ValidatorPassesTheShippedDataExportsTheIAPListsAndRefusesANumericKey()
+	public void ValidatorPassesTheShippedDataExportsTheIAPListsAndRefusesANumericKeyOrAHintOffTheBoard()
 	{
 		Assert.True(Validator.Validate());
 		foreach (string platform in new[] { "android", "ios" })
@@ -167,5 +167,9 @@ public class EditorToolsTests : IDisposable
 		File.WriteAllText(bad, "[{\"key\": \"12\"}]");
 		try { Assert.False(Validator.Validate()); }
 		finally { File.Delete(bad); Directory.Delete(Application.dataPath + "/../keys", true); }
+
+		File.WriteAllText(text + "SprucePackage.txt", keptText[1].Replace("\"dstDotIndex\":20,", "\"dstDotIndex\":99,"));    // a hint to a dot off the 5x5 board
+		DataContainer<Root>.Reload();
+		Assert.False(Validator.ValidateLevels());
 	}
 }
