@@ -5,7 +5,7 @@
 //   edit colour <index>             choose the dropdown's colour index
 //   edit start [steps]              its start lines and hints from the drawn lines (CalculateInitialPoint), loaded to play
 //   edit                            show the edit screen's lines, and whether they match the level's answer
-//   apply [<package> <field> <value>]   PackageSetting.Apply (packages.txt, binary data, reload), after the change
+//   apply [<package> <field>[.<field>] <value>]   PackageSetting.Apply (packages.txt, binary data, reload), after the change
 //   validate                        Validator.Validate
 using System;
 using System.Globalization;
@@ -26,7 +26,7 @@ public static class Inspector
 			case "apply":
 				var setting = new GameObject("PackageSetting").AddComponent<PackageSetting>();
 				if (words.Length > 3)
-					Set(setting.packsList.First(p => p.infoName == words[1]), new[] { words[2] }, words[3]);
+					Set(setting.packsList.First(p => p.infoName == words[1]), words[2].Split('.'), words[3]);
 				setting.Apply();
 				UnityEngine.Object.Destroy(setting.gameObject);
 				break;
