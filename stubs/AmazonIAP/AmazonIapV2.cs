@@ -1,6 +1,6 @@
 // Stand-in for the Amazon In-App Purchasing plug-in (com.amazon.device.iap.cpt) with no store: it
 // answers UNPAID. Responses reach the listeners on the next frame, as the plug-in's do: product
-// data lists every asked sku at price "$0.99"; a purchase answers status "FAILED" with
+// data knows no product (every asked sku unavailable); a purchase answers status "FAILED" with
 // no receipt. AmazonException is the game's own copy, not defined here.
 using System.Collections.Generic;
 using System.Linq;
@@ -80,8 +80,8 @@ namespace com.amazon.device.iap.cpt
 		{
 			var response = new GetProductDataResponse
 			{
-				ProductDataMap = skusInput.Skus.Distinct().ToDictionary(s => s, s => new ProductData { Sku = s, Price = "$0.99" }),
-				UnavailableSkus = new List<string>()
+				ProductDataMap = new Dictionary<string, ProductData>(),
+				UnavailableSkus = skusInput.Skus.Distinct().ToList()
 			};
 			PluginCallbacks.NextFrame(() => { if (productData != null) productData(response); });
 			return new RequestOutput { RequestId = "request-" + (++requests) };

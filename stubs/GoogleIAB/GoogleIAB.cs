@@ -1,9 +1,9 @@
 // Stand-in for the Google Play billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo) with no store: it answers UNPAID. Answers come as GoogleIABManager events on the
-// next frame, as the plug-in's do: init -> billing supported; queryInventory -> no purchases and a
-// sku info per asked sku (title = sku, price "$0.99"); purchaseProduct -> purchaseFailedEvent
-// ("unpaid: billing stand-in"). Only tests set GoogleIAB.testPaid, which makes purchases succeed
-// (owned until consumed).
+// next frame, as the plug-in's do: init -> billing supported; queryInventory -> no purchases and no
+// sku info (a store that can't be had knows no product, so the game keeps its own prices);
+// purchaseProduct -> purchaseFailedEvent ("unpaid: billing stand-in"). Only tests set
+// GoogleIAB.testPaid, which makes purchases succeed (owned until consumed).
 using System;
 using System.Collections.Generic;
 using PluginSupport;
@@ -26,10 +26,8 @@ public static class GoogleIAB
 
 	public static void queryInventory(string[] skus)
 	{
-		var infos = new List<GoogleSkuInfo>();
-		foreach (string sku in skus)
-			infos.Add(new GoogleSkuInfo { productId = sku, title = sku, price = "$0.99", priceCurrencyCode = "USD" });
-		GoogleIABManager.PostInventory(new List<GooglePurchase>(), infos);
+		UnityEngine.Debug.Log("[Billing] inventory of " + skus.Length + " skus: no store, no product details");
+		GoogleIABManager.PostInventory(new List<GooglePurchase>(), new List<GoogleSkuInfo>());
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload = "")

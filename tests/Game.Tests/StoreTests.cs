@@ -57,7 +57,7 @@ public class StoreTests : IDisposable
 	{
 		StorePopupHandler store = OpenStore();
 		int hints = Wallet.GetItemCount("hint");
-		Assert.Equal("[StorePopup] " + hints + " | 1 Hint | USD $0.99 | 10 Hints | USD $0.99 | 55 Hints | USD $0.99 | 110 Hints | USD $0.99 | Remove Ads", Host.Screen());
+		Assert.Equal("[StorePopup] " + hints + " | 1 Hint | 0.99 | 10 Hints | 4.99 | 55 Hints | 9.99 | 110 Hints | 1.99 | Remove Ads", Host.Screen());
 		Assert.False(store.restoreButton.activeSelf);
 
 		Buy("hint10");
@@ -97,7 +97,7 @@ public class StoreTests : IDisposable
 		StartAtTheMainScreen();
 		Host.Do("tap PremiumPackageButton");
 		Host.Do("tap Package 0");
-		Assert.StartsWith("[UnlockPackagePopup] 12 |", Host.Screen());
+		Assert.StartsWith("[UnlockPackagePopup] 12 | 4.99", Host.Screen());
 		Host.Do("tap UnlockButton");
 		Assert.StartsWith("[PackageScene] Pine | 0/3 | Premium pictures | locked |", Host.Screen());
 
