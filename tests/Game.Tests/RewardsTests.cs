@@ -121,8 +121,11 @@ public class RewardsTests
 	{
 		using (var run = new HostRun())
 		{
-			string output = run.Play(Then(ToSpecialOffer, "tap PurchaseButton", "tap Close"));
-			Assert.Contains("[StorePopup]", output);
+			string output = run.Play(Then(ToSpecialOffer, "tap PurchaseButton", "tap StoreItemHandler[5].BuyButton", "tap Close"));
+			Assert.Contains("[SpecialOfferPopup] 2.99", output);
+			Assert.Contains(" | Remove Ads | 2.99 | Christmas Skins\n", output);
+			Assert.Contains("purchase com.DefaultCompany.Game.iap.christmaspackage: unpaid", output);
+			Assert.DoesNotContain("wallet.Gain : christmasSkinPackage", output);
 			Assert.StartsWith("[SevenDayRewardPopup]", output.Split('\n').Last(l => l.StartsWith("[")));
 		}
 	}

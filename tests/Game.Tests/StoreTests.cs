@@ -57,7 +57,7 @@ public class StoreTests : IDisposable
 	{
 		StorePopupHandler store = OpenStore();
 		int hints = Wallet.GetItemCount("hint");
-		Assert.Equal("[StorePopup] " + hints + " | 1 Hint | 0.99 | 10 Hints | 4.99 | 55 Hints | 9.99 | 110 Hints | 1.99 | Remove Ads", Host.Screen());
+		Assert.Equal("[StorePopup] " + hints + " | 1 Hint | 0.99 | 10 Hints | 4.99 | 55 Hints | 9.99 | 110 Hints | 1.99 | Remove Ads | 2.99 | Christmas Skins", Host.Screen());
 		Assert.False(store.restoreButton.activeSelf);
 
 		Buy("hint10");
