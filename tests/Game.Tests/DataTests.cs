@@ -40,7 +40,7 @@ public class DataTests : IDisposable
 		DataContainer<Root>.Reload();
 		Package spruce = DataContainer<Root>.Data.FindPackage("Spruce");
 		Assert.Equal("", spruce.unlockCondition.unlockPackageName);
-		Assert.Equal(3, spruce.levelArray.Length);
+		Assert.Equal(31, spruce.levelArray.Length);
 		Assert.Equal("B", DataContainer<Root>.GetPostfix());
 	}
 

@@ -133,8 +133,8 @@ public class EditorToolsTests : IDisposable
 		Assert.Equal(1, oak.levelIndex);
 		DataContainer<Root>.Reload();
 		Level[] spruce = DataContainer<Root>.Data.FindPackage("Spruce").levelArray;
-		Assert.Equal(4, spruce.Length);
-		Assert.Equal(Enumerable.Range(0, 4).Select(i => "packages.Spruce.levels." + i), spruce.Select(l => l.key));
+		Assert.Equal(32, spruce.Length);
+		Assert.Equal(Enumerable.Range(0, 32).Select(i => "packages.Spruce.levels." + i), spruce.Select(l => l.key));
 		Assert.Equal(oak.answerPointArray.SelectMany(p => p.drawPointArray), spruce[1].answerPointArray.SelectMany(p => p.drawPointArray));
 		Assert.Equal(1, spruce[1].levelIndex);
 	}

@@ -19,7 +19,7 @@ public class NavigationTests
 			"back", "tap Exit", "back", "back", "back", "back", "tap Exit", "back");
 		Assert.Equal(new[] { "EventPopup", "SpecialOfferPopup", "SevenDayRewardPopup", "MainScene", "PackageScene", "LevelScene", "LevelScene", "LevelScene",
 			"PlayScene", "ExitPopup", "LevelScene", "PackageScene", "SpecialOfferPopup", "MainScene", "ExitPopup", "ExitPopup" }, BootTests.Views(output));
-		Assert.Contains("[PackageScene] Oak | 0/3 | First steps | Spruce | 0/3 | Clear Oak to open | locked | 0 | Basic", output);
+		Assert.Contains("[PackageScene] Oak | 0/3 | First steps | Spruce | 0/31 | Clear Oak to open | locked | 0 | Basic", output);
 		Assert.Contains("[LevelScene] 01 | locked | last | Oak | 0", output);
 		Assert.Contains("level is loaded : packages.Oak.levels.0", output);
 	}

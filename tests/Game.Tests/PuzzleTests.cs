@@ -47,7 +47,7 @@ public class PuzzleTests
         foreach (string name in new[] { "Oak", "Spruce", "Pine", "Maple", "Bamboo" })
         {
             Package package = packages.Single(p => p.packageName == name);
-            Assert.Equal(3, package.levelArray.Length);
+            Assert.Equal(name == "Spruce" ? 31 : 3, package.levelArray.Length);
             Assert.Single(package.levelArray, level => level.canBeReceivedGift);
             Assert.Equal(name == "Bamboo", package.levelArray.All(level => level.IsTwoColor()));
         }

@@ -150,7 +150,7 @@ public class RewardsTests
 		{
 			SavePrefs(run, new JObject { ["Profile.userLv"] = 0x400 | PriveLio.Profile.ENABLE_CHEAT });
 			string output = run.Play(Then(ToMain, "tap SettingButton", "tap HandleOnPointerDownAboutUs", "wait 360", "tap CloseButton", "tap PlayButton"));
-			Assert.Contains("[PlayScene] 15 |", output);
+			Assert.Contains("[PlayScene] 43 |", output);
 		}
 	}
 
@@ -179,6 +179,46 @@ public class RewardsTests
 		}
 		finally
 		{
+			BdayPicker.Input = null;
+			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+		}
+	}
+
+	[Fact]
+	public void ClearingSprucesThirtiethLevelOffersTheReviewWhoseRateOpensTheStorePage()
+	{
+		Engine.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rewards-tests-" + Guid.NewGuid());
+		DataContainer<Root>.SetPostfix(null);
+		DataContainer<Root>.Reload();
+		PlayerPrefs.SetInt("key.tutorial.executed", 1);
+		PlayerPrefs.SetString("key.nextplaylevel", "True#Spruce#29");  // Play goes on at Spruce level 30
+		BdayPicker.Input = new StringReader("2000-01-01");
+		TextWriter console = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			Host.Start();
+			foreach (string line in new[] { "tap OK", "tap CloseButton", "tap GetButton", "tap PlayButton" })
+				Host.Do(line);
+			for (int i = 0; i < 10 && Host.Top.name != "ReviewPopup"; i++)  // the review comes half the time: replay until it does
+			{
+				foreach (string line in Drags(DataContainer<Root>.Data.FindLevel("Spruce", 29)).Append("wait 200"))
+					Host.Do(line);
+				if (Host.Top.name == "RoulettePopup")
+					Host.Do("tap HandleClickedCloseButton");
+				Assert.StartsWith("[ClearPopup] level 30 clear!", Host.Screen());
+				Host.Do("tap ReplayButton");
+			}
+			Host.Do("tap RateButton");
+			Assert.Contains("OpenURL: market://details?id=", output.ToString());
+			Assert.False(ReviewPopupHandler.IsAvailable);
+			Assert.Equal("PlayScene", Host.Top.name);
+		}
+		finally
+		{
+			Console.SetOut(console);
 			BdayPicker.Input = null;
 			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
 		}
