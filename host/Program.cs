@@ -27,6 +27,13 @@ public static class Program
 		string folder = Environment.GetEnvironmentVariable("HOST_PERSISTENT_DATA");
 		if (!string.IsNullOrEmpty(folder))
 			Application.persistentDataPath = folder;
+		Engine.Run(Run);
+		return 0;
+	}
+
+	// The main loop, on the engine's main thread: a plug-in's answer continued by the game arrives in the next frame.
+	static void Run()
+	{
 		Host.Start();
 		Console.WriteLine(Host.Screen());
 		string line;
@@ -39,7 +46,6 @@ public static class Program
 			Console.WriteLine(Host.Screen());
 		}
 		PlayerPrefs.Save();
-		return 0;
 	}
 
 	// While no line has come, frames keep running when the remote test server (HCP) is on, so it can answer.

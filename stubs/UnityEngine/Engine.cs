@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop (no such class in Unity): the host's handle (scenes, prefabs, frames, keys)
 // and the machinery it drives: life-cycle messages found by reflection, coroutines, Invoke, end-of-frame destroys,
-// Instantiate's hierarchy clone and the blank fill of serialized fields for prefab placeholders and built scenes.
+// continuations queued on the main thread (MainThread.cs), Instantiate's hierarchy clone and the blank fill of
+// serialized fields for prefab placeholders and built scenes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,6 +81,9 @@ namespace UnityEngine
 			return pendingLoad = new AsyncOperation();
 		}
 
+		// Runs the host's main loop on the main thread's scheduler (MainThread.cs).
+		public static void Run(Action main) { MainThread.Scheduler.Run(main); }
+
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++) Frame();
@@ -93,6 +97,7 @@ namespace UnityEngine
 			inFrame = true;
 			try
 			{
+				MainThread.Scheduler.RunQueued();
 				foreach (var b in Live())
 					if (b.live && !b.started)
 					{
