@@ -313,6 +313,7 @@ public class FacebookAuthWithFirebase
         {
             PlayerPrefsHelper.RemoveKey("key.token.facebook");
         }
+        PlayerPrefsHelper.RemoveKey("key.email.facebook");
 
         var nameKey = "key.firebase.username";
         var emailKey = "key.firebase.email";
