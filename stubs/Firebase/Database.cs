@@ -1,8 +1,13 @@
-// Stand-in for Firebase.Database with no server: the whole tree is kept in firebase_database.json
-// under Application.persistentDataPath; each write reads, changes and saves it, null and empty
-// values are dropped as the real database drops them, and the Task is complete when returned.
+// Stand-in for Firebase.Database with no server: the whole tree is kept in firebase_database.json in
+// one folder shared by every player of this machine (HOST_CLOUD_DATA, else CloudData beside the
+// program); each write reads, changes and saves it, null and empty values are dropped as the real
+// database drops them, a read gives the value at the path as raw JSON (null where it holds nothing),
+// and the Task is complete when returned.
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PluginSupport;
 
@@ -22,6 +27,15 @@ namespace Firebase.Database
 
 		internal DatabaseReference(string[] path) { this.path = path; }
 
+		static string Folder
+		{
+			get
+			{
+				string folder = Environment.GetEnvironmentVariable("HOST_CLOUD_DATA");
+				return string.IsNullOrEmpty(folder) ? Path.Combine(AppContext.BaseDirectory, "CloudData") : folder;
+			}
+		}
+
 		public DatabaseReference Child(string pathString)
 		{
 			return new DatabaseReference(path.Concat(pathString.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries)).ToArray());
@@ -30,8 +44,16 @@ namespace Firebase.Database
 		public Task SetRawJsonValueAsync(string jsonValue)
 		{
 			JToken value = JsonTree.Parse(jsonValue);
-			lock (LocalStore.Gate) LocalStore.Save(File, Put(LocalStore.Load(File), 0, value));
+			lock (LocalStore.Gate) LocalStore.Save(File, Put(LocalStore.Load(File, Folder), 0, value), Folder);
 			return Task.CompletedTask;
+		}
+
+		public Task<DataSnapshot> GetValueAsync()
+		{
+			JToken node;
+			lock (LocalStore.Gate) node = LocalStore.Load(File, Folder);
+			foreach (string key in path) node = (node as JObject)?[key];
+			return Task.FromResult(new DataSnapshot(node));
 		}
 
 		JToken Put(JToken node, int i, JToken value)
@@ -57,5 +79,14 @@ namespace Firebase.Database
 			}
 			return obj.HasValues ? obj : null;
 		}
+	}
+
+	public class DataSnapshot
+	{
+		readonly JToken value;
+
+		internal DataSnapshot(JToken value) { this.value = value; }
+
+		public string GetRawJsonValue() { return value == null ? null : value.ToString(Formatting.None); }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Firebase Unity SDK's core (namespace Firebase): the dependency check answers
 // Available at once; LocalStore keeps the Auth and Database stand-ins' JSON files under
-// Application.persistentDataPath.
+// Application.persistentDataPath or the folder given.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -42,15 +42,15 @@ namespace Firebase
 	{
 		internal static readonly object Gate = new object();
 
-		internal static JToken Load(string file)
+		internal static JToken Load(string file, string folder = null)
 		{
-			string path = Path.Combine(UnityEngine.Application.persistentDataPath, file);
+			string path = Path.Combine(folder ?? UnityEngine.Application.persistentDataPath, file);
 			return File.Exists(path) ? PluginSupport.JsonTree.Parse(File.ReadAllText(path)) : null;
 		}
 
-		internal static void Save(string file, JToken data)
+		internal static void Save(string file, JToken data, string folder = null)
 		{
-			string dir = UnityEngine.Application.persistentDataPath;
+			string dir = folder ?? UnityEngine.Application.persistentDataPath;
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, file), data == null ? "null" : data.ToString());
 		}

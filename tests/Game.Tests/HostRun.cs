@@ -3,10 +3,13 @@ using System.Diagnostics;
 using System.IO;
 
 // Runs the host program as a player would: a fresh process with the given input lines, its saved data in one
-// folder per test (kept between runs of the same HostRun, so progress carries over as on a phone).
+// folder per test (kept between runs of the same HostRun, so progress carries over as on a phone), and the cloud
+// database (HOST_CLOUD_DATA) in a folder inside it, never the machine's shared one.
 public sealed class HostRun : IDisposable
 {
 	public readonly string folder = Path.Combine(Path.GetTempPath(), "host-run-" + Guid.NewGuid());
+
+	public string cloud { get { return Path.Combine(folder, "cloud"); } }
 
 	public string Play(params string[] lines) { return PlayWith(null, lines); }
 
@@ -17,6 +20,7 @@ public sealed class HostRun : IDisposable
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		start.Environment["HOST_PERSISTENT_DATA"] = folder;
+		start.Environment["HOST_CLOUD_DATA"] = cloud;
 		using (Process process = Process.Start(start))
 		{
 			var error = process.StandardError.ReadToEndAsync();

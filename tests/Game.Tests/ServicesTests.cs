@@ -29,6 +29,11 @@ public class ServicesTests
 		return JObject.Parse(File.ReadAllText(Path.Combine(run.folder, file)));
 	}
 
+	static JToken Cloud(HostRun run, string uid)
+	{
+		return JObject.Parse(File.ReadAllText(Path.Combine(run.cloud, "firebase_database.json")))["users"]["local-facebook-" + uid];
+	}
+
 	static int Count(string text, string part)
 	{
 		return text.Split(new[] { part }, StringSplitOptions.None).Length - 1;
@@ -42,6 +47,7 @@ public class ServicesTests
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
 		};
 		start.Environment["HOST_PERSISTENT_DATA"] = run.folder;
+		start.Environment["HOST_CLOUD_DATA"] = run.cloud;
 		start.Environment[variable] = value;
 		Process process = Process.Start(start);
 		process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
@@ -92,12 +98,33 @@ public class ServicesTests
 				"tap OKButton", "tap CloseButton", "drag 1 0 1 2");
 			Assert.Contains("[Auth] signed in local-facebook-1000000000000001", output);
 			Assert.Contains("[DataSyncSuccessPopup]", output);
-			JToken oak = Saved(run, "firebase_database.json")["users"]["local-facebook-1000000000000001"]["progress"]["Oak"];
-			Assert.True((bool)oak["levels"][0]["isCleared"]);
+			Assert.True((bool)Cloud(run, "1000000000000001")["progress"]["Oak"]["levels"][0]["isCleared"]);
 
-			output = run.Play(ToMain.Concat(new[] { "tap SettingButton", "tap FacebookLogoutButton", "tap DisconnectButton" }).ToArray());
+			// The next sign-in is with another Facebook account (the local profile edited): its own email.
+			File.WriteAllText(Path.Combine(run.folder, "facebook_local_user.json"), "{\"id\": \"2\", \"name\": \"B\", \"email\": \"b@example.com\", \"picture\": \"\"}");
+			output = run.Play(ToMain.Concat(new[] { "tap SettingButton", "tap FacebookLogoutButton", "tap DisconnectButton",
+				"tap FacebookLoginButton", "tap LoginButton" }).ToArray());
 			Assert.Contains("[Auth] signed out", output);
-			Assert.Null(Saved(run, "PlayerPrefs.json")["key.firebase.authid"]);
+			Assert.Equal("b@example.com", (string)Cloud(run, "2")["profile"]["email"]);
+		}
+	}
+
+	[Fact]
+	public void DataSyncOnANewDeviceRestoresTheCloudProgressAfterARestart()
+	{
+		using (var run = new HostRun())
+		{
+			Directory.CreateDirectory(run.cloud);
+			File.WriteAllText(Path.Combine(run.cloud, "firebase_database.json"), "{\"users\": {\"local-facebook-1000000000000001\": {\"progress\": {\"Oak\": "
+				+ "{\"record\": {\"isLocked\": false}, \"levels\": [{\"isCleared\": true, \"isLocked\": false}, {\"isCleared\": true, \"isLocked\": false}]}}}}}");
+			string output = run.Play("2000-01-01", "back", "tap Exit", "tap SettingButton", "tap FacebookLoginButton", "tap LoginButton",
+				"tap OKButton", "tap OK");
+			Assert.Contains("[DataSyncRestartPopup]", output);
+			Assert.Contains("DWATTHelper.onEndSession", output); // OK quit the game
+
+			output = run.Play(ToMain.Concat(new[] { "tap BasicPackageButton" }).ToArray());
+			Assert.Contains("[PackageScene] Oak | 2/3", output);
+			Assert.True((bool)Cloud(run, "1000000000000001")["progress"]["Oak"]["levels"][1]["isCleared"]);
 		}
 	}
 
