@@ -154,20 +154,32 @@ public class RewardsTests
 		}
 	}
 
-	[Fact]
-	public void AboutUsShowsTheClearedLevels()
+	// The in-process game on fresh saved data with the tutorial done, its birthday answered; Forget drops it.
+	static void StartFresh()
 	{
 		Engine.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rewards-tests-" + Guid.NewGuid());
 		DataContainer<Root>.SetPostfix(null);
 		DataContainer<Root>.Reload();
 		PlayerPrefs.SetInt("key.tutorial.executed", 1);
+		BdayPicker.Input = new StringReader("2000-01-01");
+	}
+
+	static void Forget()
+	{
+		BdayPicker.Input = null;
+		if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+	}
+
+	[Fact]
+	public void AboutUsShowsTheClearedLevels()
+	{
+		StartFresh();
 		foreach (Level level in new[] { DataContainer<Root>.Data.FindLevel("Oak", 0), DataContainer<Root>.Data.FindLevel("Maple", 2) })
 		{
 			level.record.isCleared = true;
 			level.SaveContext();
 		}
-		BdayPicker.Input = new StringReader("2000-01-01");
 		try
 		{
 			Host.Start();
@@ -179,21 +191,15 @@ public class RewardsTests
 		}
 		finally
 		{
-			BdayPicker.Input = null;
-			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+			Forget();
 		}
 	}
 
 	[Fact]
 	public void ClearingSprucesThirtiethLevelOffersTheReviewWhoseRateOpensTheStorePage()
 	{
-		Engine.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "rewards-tests-" + Guid.NewGuid());
-		DataContainer<Root>.SetPostfix(null);
-		DataContainer<Root>.Reload();
-		PlayerPrefs.SetInt("key.tutorial.executed", 1);
+		StartFresh();
 		PlayerPrefs.SetString("key.nextplaylevel", "True#Spruce#29");  // Play goes on at Spruce level 30
-		BdayPicker.Input = new StringReader("2000-01-01");
 		TextWriter console = Console.Out;
 		var output = new StringWriter();
 		Console.SetOut(output);
@@ -219,8 +225,7 @@ public class RewardsTests
 		finally
 		{
 			Console.SetOut(console);
-			BdayPicker.Input = null;
-			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+			Forget();
 		}
 	}
 }
