@@ -1325,8 +1325,8 @@ public class PlaySceneHandler : UGUIScene
 							{
 								PackageSceneHandler.LastSelectedPage = unlockedPackageToPlay.page;
 								Data.Level firstLevelInNextPackage = unlockedPackageToPlay.levelArray[0];
-								_currentPackageName = unlockedPackageToPlay.packageName;
 								LeaveLevel(true);
+								_currentPackageName = unlockedPackageToPlay.packageName;
 								LoadLevel(firstLevelInNextPackage);
 							}
 							else
@@ -1460,8 +1460,8 @@ public class PlaySceneHandler : UGUIScene
 				PackageSceneHandler.LastSelectedPage = nextPackage.page;
 				if (confirm)
 				{
-					_currentPackageName = nextPackage.packageName;
 					LeaveLevel(true);
+					_currentPackageName = nextPackage.packageName;
 					LoadLevel(nextPackage.levelArray[0]);
 				}
 				else
@@ -1514,8 +1514,8 @@ public class PlaySceneHandler : UGUIScene
 		}
 
 		PackageSceneHandler.LastSelectedPage = nextPackage.page;
-		_currentPackageName = nextPackage.packageName;
 		LeaveLevel(true);
+		_currentPackageName = nextPackage.packageName;
 		LoadLevel(nextPackage.levelArray[firstUplayerLevelIndex]);
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Data;
 using UnityEngine;
 
@@ -51,10 +52,13 @@ public class PlayTests
 		{
 			string output = Play(run, "drag 1 0 1 2", "wait 100", "tap NextButton", "drag 1 1 2 2", "drag 1 2 0 0", "wait 100",
 				"tap NextButton", "drag 2 0 3 4", "drag 1.5 2 2 1", "drag 1 0.5 1 4", "wait 100", "tap OkButton", "wait 100",
-				"tap NextButton", "tap MoveNextPackageButton");
+				"tap NextButton", "tap MoveNextPackageButton",
+				// Oak level 3 replayed, Next, and Maple's popup declined: on into Spruce.
+				"back", "tap Exit", "back", "tap Package 0", "tap LevelButton 2", "drag 2 0 3 4", "drag 1.5 2 2 1", "drag 1 0.5 1 4",
+				"wait 100", "tap NextButton", "tap MovePackageSceneButton");
 			Assert.Contains("[HintPopup] Congrats! | You got the 1 Bonus Hint", output);
 			Assert.Contains("[UnlockedPackagePlayPopup] 3 | Basic Spruce", output);
-			Assert.Contains("event LevelEnd(v1=Oak_3, v2=Oak,", output);
+			Assert.Equal(2, Regex.Matches(output, @"event LevelEnd\(v1=Oak_3, v2=Oak,").Count);
 			Assert.Contains("[PlayScene] 3 | 4 | level\n1", output);
 		}
 	}
