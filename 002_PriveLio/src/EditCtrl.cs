@@ -171,7 +171,7 @@ public class EditCtrl : PuzzleCtrl
 
         var isEditing = editInfo.IsEditing;
 
-        bool twoColor = isEditing || colorList.Count > 0;
+        bool twoColor = isEditing || colorList.Count > 1;
 
         if (twoColor)
         {
@@ -262,7 +262,7 @@ public class EditCtrl : PuzzleCtrl
 
 
         
-        var copiedCount = isTwoColor ? colorList.Count : 1;
+        var copiedCount = isTwoColor ? colorList.Count : Mathf.Min(1, colorList.Count);
 
 
         int count = 0;

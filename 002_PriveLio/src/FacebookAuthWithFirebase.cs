@@ -102,9 +102,9 @@ public class FacebookAuthWithFirebase
             {
                 FB.API("me?fields=email", HttpMethod.GET, delegate (IGraphResult meResponse)
                 {
-                    var dic = meResponse.ResultDictionary as System.Collections.IDictionary;
+                    var dic = meResponse.ResultDictionary as System.Collections.IDictionary ?? new System.Collections.Hashtable();
                     Log("getemail : " + dic["email"]);
-                    Email = dic["email"].ToString();
+                    Email = dic["email"] as string;
                     FirebaseLoginWithFB(aToken, email, pictureUrl, callback);
                 }
                 , (IDictionary<string, string>)null);
@@ -141,9 +141,9 @@ public class FacebookAuthWithFirebase
         {
             FB.API("me?fields=email", HttpMethod.GET, delegate (IGraphResult meResponse)
             {
-                var dic = meResponse.ResultDictionary as System.Collections.IDictionary;
+                var dic = meResponse.ResultDictionary as System.Collections.IDictionary ?? new System.Collections.Hashtable();
                 Log("getemail : " + dic["email"]);
-                Email = dic["email"].ToString();
+                Email = dic["email"] as string;
                 FirebaseLoginWithFB(aToken, email, pictureUrl, null, justConnect:true);
             }
             , (IDictionary<string, string>)null);
@@ -174,7 +174,7 @@ public class FacebookAuthWithFirebase
                     {
                         FB.API("me?fields=email", HttpMethod.GET, delegate (IGraphResult meResponse2)
                         {
-                            var dic = meResponse2.ResultDictionary as System.Collections.IDictionary;
+                            var dic = meResponse2.ResultDictionary as System.Collections.IDictionary ?? new System.Collections.Hashtable();
                             Log("getemail : " + dic["email"]);
                             Email = dic["email"] as string;
                             FirebaseLoginWithFB(aToken, email, url, callback);

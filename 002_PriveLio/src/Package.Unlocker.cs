@@ -50,7 +50,7 @@ public class PackageUnlocker
                 return;
             }
 
-            bool hasEnoughStar = pack.unlockCondition.starCount > 0 && packageStar >= pack.unlockCondition.starCount;
+            bool hasEnoughStar = packageStar >= pack.unlockCondition.starCount;
 
             bool isPreClear = true;
             if (!string.IsNullOrEmpty(pack.unlockCondition.unlockPackageName))

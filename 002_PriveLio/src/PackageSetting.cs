@@ -103,14 +103,15 @@ public class PackageSetting : MonoBehaviour
                                                     DataContainer<Root>.Data.packageArray[j].page : packsList[j].page) + ",\n";
 
                 leveldata += "        \"levelArray\": \"" + DataContainer<Root>.Data.packageArray[j].key.Split('.')[1] + "Package\",\n";
-                leveldata += "        \"description\": \"" + (DataContainer<Root>.Data.packageArray[j].description == packsList[j].description ? 
-                                                            DataContainer<Root>.Data.packageArray[j].description : packsList[j].description) + "\",\n";
+                leveldata += "        \"description\": " + JsonFx.Json.JsonWriter.Serialize(DataContainer<Root>.Data.packageArray[j].description == packsList[j].description ? 
+                                                            DataContainer<Root>.Data.packageArray[j].description : packsList[j].description) + ",\n";
 
                 leveldata += "        \"listedOnPackageScene\": " + (packsList[j].listedOnPackageScene ? "true" : "false") + ",\n";
 
                 if( DataContainer<Root>.Data.packageArray[j].unlockCondition == null )
                 {
                     DataContainer<Root>.Data.packageArray[j].unlockCondition = PackageUnlockCondition.CreateEmpty();
+                    packsList[j].unlockCondition = packsList[j].unlockCondition ?? DataContainer<Root>.Data.packageArray[j].unlockCondition;
                 }
 
                 leveldata += "        \"unlockCondition\": \n        {\n" +

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class Roulette
@@ -64,7 +65,7 @@ public class Roulette
 
     public void PickReward()
     {
-        var rwd = UnityEngine.Random.Range(0f, 100f);
+        var rwd = UnityEngine.Random.Range(0f, rewardList.Sum(reward => reward.item3));
 
         float currentProbability = 0f;
 

@@ -48,7 +48,7 @@ namespace Firebase.Auth
 			var data = new JObject
 			{
 				["displayName"] = profile["name"],
-				["email"] = profile["email"],
+				["email"] = profile.TryGetValue("email", out string email) ? email : null,   // an account may have none
 				["photoUrl"] = profile["picture"],
 				["providerId"] = credential.provider
 			};

@@ -87,7 +87,10 @@ public class EditorToolsTests : IDisposable
 	[Fact]
 	public void BuildsA3x3LevelWithTwoLinesComputesItsStartAndPlaysItToTheClear()
 	{
-		Do("tap ChangeSceneButton", "edit 3 3", "drag 0 0 0 0", "drag 2 0 2 0", "drag 2 0 2 0", "drag 2 2 2 2");
+		Do("tap ChangeSceneButton", "edit 3 3", "edit start");  // no lines yet: no start and no hints
+		Assert.Empty(Edit.editInfo.autoCreatedLevel.hintDataArray);
+
+		Do("edit 3 3", "drag 0 0 0 0", "drag 2 0 2 0", "drag 2 0 2 0", "drag 2 2 2 2");
 		Assert.Equal("[0,0],[2,0] [2,0],[2,2]", Lines(Edit.board, 1));
 
 		Do("edit start");
@@ -151,6 +154,10 @@ public class EditorToolsTests : IDisposable
 			Assert.Equal(2, root.FindPackage("Spruce").page);
 			Assert.Equal(DataContainer<Root>.Data.packageArray.Select(p => p.key), root.packageArray.Select(p => p.key));
 		}
+
+		DataContainer<Root>.Data.FindPackage("Spruce").unlockCondition = null;  // none in the loaded data
+		Do("apply");
+		Assert.Equal(0, DataContainer<Root>.Data.FindPackage("Spruce").unlockCondition.starCount);
 	}
 
 	[Fact]

@@ -63,6 +63,26 @@ public class RewardsTests
 	}
 
 	[Fact]
+	public void TheRouletteLandsOnEverySlot()
+	{
+		StartFresh();
+		try
+		{
+			var slots = new HashSet<int>();
+			for (int i = 0; i < 1000; i++)
+			{
+				DataCenter.roulette.PickReward();
+				slots.Add(DataCenter.roulette.lastReceivedReward.item4);
+			}
+			Assert.Equal(Enumerable.Range(0, Roulette.rewardList.Count), slots.OrderBy(slot => slot));
+		}
+		finally
+		{
+			Forget();
+		}
+	}
+
+	[Fact]
 	public void ClearingTheEasiestDailyPuzzleGivesAHintAndReturnsToTheDailyPopup()
 	{
 		DataCenter.dailyPuzzle.Select(0);
@@ -95,6 +115,12 @@ public class RewardsTests
 			Assert.Equal(1, (int)Prefs(run)["PriveLioDailyReward2"]);
 			Assert.Equal(hints + 1, HintCounts(next).Last());
 			Assert.DoesNotContain("[SevenDayRewardPopup]", run.Play("tap CloseButton"));
+
+			prefs = Prefs(run);
+			prefs["PriveLioDailyRewardDateTime"] = DateTime.Today.AddSeconds(-1).ToString("yyyy/MM/dd HH:mm:ss");  // day 2 claimed at 23:59:59
+			SavePrefs(run, prefs);
+			Assert.Contains("[SevenDayRewardPopup]", run.Play("tap CloseButton", "tap GetButton"));
+			Assert.Equal(1, (int)Prefs(run)["PriveLioDailyReward3"]);
 		}
 	}
 

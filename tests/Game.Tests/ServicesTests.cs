@@ -110,6 +110,20 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void AnAccountWithoutEmailSignsInAgainWithItsStoredToken()
+	{
+		using (var run = new HostRun())
+		{
+			Directory.CreateDirectory(run.folder);
+			File.WriteAllText(Path.Combine(run.folder, "facebook_local_user.json"), "{\"id\": \"3\", \"name\": \"C\", \"picture\": \"\"}");
+			run.Play("2000-01-01", "back", "tap Exit", "tap SettingButton", "tap FacebookLoginButton", "tap LoginButton");
+			string output = run.Play(ToMain.Concat(new[] { "tap SettingButton", "tap FacebookLoginButton", "tap LoginButton" }).ToArray());
+			Assert.Contains("[Auth] signed in local-facebook-3", output);
+			Assert.Contains("[DataSyncSuccessPopup]", output);
+		}
+	}
+
+	[Fact]
 	public void DataSyncOnANewDeviceRestoresTheCloudProgressAfterARestart()
 	{
 		using (var run = new HostRun())
@@ -198,7 +212,7 @@ public class ServicesTests
 			string video = post("{\"action\":\"CallAdManagerMethod\",\"mname\":\"show_ad\",\"p1\":\"video\",\"p2\":\"storepopup\"}");
 			Finish(host);
 			Assert.Equal("{\"result\":\"1.5.0\"}", version);
-			Assert.Equal("{\"result\":\"{\\\"result\\\":\\\"False\\\"}\"}", video);
+			Assert.Equal("{\"result\":\"{\\\"result\\\":\\\"True\\\"}\"}", video);
 			Assert.Contains("[Ads] rewarded video shown", output.ToString());
 		}
 	}

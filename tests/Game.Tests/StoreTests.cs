@@ -126,5 +126,11 @@ public class StoreTests : IDisposable
 		DataContainer<Root>.Data.FindPackage("Oak").record.isCleared = true;
 		DataCenter.packageUnlocker.UpdatePackageLockingStatus();
 		Assert.False(locked("Spruce"));
+
+		PackageUnlockCondition pine = DataContainer<Root>.Data.FindPackage("Pine").unlockCondition;  // no stars, only Oak cleared
+		pine.starCount = 0;
+		pine.unlockPackageName = "Oak";
+		DataCenter.packageUnlocker.UpdatePackageLockingStatus();
+		Assert.False(locked("Pine"));
 	}
 }

@@ -146,10 +146,10 @@ namespace PriveLio
 						rewardDay = i;
 				}
 
-				// Whole days since the last claim are added to the highest claimed day, so missed
-				// days are skipped: with days 1 to 3 claimed and the last claim 2 days ago, 3 + 2
-				// gives day 5.
-				TimeSpan timeSpan = nowDateTime - savedDateTime;
+				// Whole days since the last claim (calendar days under DAY_1) are added to the highest
+				// claimed day, so missed days are skipped: with days 1 to 3 claimed and the last claim
+				// 2 days ago, 3 + 2 gives day 5.
+				TimeSpan timeSpan = timeType == DailyReward.TIME_TYPE.DAY_1 ? nowDateTime.Date - savedDateTime.Date : nowDateTime - savedDateTime;
 				rewardDay += timeSpan.Days;
 
 				if (rewardDay > DailyReward.limit)

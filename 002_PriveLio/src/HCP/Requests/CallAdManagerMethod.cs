@@ -33,7 +33,7 @@ namespace HCP.Requests
             switch (Method)
             {
                 case "show_ad":
-                    ShowAd();
+                    isResult = ShowAd();
                     break;
                 default:
                     Debugger.LogError("Unknown method name in AdManagerV4 : " + Method);
@@ -52,17 +52,20 @@ namespace HCP.Requests
             return new StringResponse( builder.ToString() );
         }
         
-        private void ShowAd()
+        private bool ShowAd()
         {
             switch ( AdType )
             {
                 case "interstitial":
+                    if (!Context.AdManager.IsPossibleToShowInterstitial(Zone, true)) return false;
                     Context.AdManager.ShowInterstitial(Zone, true, null);
-                    break;
+                    return true;
                 case "video":
+                    if (!Context.AdManager.IsPossibleToShowVideo()) return false;
                     Context.AdManager.ShowVideo(Zone, null, 0);
-                    break;
+                    return true;
             }
+            return false;
         }
     }
 }
