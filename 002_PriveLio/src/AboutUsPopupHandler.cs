@@ -96,7 +96,7 @@ public class AboutUsPopupHandler : UGUIPopup
 
         var seq = new Holoville.HOTween.Sequence(new Holoville.HOTween.SequenceParms().Loops(-1));
         seq.Append(Holoville.HOTween.HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 1)));
-        seq.Append(Holoville.HOTween.HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 1)));
+        seq.Append(Holoville.HOTween.HOTween.To(sprStudioL, 0.2f, "color", new Color(sprStudioL.color.r, sprStudioL.color.g, sprStudioL.color.b, 0)));
         seq.Play();
         executedSequenceQueue.Enqueue(seq);
         

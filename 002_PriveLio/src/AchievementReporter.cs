@@ -44,7 +44,6 @@ public class AchievementReporter
 
 		if(currentStars >= level)
 		{
-			PlayerPrefsHelper.floatValue[dataKey] = 101;
 			percent = 100;
 		}
 
@@ -57,7 +56,10 @@ public class AchievementReporter
 		SocialInfoReporter.ReportProgress(percent, SocialPlatformBase.GetSocialKey(appleAchievementKey),
 			(success) =>
 			{
-				PlayerPrefsHelper.floatValue[dataKey] = percent;
+				if (success)
+				{
+					PlayerPrefsHelper.floatValue[dataKey] = percent < 100 ? percent : 101;
+				}
 			});
 	}
 
@@ -108,7 +110,6 @@ public class AchievementReporter
 
 		if (countPureMade >= level)
 		{
-			PlayerPrefsHelper.floatValue[dataKey] = 101;
 			percent = 100;
 		}
 
@@ -120,7 +121,10 @@ public class AchievementReporter
 		SocialInfoReporter.ReportProgress(percent, SocialPlatformBase.GetSocialKey(appleAchievementKey),
 			(success) =>
 			{
-				PlayerPrefsHelper.floatValue[dataKey] = percent;
+				if (success)
+				{
+					PlayerPrefsHelper.floatValue[dataKey] = percent < 100 ? percent : 101;
+				}
 			});
 	}
 }

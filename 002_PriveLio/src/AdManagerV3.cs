@@ -290,6 +290,7 @@ public class AdManagerV3 : AdManager {
 			while(loading) yield return null;
 			if(isStopped) yield break;
 		}
+		bannerReloading = false;
 	}
 
 	/// <param name="seconds">Seconds.</param>

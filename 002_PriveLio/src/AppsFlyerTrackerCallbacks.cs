@@ -171,7 +171,8 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour {
 
 	private void printCallback(string str)
 	{
-		// Appends a line, so the callbacks Text must be assigned first.
-		callbacks.text += str + "\n";
+		// Appends a line when a callbacks Text is assigned; the object made at runtime has none.
+		if (callbacks != null)
+			callbacks.text += str + "\n";
 	}
 }

@@ -139,7 +139,7 @@ public class BMTheme : ScriptableObject {
     }
 
     void Change( string themeName ) {
-        foreach (var themeItem in themeItems) {
+        foreach (var themeItem in themeItems.ToArray()) {
             themeItem.Change( themeName );
         }
     }

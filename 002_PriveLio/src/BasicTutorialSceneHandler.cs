@@ -415,7 +415,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
         while (guideSequenceQueue.Count > 0)
         {
             Sequence sequence = guideSequenceQueue.Dequeue();
-            sequence.Complete();
+            sequence.Kill();    // the guide lines blink in endless loops, which Complete does not end
         }
 
         StopCoroutine(nameof(CoShowTutorialGuide));

@@ -455,7 +455,7 @@ public class Board
     
     public void StepOnlySplit(List<Line> list)
     {
-        List<int> colorList = GetAllColorList();
+        List<int> colorList = list.Select(line => line.color).Distinct().ToList();
         for (int i = 0; i < colorList.Count; ++i)
         {
             int color = colorList[i];

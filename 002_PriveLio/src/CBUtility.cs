@@ -254,7 +254,7 @@ public static class CBUtility
     #region extension method set
     public static string Append(this string str, params string[] args)
     {
-        return str + args;
+        return str + string.Concat(args);
     }
 
     public static Vector3 SetX( this Vector3 v, float x )
@@ -642,14 +642,14 @@ public static class CBUtility
     }
 
     /// <summary>
-    /// Collects inventory entries that are non-consumable and owned at least once.
+    /// Collects inventory entries that are non-consumable and owned at least once, except the ids given.
     /// </summary>
     public static List<InventoryItem> GetAllNonConsumableItemList(params string[] productionNameForExcept)
     {
         List<InventoryItem> resultList = new List<InventoryItem>();
         Wallet.inventory.ForEach((InventoryItem inven) =>
         {
-            if (inven.consumable == false && inven.count > 0)
+            if (inven.consumable == false && inven.count > 0 && Array.IndexOf(productionNameForExcept, inven.id) < 0)
             {
                 resultList.Add(inven);
             }

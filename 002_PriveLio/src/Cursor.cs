@@ -382,7 +382,7 @@ public class Cursor : CachedMonoBehaviour
 		float num5 = num3 - num4;
 		float num6 = num2 - num;
 		float num7 = num * num4 - num2 * num3;
-		if (Mathf.Abs(num5 - num6) < 0.0001f)
+		if (Mathf.Abs(num5) < 0.0001f && Mathf.Abs(num6) < 0.0001f)
 		{
 			num5 += 0.1f;
 		}

@@ -155,6 +155,7 @@ public static class DataCenter
 				isExist = false;
 				packageName = "empty";
 				levelIndex = 0;
+				Save();
 			}
 			else
 			{

@@ -102,7 +102,7 @@ public static class FlurryAgentAndroid {
 			paramList.Add(timed);
 		}
 
-		cls_FlurryAgentAndroid.CallStatic<AndroidJavaObject>("logEvent", paramList.ToArray());
+		cls_FlurryAgentAndroid.CallStatic<AndroidJavaObject>("logEvent", paramList.ToArray())?.Dispose();
 
 		if (hashMap != null)
 		{

@@ -4,6 +4,7 @@
  * date is today or earlier by the UTC calendar.
  */
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -18,21 +19,21 @@ public static class IncrementalUpdate
 			// 최초 실행이거나 오늘 설치했으면 바로 오픈
 			bool con_0 = !PlayerPrefs.HasKey("installed") || (DateTime.Parse(PlayerPrefs.GetString("installed")).Date - DateTime.UtcNow.Date).TotalDays == 0;	
             
-			DateTime dateTime = DateTime.Now;
+			DateTime dateTime = DateTime.UtcNow;
 			if (con_0) {
-				PlayerPrefs.SetString(id, dateTime.ToString());
+				PlayerPrefs.SetString(id, dateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
 			} 
 			else {
 				// __________ 처음 시작후부터 특정일수부터 오픈
 				int dateIdx = GetSeedIdx(days);
 				
                 dateTime = dateTime.AddDays(dateIdx);
-				PlayerPrefs.SetString (id, dateTime.ToString());								
+				PlayerPrefs.SetString (id, dateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));								
 			}
 		}
 
 		// 데이트 타임 체크
-		TimeSpan date = (DateTime.Parse(PlayerPrefs.GetString(id)).Date - DateTime.UtcNow.Date);
+		TimeSpan date = (DateTime.Parse(PlayerPrefs.GetString(id), CultureInfo.InvariantCulture).Date - DateTime.UtcNow.Date);
 		bool result = false;
 		if ((int)date.TotalDays <= 0) {			
 			result = true;

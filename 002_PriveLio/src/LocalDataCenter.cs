@@ -97,6 +97,7 @@ public static class LocalDataCenter
                 isExist = false;
                 packageName = "empty";
                 levelIndex = 0;
+                Save();
             }
             else
             //! isExist = true

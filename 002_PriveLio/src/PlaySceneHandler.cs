@@ -1864,7 +1864,7 @@ public class PlaySceneHandler : UGUIScene
 		}
 
 		bool isBetterThanHint = __moveCount % puzzleCtrl.solution.hintDataList.Count == 0;
-		bool isEnableHint = !isEnabledClickHint && __moveCount % 4 == 0;
+		bool isEnableHint = isEnabledClickHint && __moveCount % 4 == 0;
 
 
 		// 힌트 사용 조건이 아니라면 튕기지 않는다.

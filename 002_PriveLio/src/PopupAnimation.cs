@@ -2,9 +2,9 @@
  * Slides a popup's target object into place from off screen and back out again with HOTween, in
  * one of four fixed directions or a random one. Awake records the target's resting local position
  * and the world-space size of the camera view, and every slide is measured from these. Each
- * animation kills any sequence tagged with this component's instance id, builds a new one under
- * that id and appends a callback that reports completion, so a show and a close on one popup never
- * run together. The coroutine wrappers let callers yield until that callback fires.
+ * animation completes any sequence tagged with this component's instance id, so its callback still
+ * reports, builds a new one under that id and appends a callback that reports completion, so a
+ * show and a close on one popup never run together. The coroutine wrappers let callers yield until that callback fires.
  */
 using System;
 using System.Collections;
@@ -95,9 +95,9 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
         if (bg != null)
             bg.SetActive(true);
 
-        // Show and close sequences carry this same id, so this stops whatever slide is still
-        // running on this popup.
-        HOTween.Kill(GetInstanceID());
+        // Show and close sequences carry this same id, so this ends whatever slide is still
+        // running on this popup, and its callback releases any coroutine waiting on it.
+        HOTween.Complete(GetInstanceID());
 
         // HOTween.From animates from the given value to the property's current value, so the
         // position is reset first. Otherwise a show that interrupts a close would end wherever the
@@ -180,7 +180,7 @@ public class PopupAnimation : MonoBehaviour, IAnimationHandler
         if (bg != null)
             bg.SetActive(false);
 
-        HOTween.Kill(GetInstanceID());
+        HOTween.Complete(GetInstanceID());
 
         Sequence sequence = new Sequence(new SequenceParms().IntId(GetInstanceID()));
         TweenParms popup = new TweenParms();

@@ -162,6 +162,9 @@ public class PuzzleCtrl : MonoBehaviour
             case 5:
                 width = 550f;
                 break;
+            case 4:
+                width = 440f;
+                break;
             case 3:
                 width = 330f;
                 break;

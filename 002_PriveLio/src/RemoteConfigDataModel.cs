@@ -20,7 +20,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 
-public class RemoteConfigDataModel : MonoBehaviour
+public class RemoteConfigDataModel
 {
     public static RemoteConfigDataModel s_Instance = new RemoteConfigDataModel();
 
@@ -84,11 +84,11 @@ public class RemoteConfigDataModel : MonoBehaviour
     public Task FetchDataAsync()
     {
         UnityEngine.Debug.Log("Fetching data...");
-        // ContinueWith runs FetchComplete whether the fetch succeeded, faulted or was cancelled,
-        // and the returned task finishes when FetchComplete returns, not when any download it
-        // started finishes.
+        // ContinueWith hands FetchComplete to the main thread whether the fetch succeeded, faulted
+        // or was cancelled, and the returned task finishes once it is queued there, not when it or
+        // any download it started finishes.
         Task fetchTask = FirebaseRemoteConfig.FetchAsync();
-        return fetchTask.ContinueWith(FetchComplete);
+        return fetchTask.ContinueWith(task => TaskManager.ExecuteOnMainThread(() => FetchComplete(task)));
     }
 
     private void FetchComplete(Task fetchTask)
@@ -188,7 +188,7 @@ public class RemoteConfigDataModel : MonoBehaviour
                 break;
             case LastFetchStatus.Failure:
                 // Subscribers are told false before the failure reason is logged.
-                OnFetchComplete(false);
+                PriveLio.Platform.SafeCallback(this.OnFetchComplete, false);
 
                 // In the event of a failure, inspect the reason for more specific handling.
                 switch (info.LastFetchFailureReason)

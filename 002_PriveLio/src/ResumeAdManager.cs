@@ -174,6 +174,7 @@ public class ResumeAdManager : MonoBehaviour {
                     IsProcessingAd = false;
                     onCloseCalled = true;
                     Scene.Unlock();
+                    Platform.SafeCallback(onClose, clicked);
                 });
             });
 			
@@ -190,6 +191,7 @@ public class ResumeAdManager : MonoBehaviour {
                         Context.AdManager.SkipInterstitial(120);
                         IsProcessingAd = false;
                         Scene.Unlock();
+                        Platform.SafeCallback(onClose, false);
 					}
 				}, 5);
 			}

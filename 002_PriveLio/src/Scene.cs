@@ -206,6 +206,7 @@ public static class Scene {
 			}
 			Debugger.Assert(false, str);
 			_popupStack.Clear();
+			currentPopup = null;
 		}
 	}
 	
@@ -944,7 +945,7 @@ public static class Scene {
 			if (tkcam.CameraSettings.orthographicOrigin == tk2dCameraSettings.OrthographicOrigin.BottomLeft){
 				col.center = new Vector3(0, ((tkcam.ScreenExtents.height*0.5f) - (tkcam.ScreenExtents.height*bannerRatio/2f)) * -1, 1);
 			}else {
-				col.center = new Vector3(0, (tkcam.ScreenExtents.height - (tkcam.ScreenExtents.height*bannerRatio/2f)) * -1, 1);
+				col.center = new Vector3(0, ((tkcam.ScreenExtents.height*0.5f) - (tkcam.ScreenExtents.height*bannerRatio/2f)) * -1, 1);
 			}
 		}
 		

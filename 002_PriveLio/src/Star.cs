@@ -68,7 +68,10 @@ public class Star
         LogManager.Log("starWallet", "Gain", CBUtility.ToSecureStr(count), count.ToString(), where);
         Debugger.Log($"Gain:{count},Remain:{CBUtility.ToSecureStr(remain)}({remain})", "starWallet", true);
 
-        PriveLio.Wallet.Gain(GetWalletKey(), count);
+        if (WithPriveLioWallet)
+        {
+            PriveLio.Wallet.Gain(GetWalletKey(), count);
+        }
     }
 
     public bool Use(int count)

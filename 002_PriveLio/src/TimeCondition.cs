@@ -16,7 +16,7 @@ public class TimeCondition : ReactiveConditionBase {
 
 	public override void HandleOnUpdate(ReactiveConditionParameter parameter)
 	{
-		__isExecutable = __startedTime + __delay > parameter.unityEngineTime;
+		__isExecutable = __startedTime + __delay <= parameter.unityEngineTime;
 		__isEndable = __isExecutable;
 	}
 }

@@ -247,5 +247,6 @@ public class CBRealtimeTimer : CBTimerBase<long>
         CurrentPoint = DateTime.Now.Ticks;
         accumulated += CurrentPoint - last;
         last = CurrentPoint;
+        CurrentPoint = StartPoint + accumulated;    // paused time does not count toward EndPoint
     }
 }

@@ -16,8 +16,8 @@ public static class Tk2dHelper {
 		var bounds = sprite.GetBounds();
 		float centerX = bounds.center.x;
 		float centerY = bounds.center.y;
-		float boundSizeX = bounds.size.x;
-		float boundSizeY = bounds.size.y;
+		float boundSizeX = bounds.extents.x;
+		float boundSizeY = bounds.extents.y;
 		return new Vector3[] {
 			new Vector3(centerX - boundSizeX, centerY - boundSizeY, 0f),
 			new Vector3(centerX + boundSizeX, centerY - boundSizeY, 0f),

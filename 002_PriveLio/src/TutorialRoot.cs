@@ -51,7 +51,7 @@ public static class TutorialRoot {
 				callbackOnStartSuccess(category);
 			}
 		};
-		UGUIRoot.Parameter param = getParamFunc == null ? null : getParamFunc(category); 
+		UGUIRoot.Parameter param = getParamFunc == null ? new UGUIRoot.Parameter() : getParamFunc(category); 
 
 		param.paramMap.Add("category", category);
 		param.paramMap.Add("delay", delay);

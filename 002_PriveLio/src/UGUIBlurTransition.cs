@@ -41,7 +41,10 @@ public class UGUIBlurTransition : UGUITransitionBase
 
         cameraList.Sort(SortCameraByDepthAndCullingMask);
 
-        SetBlur(cameraList[0], true, new Color(0, 0, 0, 0.5f));
+        if (cameraList.Count > 0)    // screen-space overlay canvases have no camera to blur
+        {
+            SetBlur(cameraList[0], true, new Color(0, 0, 0, 0.5f));
+        }
 
         yield return new WaitForSeconds(0.5f);
     }
@@ -77,7 +80,10 @@ public class UGUIBlurTransition : UGUITransitionBase
 
         cameraList.Sort(SortCameraByDepthAndCullingMask);
 
-        SetBlur(cameraList[0], false, new Color(0, 0, 0, 0.75f));
+        if (cameraList.Count > 0)
+        {
+            SetBlur(cameraList[0], false, new Color(0, 0, 0, 0.75f));
+        }
 
         yield return new WaitForSeconds(0.5f);
     }

@@ -49,10 +49,16 @@ public abstract class UGUIScene : UGUIViewController
 	protected override IEnumerator CoOpen(UGUIRoot.Parameter parameter, UGUIRoot.UGUIParamDelegate onClose = null)
 	{
 		// 씬일때만 실행.
-		if (currentScene != null)
+		if (currentScene != null && currentScene != this)
 		{
 			currentScene.LockImpl(string.Empty);
 			yield return UGUIDirector<Director>.Instance.StartCoroutine(currentScene.CoClose(null, null));
+		}
+		else if (currentScene == this)
+		{
+			// Reopening the shown scene leaves it on screen and keeps its new close callback.
+			ClearStack(null);
+			OnLeaveView();
 		}
 
 		yield return UGUIDirector<Director>.Instance.StartCoroutine( base.CoOpen(parameter, onClose) );

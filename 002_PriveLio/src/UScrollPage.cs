@@ -255,6 +255,11 @@ public class UScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
         var removedPage = pages[index];
 
         pages.RemoveAt( index );
+        // Visible indices after the removed page move down with their pages.
+        visiblePages.Remove( index );
+        for( int i = 0; i < visiblePages.Count; ++i )
+            if( visiblePages[i] > index )
+                --visiblePages[i];
         // The page is detached from the hierarchy and handed back; the caller decides whether to
         // destroy or reuse it.
         removedPage.SetParent( null, false );
@@ -507,11 +512,11 @@ public class UScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
         var wldVertices = new Vector3[ 4 ];
         rt.GetWorldCorners( wldVertices );
         
-        // GetWorldCorners fills bottom-left, top-left, top-right and bottom-right, so corner 1
-        // gives the x and y origin and the corner distances give width and height. Both rectangles
-        // in the overlap test are built this same way.
-        var worldRect = new Rect( wldVertices[ 1 ].x            // Left
-                                    , wldVertices[ 1 ].y        // Top
+        // GetWorldCorners fills bottom-left, top-left, top-right and bottom-right, so corner 0
+        // gives the x and y origin (a Rect's y is its bottom) and the corner distances give width
+        // and height. Both rectangles in the overlap test are built this same way.
+        var worldRect = new Rect( wldVertices[ 0 ].x            // Left
+                                    , wldVertices[ 0 ].y        // Bottom
                                     , Vector3.Distance( wldVertices[ 1 ], wldVertices[ 2 ] )    // Width
                                     , Vector3.Distance( wldVertices[ 0 ], wldVertices[ 1 ] ) ); // Height
 
@@ -620,13 +625,13 @@ public class UScrollPage : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
             }
         }
 
-        // The row starts at minus half its total width, so three dots of width 20 get x values of
-        // -30, -10 and 10.
-        float startX = indicators.Count * indicatorSize.x * -0.5f;
+        // The row starts at minus half its total width, so three dots of width 20 and no gap get x
+        // values of -30, -10 and 10.
+        float startX = ( indicators.Count * indicatorSize.x + Mathf.Max( 0, indicators.Count - 1 ) * indicatorGap ) * -0.5f;
         for( int i = 0; i < indicators.Count; ++i )
         {
             var indicatorTF = indicators[i].transform as RectTransform;
-            indicatorTF.anchoredPosition = new Vector2( startX + i * indicatorSize.x, 0.0f );
+            indicatorTF.anchoredPosition = new Vector2( startX + i * ( indicatorSize.x + indicatorGap ), 0.0f );
         }
     }
 

@@ -138,18 +138,18 @@ public class tk2dProgress : tk2dBaseSprite
         CreateCollider();
     }
 
-    public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
+    public static tk2dProgress AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, int spriteId)
     {
-        return tk2dBaseSprite.AddComponent<tk2dSprite>( go, spriteCollection, spriteId );
+        return tk2dBaseSprite.AddComponent<tk2dProgress>( go, spriteCollection, spriteId );
     }
 
-    public static tk2dSprite AddComponent( GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName )
+    public static tk2dProgress AddComponent( GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName )
     {
-        return tk2dBaseSprite.AddComponent<tk2dSprite>(go, spriteCollection, spriteName);
+        return tk2dBaseSprite.AddComponent<tk2dProgress>(go, spriteCollection, spriteName);
     }
 
     public static GameObject CreateFromTexture(Texture texture, tk2dSpriteCollectionSize size, Rect region, Vector2 anchor) {
-        return CreateFromTexture<tk2dSprite>(texture, size, region, anchor);
+        return CreateFromTexture<tk2dProgress>(texture, size, region, anchor);
     }
 
     protected override void UpdateGeometry()

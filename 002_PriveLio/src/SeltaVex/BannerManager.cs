@@ -24,6 +24,7 @@ namespace SeltaVex
 
 		void Awake()
 		{
+			bannerKey = BannerKeyManager.Instance.BannerKey;
 		}
 
 		public void Run() {

@@ -53,6 +53,11 @@ public static class Push
             this.isWrong = true;
             do {
 
+                if (!dic.ContainsKey("title") || !dic.ContainsKey("desc") || !dic.ContainsKey("item") || !dic.ContainsKey("amount")) {
+                    Debugger.Assert(false, "SeltaVex.Push _ key is missing");
+                    break;
+                }
+
                 this.title = dic["title"];
                 this.desc = dic["desc"];
                 this.item = dic["item"];

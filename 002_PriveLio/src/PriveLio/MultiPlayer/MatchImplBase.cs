@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Net.Sockets;
 
@@ -264,10 +265,22 @@ namespace PriveLio.MultiPlayer
 			using (MemoryStream memStream = new MemoryStream())
 			{
 				var binForm = new BinaryFormatter();
+				binForm.Binder = new MessageTypeBinder();
 				memStream.Write(arrBytes, offset, arrBytes.Length - offset);
 				memStream.Seek(0, SeekOrigin.Begin);
 				var obj = (object)binForm.Deserialize(memStream);
 				return obj;
+			}
+		}
+		// A message from the opponent may hold only this game's own types, primitives and strings.
+		sealed class MessageTypeBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || (type.Assembly != typeof(MatchImplBase).Assembly && !type.IsPrimitive && type != typeof(string)))
+					throw new SerializationException("MatchImplBase.ByteArrayToObject refused type : " + typeName);
+				return type;
 			}
 		}
 	}

@@ -33,6 +33,7 @@ namespace PriveLio.Promotion
 
         public AdMobBannerImpl(bool bannerOnBottom, string adMobId)
         {
+            this.networkInConfig = "admob";
             this.onBottom = bannerOnBottom;
             this.adMobId = adMobId;
         }

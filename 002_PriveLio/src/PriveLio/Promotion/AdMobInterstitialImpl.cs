@@ -144,7 +144,7 @@ namespace PriveLio.Promotion {
             admanagerCallback.OnAdClosed = adManagerCloseCallback;
 
             // If the ad is no longer loaded, the close is reported as not clicked on a later frame
-            // through TaskManager.DoNextFrame, not within this call.
+            // through TaskManager.DoNextFrame, not within this call, and the next ad is loaded.
             if( !admob.IsLoaded()) {
                 TaskManager.DoNextFrame( () =>
                 {
@@ -152,6 +152,10 @@ namespace PriveLio.Promotion {
                     {
                         admanagerCallback.OnAdClosed(false);
                     }
+                    if(admob != null) {
+                        Destroy();
+                    }
+                    Load();
                 }
                 , 1 );
             }

@@ -76,7 +76,7 @@ namespace PriveLio.Promotion
 			// A zero cache expiration asks for fresh values on every call instead of reusing
 			// recently fetched ones.
 			Task task = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-			return task.ContinueWith(FetchComplete);
+			return task.ContinueWith(fetchTask => TaskManager.ExecuteOnMainThread(() => FetchComplete(fetchTask)));
 		}
 
 		private static void FetchComplete(Task fetchTask)

@@ -286,14 +286,14 @@ namespace PriveLio.SocialAPI
 
             Platform.SetRecoverPoint("fb");
 
-            // pictureUrl must parse as a Uri, because new Uri runs before FeedShare is called.
+            // A null or empty pictureUrl shares no picture; any other must parse as a Uri.
             Facebook.Unity.FB.FeedShare(
                 toId: string.Empty,
                 link: null,
                 linkName: string.Empty,
                 linkCaption: string.Empty,
                 linkDescription: message,
-                picture: new Uri(pictureUrl),
+                picture: string.IsNullOrEmpty(pictureUrl) ? null : new Uri(pictureUrl),
                 mediaSource: string.Empty,
                 callback: (result) =>
                 {

@@ -115,7 +115,7 @@ namespace PriveLio.Store {
         }
 
         public void SearchStore(string keyword) {
-            Application.OpenURL("amzn://apps/android?s=" + keyword + "&showAll=1");
+            Application.OpenURL("amzn://apps/android?s=" + WWW.EscapeURL(keyword) + "&showAll=1");
         }
 
 		void itemDataRequestFailedEvent() {
