@@ -4,7 +4,8 @@
  * and the world-space size of the camera view, and every slide is measured from these. Each
  * animation completes any sequence tagged with this component's instance id, so its callback still
  * reports, builds a new one under that id and appends a callback that reports completion, so a
- * show and a close on one popup never run together. The coroutine wrappers let callers yield until that callback fires.
+ * show and a close on one popup never run together. The coroutine wrappers let callers yield until
+ * that callback fires.
  */
 using System;
 using System.Collections;
