@@ -7,7 +7,7 @@ public static class Permutation
     {
         if (list == null)
             return null;
-        if (list.Count < 3)
+        if (list.Count < 2)
             return new List<List<T>> { list };
         list.Sort();
         List<List<T>> result = new List<List<T>>();
