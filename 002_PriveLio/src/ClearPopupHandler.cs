@@ -56,7 +56,7 @@ public class ClearPopupHandler : UGUIPopup
         onClickReplay = (Action)enterParameter["replay"];
         onClickNext = (Action)enterParameter["next"];
 
-        IxneTix.Play("7_clear", false);
+        BMSoundHelper.Play("7_clear", false);
 
         if (DataCenter.roulette.GaugeValue == 5)
         {
@@ -281,7 +281,7 @@ public class ClearPopupHandler : UGUIPopup
     {
         HideGauge();
 
-        IxneTix.Play("13_refresh", false);
+        BMSoundHelper.Play("13_refresh", false);
         onClickReplay();
 
         Close(null, (parameter) =>

@@ -61,7 +61,7 @@ public class DailyPuzzleClearPopupHandler : UGUIPopup
 
     public override void OnEnterView(UGUIRoot.Parameter enterParameter)
     {
-        IxneTix.Play("7_clear", false);
+        BMSoundHelper.Play("7_clear", false);
     }
 
     // animation
@@ -110,7 +110,7 @@ public class DailyPuzzleClearPopupHandler : UGUIPopup
     // event handler
     public void HandleOnClickOKButton()
     {
-        IxneTix.Play("14_reward_get", false);
+        BMSoundHelper.Play("14_reward_get", false);
 
         Close(null);
     }
