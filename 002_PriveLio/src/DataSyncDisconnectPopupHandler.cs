@@ -15,8 +15,7 @@ public class DataSyncDisconnectPopupHandler : UGUIPopup
         {
             if (callback != null)
             {
-                var flag = (bool)param["bool"];
-                callback(flag);
+                callback((bool)param["bool"]);
             }
         });
     }

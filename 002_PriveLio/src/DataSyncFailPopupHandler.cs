@@ -73,14 +73,14 @@ public class DataSyncFailPopupHandler : UGUIPopup
 
         DataCenter
             .facebookAuthWithFirebase
-            .LoginFaceBook((flag) =>
+            .LoginFaceBook((success) =>
         {
             this.UnlockImpl();
 
             SingletonMonoBehaviour<UGUIRoot>
                 .Instance.HideIndicatorWithMessage();
 
-            if (flag)
+            if (success)
             {
                 Close(null, delegate(UGUIRoot.Parameter param)
                 {

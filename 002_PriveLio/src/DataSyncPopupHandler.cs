@@ -82,12 +82,12 @@ public class DataSyncPopupHandler : UGUIPopup
 
         DataCenter
             .facebookAuthWithFirebase
-            .LoginFaceBook((flag) => 
+            .LoginFaceBook((success) => 
         {
-            Log("Facebook Login Result : " + flag);
+            Log("Facebook Login Result : " + success);
             Close(null, (UGUIRoot.Parameter paramter) => 
             {
-                if (flag)
+                if (success)
                 {
                     this.HandleOnLoginSuccess();
                 }
