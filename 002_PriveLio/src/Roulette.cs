@@ -65,7 +65,7 @@ public class Roulette
 
     public void PickReward()
     {
-        var rwd = UnityEngine.Random.Range(0f, rewardList.Sum(reward => reward.item3));
+        var roll = UnityEngine.Random.Range(0f, rewardList.Sum(reward => reward.item3));
 
         float currentProbability = 0f;
 
@@ -74,7 +74,7 @@ public class Roulette
         for (int i = 0; i < rewardList.Count; i++)
         {
             currentProbability += rewardList[i].item3;
-            if (rwd < currentProbability)
+            if (roll < currentProbability)
             {
                 Debugger.Log("reward:" + rewardList[i].item1 + "," + rewardList[i].item2, "[DEBUG]", true);
                 pickedReward = rewardList[i];
