@@ -88,9 +88,9 @@ public class ChristmasEvent
 	{
 		var isAllClear = true;
 
-		DataContainer<Root>.Data.FindPackage(ChristmasEvent.PACKAGE_NAME).levelArray.SafeArrayForEach((arr) =>
+		DataContainer<Root>.Data.FindPackage(ChristmasEvent.PACKAGE_NAME).levelArray.SafeArrayForEach((level) =>
 		{
-			if (!arr.record.isCleared)
+			if (!level.record.isCleared)
 			{
 				isAllClear = false;
 			}
