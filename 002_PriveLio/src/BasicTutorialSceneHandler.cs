@@ -734,7 +734,7 @@ public class BasicTutorialSceneHandler : PlaySceneHandler
         {
             Package package = DataContainer<Root>.Data.GetPackageByPage(0)[0];
             CBUtility.Gain("hint", 3, "FirstTutorialFinish");
-            MoveToPlayScene(0, package.packageName, 0);
+            MoveToPlayScene(PlaySceneGameMode.PACKAGE, package.packageName, 0);
         }
         else if ("playscene".Equals(__zone))
         {

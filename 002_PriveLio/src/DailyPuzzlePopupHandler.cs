@@ -108,7 +108,7 @@ public class DailyPuzzlePopupHandler : UGUIPopup
                             bool confirm = (bool)parameter["bool"];
                             if(confirm)
                             {
-                                PlaySceneHandler.MoveToPlayScene(1, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
+                                PlaySceneHandler.MoveToPlayScene(PlaySceneGameMode.DAILY, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
                             }
                         }
                     );
@@ -119,7 +119,7 @@ public class DailyPuzzlePopupHandler : UGUIPopup
         {
             Close(null, delegate(UGUIRoot.Parameter param)
                 {
-                    PlaySceneHandler.MoveToPlayScene(1, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
+                    PlaySceneHandler.MoveToPlayScene(PlaySceneGameMode.DAILY, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
                 }
             );
         }

@@ -86,7 +86,7 @@ public class DailyPuzzleUnlockPopupHandler : UGUIPopup
 
                     Close(null, delegate (UGUIRoot.Parameter param)
                     {
-                        PlaySceneHandler.MoveToPlayScene(1, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
+                        PlaySceneHandler.MoveToPlayScene(PlaySceneGameMode.DAILY, DataCenter.dailyPuzzle.GetStageName(), DataCenter.dailyPuzzle.currentLevelIndex);
                     }
                     );
                 }

@@ -84,7 +84,7 @@ public class LevelSceneHandler : UGUIScene
 
         var levelIndex = int.Parse(button.parameterNameList[0]);
         
-        PlaySceneHandler.MoveToPlayScene(0, __currentPackageName, levelIndex);
+        PlaySceneHandler.MoveToPlayScene(PlaySceneGameMode.PACKAGE, __currentPackageName, levelIndex);
     }
     #endregion
 

@@ -237,7 +237,7 @@ public class MainSceneHandler : UGUIScene
 			PackageSceneHandler.LastSelectedPage = package.page;
 		}
 
-		PlaySceneHandler.MoveToPlayScene(0, nextPlayLevel.packageName, nextPlayLevel.levelIndex);
+		PlaySceneHandler.MoveToPlayScene(PlaySceneGameMode.PACKAGE, nextPlayLevel.packageName, nextPlayLevel.levelIndex);
 	}
 
 	public void HandleOnClickBasicPackageButton()
