@@ -58,7 +58,7 @@ public class ClearPopupHandler : UGUIPopup
 
         BMSoundHelper.Play("7_clear", false);
 
-        if (DataCenter.roulette.GaugeValue == 5)
+        if (DataCenter.roulette.GaugeValue == Roulette.GAUGE_MAX)
         {
             // wait for spinning roulette
             LockImpl("ClearPopup");
@@ -120,7 +120,7 @@ public class ClearPopupHandler : UGUIPopup
     {
         int gage = value == null ? DataCenter.roulette.prevGaugeValue : (int)value;
 
-        lblSpinCount.text = string.Format("{0}/{1}", gage.ToString(), 5);
+        lblSpinCount.text = string.Format("{0}/{1}", gage.ToString(), Roulette.GAUGE_MAX);
         rtfmGaugeForeground.sizeDelta = rtfmGaugeForeground.sizeDelta.SetX(SIZE_ARRAY[gage]);
     }
 
@@ -134,11 +134,11 @@ public class ClearPopupHandler : UGUIPopup
             .Delay(0.2f)
             .OnComplete(() =>
                 {
-                    lblSpinCount.text = string.Format("{0}/{1}", DataCenter.roulette.GaugeValue, 5);
-                    btnSpin.ChangeInteractableTo(DataCenter.roulette.GaugeValue == 5);
+                    lblSpinCount.text = string.Format("{0}/{1}", DataCenter.roulette.GaugeValue, Roulette.GAUGE_MAX);
+                    btnSpin.ChangeInteractableTo(DataCenter.roulette.GaugeValue == Roulette.GAUGE_MAX);
                     StartBottomTween();
 
-                    if (DataCenter.roulette.GaugeValue == 5)
+                    if (DataCenter.roulette.GaugeValue == Roulette.GAUGE_MAX)
                         OpenRoulettePopup();
                 }
             );
