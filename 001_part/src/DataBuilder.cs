@@ -27,8 +27,8 @@ public sealed class DataBuilder : TypeModel
         // cannot be told apart on the wire.
         int diff42 = (int)obj.difficulty;
         if(diff42 != 0) {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.difficulty, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.difficulty, writer);
         }
         Data.StringForArray[] diff43 = obj.packageNameArray;
         // A null array writes nothing, and so does an empty one. After reading back, both come out
@@ -43,7 +43,7 @@ public sealed class DataBuilder : TypeModel
                 // Null elements are dropped rather than encoded. An array {a, null, b} reads back
                 // as {a, b}, so positions after a null shift down by one.
                 if ((item = diff43[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)2, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
                 // The nested message is length-delimited. StartSubItem and EndSubItem must pair
                 // around the inner Write so the length prefix covers exactly the inner fields.
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
@@ -53,22 +53,22 @@ public sealed class DataBuilder : TypeModel
         }
         int diff47 = (int)obj.unlockStarCount;
         if(diff47 != 0) {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.unlockStarCount, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.unlockStarCount, writer);
         }
         string diff48 = obj.dailyPuzzleName;
         // Null strings are omitted, but an empty string is still written with a zero length. This
         // keeps null and empty distinct on the wire.
         if(diff48 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.dailyPuzzleName, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
+            ProtoWriter.WriteString(obj.dailyPuzzleName, writer);
         }
         string diff49 = obj.dailyPuzzleDescription;
         if(diff49 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.dailyPuzzleDescription, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
+            ProtoWriter.WriteString(obj.dailyPuzzleDescription, writer);
         }
     }
     /// <summary>
@@ -97,7 +97,7 @@ public sealed class DataBuilder : TypeModel
                 // NoteObject registers the new instance with the reader as soon as it exists,
                 // before any of its fields are read.
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DailyPuzzleCondition(), reader);
-                obj.difficulty = (int)reader.ReadInt32();
+                obj.difficulty = reader.ReadInt32();
                 break;
             case 2:
                 {
@@ -132,7 +132,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DailyPuzzleCondition(), reader);
-                obj.unlockStarCount = (int)reader.ReadInt32();
+                obj.unlockStarCount = reader.ReadInt32();
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DailyPuzzleCondition(), reader);
@@ -158,8 +158,8 @@ public sealed class DataBuilder : TypeModel
         // values take 1 or 2 bytes.
         int diff44 = (int)obj.value;
         if(diff44 != 0) {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.value, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.value, writer);
         }
         int[] diff45 = obj.drawPointArray;
         if(diff45 != null)
@@ -172,8 +172,8 @@ public sealed class DataBuilder : TypeModel
                 item = diff45[i];
                 // Each element gets its own field header, which is the unpacked form. Zeros inside
                 // the array are still written, unlike the scalar fields.
-                ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-                ProtoWriter.WriteInt32((int)item, writer);
+                ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+                ProtoWriter.WriteInt32(item, writer);
             }
         }
     }
@@ -190,7 +190,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DrawPoint(), reader);
-                obj.value = (int)reader.ReadInt32();
+                obj.value = reader.ReadInt32();
                 break;
             case 2:
                 {
@@ -243,44 +243,44 @@ public sealed class DataBuilder : TypeModel
         string diff70 = obj.uniqueKey;
         if(diff70 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.uniqueKey, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+            ProtoWriter.WriteString(obj.uniqueKey, writer);
         }
         string diff71 = obj.itemKey;
         if(diff71 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.itemKey, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
+            ProtoWriter.WriteString(obj.itemKey, writer);
         }
         int diff72 = (int)obj.itemCount;
         if(diff72 != 0) {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.itemCount, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.itemCount, writer);
         }
         string diff73 = obj.title;
         if(diff73 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.title, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
+            ProtoWriter.WriteString(obj.title, writer);
         }
         string diff74 = obj.content;
         if(diff74 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.content, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
+            ProtoWriter.WriteString(obj.content, writer);
         }
         string diff75 = obj.message;
         if(diff75 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)6, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.message, writer);
+            ProtoWriter.WriteFieldHeader(6, WireType.String, writer);
+            ProtoWriter.WriteString(obj.message, writer);
         }
         // False is the default and is not written. Only true appears on the wire.
         bool diff76 = (bool)obj.isAndroid;
         if (diff76)
         {
-            ProtoWriter.WriteFieldHeader((int)7, WireType.Variant, writer);
-            ProtoWriter.WriteBoolean((bool)obj.isAndroid, writer);
+            ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer);
+            ProtoWriter.WriteBoolean(obj.isAndroid, writer);
         }
     }
     private static Data.EventNotification Read(Data.EventNotification obj, ProtoReader reader)
@@ -306,7 +306,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                obj.itemCount = (int)reader.ReadInt32();
+                obj.itemCount = reader.ReadInt32();
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
@@ -346,7 +346,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.KeyValue item;
                 if ((item = diff60[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -398,8 +398,8 @@ public sealed class DataBuilder : TypeModel
         {
             // Field number 100 is used for key here and in Level and Package. Readers must use the
             // same number, and this type has no other field.
-            ProtoWriter.WriteFieldHeader((int)100, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.key, writer);
+            ProtoWriter.WriteFieldHeader(100, WireType.String, writer);
+            ProtoWriter.WriteString(obj.key, writer);
         }
     }
     private static Data.GameOption Read(Data.GameOption obj, ProtoReader reader)
@@ -428,18 +428,18 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.HintData)) ThrowUnexpectedSubtype(typeof(Data.HintData), obj.GetType());
         int diff122 = (int)obj.srcDotIndex1;
         if(diff122 != 0) {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.srcDotIndex1, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.srcDotIndex1, writer);
         }
         int diff123 = (int)obj.srcDotIndex2;
         if(diff123 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.srcDotIndex2, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.srcDotIndex2, writer);
         }
         int diff124 = (int)obj.dstDotIndex;
         if(diff124 != 0) {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.dstDotIndex, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.dstDotIndex, writer);
         }
     }
     private static Data.HintData Read(Data.HintData obj, ProtoReader reader)
@@ -455,15 +455,15 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.HintData(), reader);
-                obj.srcDotIndex1 = (int)reader.ReadInt32();
+                obj.srcDotIndex1 = reader.ReadInt32();
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.HintData(), reader);
-                obj.srcDotIndex2 = (int)reader.ReadInt32();
+                obj.srcDotIndex2 = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.HintData(), reader);
-                obj.dstDotIndex = (int)reader.ReadInt32();
+                obj.dstDotIndex = reader.ReadInt32();
                 break;
             }
         }
@@ -477,34 +477,34 @@ public sealed class DataBuilder : TypeModel
         // is the default.
         int diff172 = (int)obj.key;
         if(diff172 != 0) {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.key, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.key, writer);
         }
         float diff173 = (float)obj.value;
         // Both 0f and -0f compare equal to 0f, so neither is written, and -0f reads back as +0f.
         // NaN is not equal to 0, so it is written.
         if(diff173 != 0f) {
             // A float always takes 4 bytes as Fixed32, whatever its value.
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Fixed32, writer);
-            ProtoWriter.WriteSingle((float)obj.value, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, writer);
+            ProtoWriter.WriteSingle(obj.value, writer);
         }
         string diff174 = obj.description;
         if(diff174 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.description, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+            ProtoWriter.WriteString(obj.description, writer);
         }
         string diff175 = obj.pushTitle;
         if(diff175 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.pushTitle, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
+            ProtoWriter.WriteString(obj.pushTitle, writer);
         }
         string diff176 = obj.pushMessage;
         if(diff176 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.pushMessage, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
+            ProtoWriter.WriteString(obj.pushMessage, writer);
         }
     }
     private static Data.KeyValue Read(Data.KeyValue obj, ProtoReader reader)
@@ -520,11 +520,11 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
-                obj.key = (int)reader.ReadInt32();
+                obj.key = reader.ReadInt32();
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
-                obj.value = (float)reader.ReadSingle();
+                obj.value = reader.ReadSingle();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
@@ -551,30 +551,30 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.Level)) ThrowUnexpectedSubtype(typeof(Data.Level), obj.GetType());
         int diff130 = (int)obj.levelIndex;
         if(diff130 != 0) {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.levelIndex, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.levelIndex, writer);
         }
         int diff131 = (int)obj.height;
         if(diff131 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.height, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.height, writer);
         }
         int diff132 = (int)obj.width;
         if(diff132 != 0) {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.width, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.width, writer);
         }
         // Field number 4 is not used by Level. Numbers 5 and 6 follow directly after width at
         // number 3.
         float diff133 = (float)obj.sumOfDistance;
         if(diff133 != 0f) {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.Fixed32, writer);
-            ProtoWriter.WriteSingle((float)obj.sumOfDistance, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, writer);
+            ProtoWriter.WriteSingle(obj.sumOfDistance, writer);
         }
         float diff134 = (float)obj.sumOfArea;
         if(diff134 != 0f) {
-            ProtoWriter.WriteFieldHeader((int)6, WireType.Fixed32, writer);
-            ProtoWriter.WriteSingle((float)obj.sumOfArea, writer);
+            ProtoWriter.WriteFieldHeader(6, WireType.Fixed32, writer);
+            ProtoWriter.WriteSingle(obj.sumOfArea, writer);
         }
         // startPointArray and answerPointArray share the DrawPoint element type. They are kept
         // apart only by their field numbers, 7 and 8.
@@ -587,7 +587,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.DrawPoint item;
                 if ((item = diff135[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)7, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(7, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -602,7 +602,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.DrawPoint item;
                 if ((item = diff139[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)8, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(8, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -617,7 +617,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.HintData item;
                 if ((item = diff143[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)9, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(9, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -626,14 +626,14 @@ public sealed class DataBuilder : TypeModel
         bool diff147 = (bool)obj.canBeReceivedGift;
         if (diff147)
         {
-            ProtoWriter.WriteFieldHeader((int)10, WireType.Variant, writer);
-            ProtoWriter.WriteBoolean((bool)obj.canBeReceivedGift, writer);
+            ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer);
+            ProtoWriter.WriteBoolean(obj.canBeReceivedGift, writer);
         }
         string diff148 = obj.key;
         if(diff148 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)100, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.key, writer);
+            ProtoWriter.WriteFieldHeader(100, WireType.String, writer);
+            ProtoWriter.WriteString(obj.key, writer);
         }
     }
     private static Data.Level Read(Data.Level obj, ProtoReader reader)
@@ -649,23 +649,23 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.levelIndex = (int)reader.ReadInt32();
+                obj.levelIndex = reader.ReadInt32();
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.height = (int)reader.ReadInt32();
+                obj.height = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.width = (int)reader.ReadInt32();
+                obj.width = reader.ReadInt32();
                 break;
             case 5:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.sumOfDistance = (float)reader.ReadSingle();
+                obj.sumOfDistance = reader.ReadSingle();
                 break;
             case 6:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.sumOfArea = (float)reader.ReadSingle();
+                obj.sumOfArea = reader.ReadSingle();
                 break;
             case 7:
                 {
@@ -732,7 +732,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 10:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                obj.canBeReceivedGift = (bool)reader.ReadBoolean();
+                obj.canBeReceivedGift = reader.ReadBoolean();
                 break;
             case 100:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
@@ -750,32 +750,32 @@ public sealed class DataBuilder : TypeModel
         string diff95 = obj.packageName;
         if(diff95 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.packageName, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+            ProtoWriter.WriteString(obj.packageName, writer);
         }
         int diff96 = (int)obj.page;
         if(diff96 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.page, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.page, writer);
         }
         string diff97 = obj.description;
         if(diff97 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.description, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+            ProtoWriter.WriteString(obj.description, writer);
         }
         bool diff98 = (bool)obj.listedOnPackageScene;
         if (diff98)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.Variant, writer);
-            ProtoWriter.WriteBoolean((bool)obj.listedOnPackageScene, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
+            ProtoWriter.WriteBoolean(obj.listedOnPackageScene, writer);
         }
         // A null unlockCondition writes nothing. A non-null one is written even if all its fields
         // are default, which gives an empty length-delimited block.
         Data.PackageUnlockCondition diff99 = obj.unlockCondition;
         if(diff99 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
             SubItemToken token = ProtoWriter.StartSubItem(diff99, writer);
             Write(diff99, writer);
             ProtoWriter.EndSubItem(token, writer);
@@ -791,7 +791,7 @@ public sealed class DataBuilder : TypeModel
                 if ((item = diff100[i]) == null) continue;
                 // Levels use field 50, leaving the numbers between the scalar fields and 50
                 // unused.
-                ProtoWriter.WriteFieldHeader((int)50, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(50, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -800,8 +800,8 @@ public sealed class DataBuilder : TypeModel
         string diff104 = obj.key;
         if(diff104 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)100, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.key, writer);
+            ProtoWriter.WriteFieldHeader(100, WireType.String, writer);
+            ProtoWriter.WriteString(obj.key, writer);
         }
     }
     private static Data.Package Read(Data.Package obj, ProtoReader reader)
@@ -822,7 +822,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                obj.page = (int)reader.ReadInt32();
+                obj.page = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
@@ -831,7 +831,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                obj.listedOnPackageScene = (bool)reader.ReadBoolean();
+                obj.listedOnPackageScene = reader.ReadBoolean();
                 break;
             case 5:
                 {
@@ -886,24 +886,24 @@ public sealed class DataBuilder : TypeModel
         bool diff78 = (bool)obj.useIAPOrTime;
         if (diff78)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.Variant, writer);
-            ProtoWriter.WriteBoolean((bool)obj.useIAPOrTime, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+            ProtoWriter.WriteBoolean(obj.useIAPOrTime, writer);
         }
         int diff79 = (int)obj.starCount;
         if(diff79 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.starCount, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.starCount, writer);
         }
         string diff80 = obj.unlockPackageName;
         if(diff80 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.unlockPackageName, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+            ProtoWriter.WriteString(obj.unlockPackageName, writer);
         }
         int diff81 = (int)obj.unlockTime;
         if(diff81 != 0) {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.unlockTime, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.unlockTime, writer);
         }
     }
     private static Data.PackageUnlockCondition Read(Data.PackageUnlockCondition obj, ProtoReader reader)
@@ -919,11 +919,11 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
-                obj.useIAPOrTime = (bool)reader.ReadBoolean();
+                obj.useIAPOrTime = reader.ReadBoolean();
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
-                obj.starCount = (int)reader.ReadInt32();
+                obj.starCount = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
@@ -932,7 +932,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
-                obj.unlockTime = (int)reader.ReadInt32();
+                obj.unlockTime = reader.ReadInt32();
                 break;
             }
         }
@@ -948,7 +948,7 @@ public sealed class DataBuilder : TypeModel
         Data.GameOption diff66 = obj.gameOption;
         if(diff66 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             SubItemToken token = ProtoWriter.StartSubItem(diff66, writer);
             Write(diff66, writer);
             ProtoWriter.EndSubItem(token, writer);
@@ -962,7 +962,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.Package item;
                 if ((item = diff67[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)2, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -971,7 +971,7 @@ public sealed class DataBuilder : TypeModel
         Data.FormulaBalance diff71 = obj.formulaBalance;
         if(diff71 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             SubItemToken token = ProtoWriter.StartSubItem(diff71, writer);
             Write(diff71, writer);
             ProtoWriter.EndSubItem(token, writer);
@@ -979,7 +979,7 @@ public sealed class DataBuilder : TypeModel
         Data.SevenDayReward diff72 = obj.sevenDayReward;
         if(diff72 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.String, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
             SubItemToken token = ProtoWriter.StartSubItem(diff72, writer);
             Write(diff72, writer);
             ProtoWriter.EndSubItem(token, writer);
@@ -993,7 +993,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.StorePopupItem item;
                 if ((item = diff73[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -1008,7 +1008,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.EventNotification item;
                 if ((item = diff77[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)6, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(6, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -1023,7 +1023,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.DailyPuzzleCondition item;
                 if ((item = diff81[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)7, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(7, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -1186,7 +1186,7 @@ public sealed class DataBuilder : TypeModel
             {
                 Data.SevenDayRewardPerDay item;
                 if ((item = diff178[i]) == null) continue;
-                ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
+                ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
@@ -1236,31 +1236,31 @@ public sealed class DataBuilder : TypeModel
         string diff184 = obj.itemKey;
         if(diff184 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.itemKey, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+            ProtoWriter.WriteString(obj.itemKey, writer);
         }
         int diff185 = (int)obj.itemCount;
         if(diff185 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.itemCount, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.itemCount, writer);
         }
         string diff186 = obj.description;
         if(diff186 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.description, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+            ProtoWriter.WriteString(obj.description, writer);
         }
         string diff187 = obj.pushTitle;
         if(diff187 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)4, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.pushTitle, writer);
+            ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
+            ProtoWriter.WriteString(obj.pushTitle, writer);
         }
         string diff188 = obj.pushMessage;
         if(diff188 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)5, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.pushMessage, writer);
+            ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
+            ProtoWriter.WriteString(obj.pushMessage, writer);
         }
     }
     private static Data.SevenDayRewardPerDay Read(Data.SevenDayRewardPerDay obj, ProtoReader reader)
@@ -1281,7 +1281,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
-                obj.itemCount = (int)reader.ReadInt32();
+                obj.itemCount = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
@@ -1309,19 +1309,19 @@ public sealed class DataBuilder : TypeModel
         string diff198 = obj.itemKey;
         if(diff198 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.itemKey, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+            ProtoWriter.WriteString(obj.itemKey, writer);
         }
         int diff199 = (int)obj.itemType;
         if(diff199 != 0) {
-            ProtoWriter.WriteFieldHeader((int)2, WireType.Variant, writer);
-            ProtoWriter.WriteInt32((int)obj.itemType, writer);
+            ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+            ProtoWriter.WriteInt32(obj.itemType, writer);
         }
         string diff200 = obj.displayName;
         if(diff200 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)3, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.displayName, writer);
+            ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+            ProtoWriter.WriteString(obj.displayName, writer);
         }
     }
     private static Data.StorePopupItem Read(Data.StorePopupItem obj, ProtoReader reader)
@@ -1342,7 +1342,7 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
-                obj.itemType = (int)reader.ReadInt32();
+                obj.itemType = reader.ReadInt32();
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
@@ -1360,8 +1360,8 @@ public sealed class DataBuilder : TypeModel
         string diff26 = obj.str;
         if(diff26 != null)
         {
-            ProtoWriter.WriteFieldHeader((int)1, WireType.String, writer);
-            ProtoWriter.WriteString((string)obj.str, writer);
+            ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+            ProtoWriter.WriteString(obj.str, writer);
         }
     }
     private static Data.StringForArray Read(Data.StringForArray obj, ProtoReader reader)
