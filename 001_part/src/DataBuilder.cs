@@ -25,8 +25,7 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.DailyPuzzleCondition)) ThrowUnexpectedSubtype(typeof(Data.DailyPuzzleCondition), obj.GetType());
         // Zero is not written, and a reader leaves the field at its default. So 0 and "absent"
         // cannot be told apart on the wire.
-        int diff42 = (int)obj.difficulty;
-        if(diff42 != 0) {
+        if(obj.difficulty != 0) {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.difficulty, writer);
         }
@@ -36,8 +35,7 @@ public sealed class DataBuilder : TypeModel
         if(diff43 != null)
         {
             int i;
-            int diff46 = diff43.Length;
-            for (i = 0; i < diff46; ++i)
+            for (i = 0; i < diff43.Length; ++i)
             {
                 Data.StringForArray item;
                 // Null elements are dropped rather than encoded. An array {a, null, b} reads back
@@ -51,21 +49,18 @@ public sealed class DataBuilder : TypeModel
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        int diff47 = (int)obj.unlockStarCount;
-        if(diff47 != 0) {
+        if(obj.unlockStarCount != 0) {
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.unlockStarCount, writer);
         }
-        string diff48 = obj.dailyPuzzleName;
         // Null strings are omitted, but an empty string is still written with a zero length. This
         // keeps null and empty distinct on the wire.
-        if(diff48 != null)
+        if(obj.dailyPuzzleName != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
             ProtoWriter.WriteString(obj.dailyPuzzleName, writer);
         }
-        string diff49 = obj.dailyPuzzleDescription;
-        if(diff49 != null)
+        if(obj.dailyPuzzleDescription != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
             ProtoWriter.WriteString(obj.dailyPuzzleDescription, writer);
@@ -156,8 +151,7 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.DrawPoint)) ThrowUnexpectedSubtype(typeof(Data.DrawPoint), obj.GetType());
         // value is a varint. A negative int32 takes 10 bytes on the wire, while small non-negative
         // values take 1 or 2 bytes.
-        int diff44 = (int)obj.value;
-        if(diff44 != 0) {
+        if(obj.value != 0) {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.value, writer);
         }
@@ -165,8 +159,7 @@ public sealed class DataBuilder : TypeModel
         if(diff45 != null)
         {
             int i;
-            int diff48 = diff45.Length;
-            for (i = 0; i < diff48; ++i)
+            for (i = 0; i < diff45.Length; ++i)
             {
                 int item;
                 item = diff45[i];
@@ -240,44 +233,37 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.EventNotification obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.EventNotification)) ThrowUnexpectedSubtype(typeof(Data.EventNotification), obj.GetType());
-        string diff70 = obj.uniqueKey;
-        if(diff70 != null)
+        if(obj.uniqueKey != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             ProtoWriter.WriteString(obj.uniqueKey, writer);
         }
-        string diff71 = obj.itemKey;
-        if(diff71 != null)
+        if(obj.itemKey != null)
         {
             ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
             ProtoWriter.WriteString(obj.itemKey, writer);
         }
-        int diff72 = (int)obj.itemCount;
-        if(diff72 != 0) {
+        if(obj.itemCount != 0) {
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.itemCount, writer);
         }
-        string diff73 = obj.title;
-        if(diff73 != null)
+        if(obj.title != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
             ProtoWriter.WriteString(obj.title, writer);
         }
-        string diff74 = obj.content;
-        if(diff74 != null)
+        if(obj.content != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
             ProtoWriter.WriteString(obj.content, writer);
         }
-        string diff75 = obj.message;
-        if(diff75 != null)
+        if(obj.message != null)
         {
             ProtoWriter.WriteFieldHeader(6, WireType.String, writer);
             ProtoWriter.WriteString(obj.message, writer);
         }
         // False is the default and is not written. Only true appears on the wire.
-        bool diff76 = (bool)obj.isAndroid;
-        if (diff76)
+        if (obj.isAndroid)
         {
             ProtoWriter.WriteFieldHeader(7, WireType.Variant, writer);
             ProtoWriter.WriteBoolean(obj.isAndroid, writer);
@@ -341,8 +327,7 @@ public sealed class DataBuilder : TypeModel
         if(diff60 != null)
         {
             int i;
-            int diff63 = diff60.Length;
-            for (i = 0; i < diff63; ++i)
+            for (i = 0; i < diff60.Length; ++i)
             {
                 Data.KeyValue item;
                 if ((item = diff60[i]) == null) continue;
@@ -393,8 +378,7 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.GameOption obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.GameOption)) ThrowUnexpectedSubtype(typeof(Data.GameOption), obj.GetType());
-        string diff214 = obj.key;
-        if(diff214 != null)
+        if(obj.key != null)
         {
             // Field number 100 is used for key here and in Level and Package. Readers must use the
             // same number, and this type has no other field.
@@ -426,18 +410,15 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.HintData obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.HintData)) ThrowUnexpectedSubtype(typeof(Data.HintData), obj.GetType());
-        int diff122 = (int)obj.srcDotIndex1;
-        if(diff122 != 0) {
+        if(obj.srcDotIndex1 != 0) {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.srcDotIndex1, writer);
         }
-        int diff123 = (int)obj.srcDotIndex2;
-        if(diff123 != 0) {
+        if(obj.srcDotIndex2 != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.srcDotIndex2, writer);
         }
-        int diff124 = (int)obj.dstDotIndex;
-        if(diff124 != 0) {
+        if(obj.dstDotIndex != 0) {
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.dstDotIndex, writer);
         }
@@ -475,33 +456,28 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.KeyValue)) ThrowUnexpectedSubtype(typeof(Data.KeyValue), obj.GetType());
         // Zero keys are not written, so a KeyValue with key 0 reads back with key 0 only because 0
         // is the default.
-        int diff172 = (int)obj.key;
-        if(diff172 != 0) {
+        if(obj.key != 0) {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.key, writer);
         }
-        float diff173 = (float)obj.value;
         // Both 0f and -0f compare equal to 0f, so neither is written, and -0f reads back as +0f.
         // NaN is not equal to 0, so it is written.
-        if(diff173 != 0f) {
+        if(obj.value != 0f) {
             // A float always takes 4 bytes as Fixed32, whatever its value.
             ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, writer);
             ProtoWriter.WriteSingle(obj.value, writer);
         }
-        string diff174 = obj.description;
-        if(diff174 != null)
+        if(obj.description != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             ProtoWriter.WriteString(obj.description, writer);
         }
-        string diff175 = obj.pushTitle;
-        if(diff175 != null)
+        if(obj.pushTitle != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
             ProtoWriter.WriteString(obj.pushTitle, writer);
         }
-        string diff176 = obj.pushMessage;
-        if(diff176 != null)
+        if(obj.pushMessage != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
             ProtoWriter.WriteString(obj.pushMessage, writer);
@@ -549,30 +525,25 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.Level obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.Level)) ThrowUnexpectedSubtype(typeof(Data.Level), obj.GetType());
-        int diff130 = (int)obj.levelIndex;
-        if(diff130 != 0) {
+        if(obj.levelIndex != 0) {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.levelIndex, writer);
         }
-        int diff131 = (int)obj.height;
-        if(diff131 != 0) {
+        if(obj.height != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.height, writer);
         }
-        int diff132 = (int)obj.width;
-        if(diff132 != 0) {
+        if(obj.width != 0) {
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.width, writer);
         }
         // Field number 4 is not used by Level. Numbers 5 and 6 follow directly after width at
         // number 3.
-        float diff133 = (float)obj.sumOfDistance;
-        if(diff133 != 0f) {
+        if(obj.sumOfDistance != 0f) {
             ProtoWriter.WriteFieldHeader(5, WireType.Fixed32, writer);
             ProtoWriter.WriteSingle(obj.sumOfDistance, writer);
         }
-        float diff134 = (float)obj.sumOfArea;
-        if(diff134 != 0f) {
+        if(obj.sumOfArea != 0f) {
             ProtoWriter.WriteFieldHeader(6, WireType.Fixed32, writer);
             ProtoWriter.WriteSingle(obj.sumOfArea, writer);
         }
@@ -582,8 +553,7 @@ public sealed class DataBuilder : TypeModel
         if(diff135 != null)
         {
             int i;
-            int diff138 = diff135.Length;
-            for (i = 0; i < diff138; ++i)
+            for (i = 0; i < diff135.Length; ++i)
             {
                 Data.DrawPoint item;
                 if ((item = diff135[i]) == null) continue;
@@ -597,8 +567,7 @@ public sealed class DataBuilder : TypeModel
         if(diff139 != null)
         {
             int i;
-            int diff142 = diff139.Length;
-            for (i = 0; i < diff142; ++i)
+            for (i = 0; i < diff139.Length; ++i)
             {
                 Data.DrawPoint item;
                 if ((item = diff139[i]) == null) continue;
@@ -612,8 +581,7 @@ public sealed class DataBuilder : TypeModel
         if(diff143 != null)
         {
             int i;
-            int diff146 = diff143.Length;
-            for (i = 0; i < diff146; ++i)
+            for (i = 0; i < diff143.Length; ++i)
             {
                 Data.HintData item;
                 if ((item = diff143[i]) == null) continue;
@@ -623,14 +591,12 @@ public sealed class DataBuilder : TypeModel
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        bool diff147 = (bool)obj.canBeReceivedGift;
-        if (diff147)
+        if (obj.canBeReceivedGift)
         {
             ProtoWriter.WriteFieldHeader(10, WireType.Variant, writer);
             ProtoWriter.WriteBoolean(obj.canBeReceivedGift, writer);
         }
-        string diff148 = obj.key;
-        if(diff148 != null)
+        if(obj.key != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, writer);
             ProtoWriter.WriteString(obj.key, writer);
@@ -747,25 +713,21 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.Package obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.Package)) ThrowUnexpectedSubtype(typeof(Data.Package), obj.GetType());
-        string diff95 = obj.packageName;
-        if(diff95 != null)
+        if(obj.packageName != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             ProtoWriter.WriteString(obj.packageName, writer);
         }
-        int diff96 = (int)obj.page;
-        if(diff96 != 0) {
+        if(obj.page != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.page, writer);
         }
-        string diff97 = obj.description;
-        if(diff97 != null)
+        if(obj.description != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             ProtoWriter.WriteString(obj.description, writer);
         }
-        bool diff98 = (bool)obj.listedOnPackageScene;
-        if (diff98)
+        if (obj.listedOnPackageScene)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
             ProtoWriter.WriteBoolean(obj.listedOnPackageScene, writer);
@@ -784,8 +746,7 @@ public sealed class DataBuilder : TypeModel
         if(diff100 != null)
         {
             int i;
-            int diff103 = diff100.Length;
-            for (i = 0; i < diff103; ++i)
+            for (i = 0; i < diff100.Length; ++i)
             {
                 Data.Level item;
                 if ((item = diff100[i]) == null) continue;
@@ -797,8 +758,7 @@ public sealed class DataBuilder : TypeModel
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        string diff104 = obj.key;
-        if(diff104 != null)
+        if(obj.key != null)
         {
             ProtoWriter.WriteFieldHeader(100, WireType.String, writer);
             ProtoWriter.WriteString(obj.key, writer);
@@ -842,10 +802,9 @@ public sealed class DataBuilder : TypeModel
                     SubItemToken token107 = ProtoReader.StartSubItem(reader);
                     Data.PackageUnlockCondition newVal107 = Read(val107, reader);
                     ProtoReader.EndSubItem(token107, reader);
-                    Data.PackageUnlockCondition diff4 = newVal107;
                     // Read never returns null here, so the merged or new instance is always
                     // stored.
-                    if(diff4 != null) obj.unlockCondition = diff4;
+                    if(newVal107 != null) obj.unlockCondition = newVal107;
                 }
                 break;
             case 50:
@@ -883,25 +842,21 @@ public sealed class DataBuilder : TypeModel
     {
         if(obj.GetType() != typeof(Data.PackageUnlockCondition)) ThrowUnexpectedSubtype(typeof(Data.PackageUnlockCondition), obj.GetType());
         // True is written, and false is left at the reader's default.
-        bool diff78 = (bool)obj.useIAPOrTime;
-        if (diff78)
+        if (obj.useIAPOrTime)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteBoolean(obj.useIAPOrTime, writer);
         }
-        int diff79 = (int)obj.starCount;
-        if(diff79 != 0) {
+        if(obj.starCount != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.starCount, writer);
         }
-        string diff80 = obj.unlockPackageName;
-        if(diff80 != null)
+        if(obj.unlockPackageName != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             ProtoWriter.WriteString(obj.unlockPackageName, writer);
         }
-        int diff81 = (int)obj.unlockTime;
-        if(diff81 != 0) {
+        if(obj.unlockTime != 0) {
             ProtoWriter.WriteFieldHeader(4, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.unlockTime, writer);
         }
@@ -957,8 +912,7 @@ public sealed class DataBuilder : TypeModel
         if(diff67 != null)
         {
             int i;
-            int diff70 = diff67.Length;
-            for (i = 0; i < diff70; ++i)
+            for (i = 0; i < diff67.Length; ++i)
             {
                 Data.Package item;
                 if ((item = diff67[i]) == null) continue;
@@ -988,8 +942,7 @@ public sealed class DataBuilder : TypeModel
         if(diff73 != null)
         {
             int i;
-            int diff76 = diff73.Length;
-            for (i = 0; i < diff76; ++i)
+            for (i = 0; i < diff73.Length; ++i)
             {
                 Data.StorePopupItem item;
                 if ((item = diff73[i]) == null) continue;
@@ -1003,8 +956,7 @@ public sealed class DataBuilder : TypeModel
         if(diff77 != null)
         {
             int i;
-            int diff80 = diff77.Length;
-            for (i = 0; i < diff80; ++i)
+            for (i = 0; i < diff77.Length; ++i)
             {
                 Data.EventNotification item;
                 if ((item = diff77[i]) == null) continue;
@@ -1018,8 +970,7 @@ public sealed class DataBuilder : TypeModel
         if(diff81 != null)
         {
             int i;
-            int diff84 = diff81.Length;
-            for (i = 0; i < diff84; ++i)
+            for (i = 0; i < diff81.Length; ++i)
             {
                 Data.DailyPuzzleCondition item;
                 if ((item = diff81[i]) == null) continue;
@@ -1050,8 +1001,7 @@ public sealed class DataBuilder : TypeModel
                     SubItemToken token8 = ProtoReader.StartSubItem(reader);
                     Data.GameOption newVal8 = Read(val8, reader);
                     ProtoReader.EndSubItem(token8, reader);
-                    Data.GameOption val9 = newVal8;
-                    if(val9 != null) obj.gameOption = val9;
+                    if(newVal8 != null) obj.gameOption = newVal8;
                 }
                 break;
             case 2:
@@ -1087,8 +1037,7 @@ public sealed class DataBuilder : TypeModel
                     SubItemToken token12 = ProtoReader.StartSubItem(reader);
                     Data.FormulaBalance newVal12 = Read(val12, reader);
                     ProtoReader.EndSubItem(token12, reader);
-                    Data.FormulaBalance val13 = newVal12;
-                    if(val13 != null) obj.formulaBalance = val13;
+                    if(newVal12 != null) obj.formulaBalance = newVal12;
                 }
                 break;
             case 4:
@@ -1100,8 +1049,7 @@ public sealed class DataBuilder : TypeModel
                     SubItemToken token14 = ProtoReader.StartSubItem(reader);
                     Data.SevenDayReward newVal14 = Read(val14, reader);
                     ProtoReader.EndSubItem(token14, reader);
-                    Data.SevenDayReward val15 = newVal14;
-                    if(val15 != null) obj.sevenDayReward = val15;
+                    if(newVal14 != null) obj.sevenDayReward = newVal14;
                 }
                 break;
             case 5:
@@ -1181,8 +1129,7 @@ public sealed class DataBuilder : TypeModel
         if(diff178 != null)
         {
             int i;
-            int diff181 = diff178.Length;
-            for (i = 0; i < diff181; ++i)
+            for (i = 0; i < diff178.Length; ++i)
             {
                 Data.SevenDayRewardPerDay item;
                 if ((item = diff178[i]) == null) continue;
@@ -1233,31 +1180,26 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.SevenDayRewardPerDay obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.SevenDayRewardPerDay)) ThrowUnexpectedSubtype(typeof(Data.SevenDayRewardPerDay), obj.GetType());
-        string diff184 = obj.itemKey;
-        if(diff184 != null)
+        if(obj.itemKey != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             ProtoWriter.WriteString(obj.itemKey, writer);
         }
-        int diff185 = (int)obj.itemCount;
-        if(diff185 != 0) {
+        if(obj.itemCount != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.itemCount, writer);
         }
-        string diff186 = obj.description;
-        if(diff186 != null)
+        if(obj.description != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             ProtoWriter.WriteString(obj.description, writer);
         }
-        string diff187 = obj.pushTitle;
-        if(diff187 != null)
+        if(obj.pushTitle != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
             ProtoWriter.WriteString(obj.pushTitle, writer);
         }
-        string diff188 = obj.pushMessage;
-        if(diff188 != null)
+        if(obj.pushMessage != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
             ProtoWriter.WriteString(obj.pushMessage, writer);
@@ -1306,19 +1248,16 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.StorePopupItem obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.StorePopupItem)) ThrowUnexpectedSubtype(typeof(Data.StorePopupItem), obj.GetType());
-        string diff198 = obj.itemKey;
-        if(diff198 != null)
+        if(obj.itemKey != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             ProtoWriter.WriteString(obj.itemKey, writer);
         }
-        int diff199 = (int)obj.itemType;
-        if(diff199 != 0) {
+        if(obj.itemType != 0) {
             ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.itemType, writer);
         }
-        string diff200 = obj.displayName;
-        if(diff200 != null)
+        if(obj.displayName != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
             ProtoWriter.WriteString(obj.displayName, writer);
@@ -1357,8 +1296,7 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.StringForArray obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.StringForArray)) ThrowUnexpectedSubtype(typeof(Data.StringForArray), obj.GetType());
-        string diff26 = obj.str;
-        if(diff26 != null)
+        if(obj.str != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
             ProtoWriter.WriteString(obj.str, writer);
