@@ -29,18 +29,18 @@ public sealed class DataBuilder : TypeModel
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.difficulty, writer);
         }
-        Data.StringForArray[] diff43 = obj.packageNameArray;
+        Data.StringForArray[] packageNameArray = obj.packageNameArray;
         // A null array writes nothing, and so does an empty one. After reading back, both come out
         // as null, because the field never appears.
-        if(diff43 != null)
+        if(packageNameArray != null)
         {
             int i;
-            for (i = 0; i < diff43.Length; ++i)
+            for (i = 0; i < packageNameArray.Length; ++i)
             {
                 Data.StringForArray item;
                 // Null elements are dropped rather than encoded. An array {a, null, b} reads back
                 // as {a, b}, so positions after a null shift down by one.
-                if ((item = diff43[i]) == null) continue;
+                if ((item = packageNameArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
                 // The nested message is length-delimited. StartSubItem and EndSubItem must pair
                 // around the inner Write so the length prefix covers exactly the inner fields.
@@ -73,12 +73,12 @@ public sealed class DataBuilder : TypeModel
     /// </summary>
     private static Data.DailyPuzzleCondition Read(Data.DailyPuzzleCondition obj, ProtoReader reader)
     {
-        int num;
+        int field;
         // ReadFieldHeader returns 0 at the end of the current message or sub-item, which ends the
         // loop.
-        while ((num = reader.ReadFieldHeader()) > 0)
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 // The instance is created before skipping, so a message holding only unknown
@@ -100,13 +100,13 @@ public sealed class DataBuilder : TypeModel
                     // Elements already in the array are kept, and the newly read ones are appended
                     // after them. Example: an existing length of 2 plus 3 read gives a length-5
                     // array, with the old items at indices 0 and 1.
-                    Data.StringForArray[] oldArr78 = obj.packageNameArray, newArr78;
-                    int oldLen78 = oldArr78 == null ? 0 : oldArr78.Length;
-                    List<Data.StringForArray> list79 = new List<Data.StringForArray>();
+                    Data.StringForArray[] oldArr = obj.packageNameArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.StringForArray> items = new List<Data.StringForArray>();
                     // Consecutive occurrences of the same field number are read in one pass. An
                     // occurrence that appears later, after some other field, enters this case
                     // again and appends once more.
-                    int num2 = reader.FieldNumber;
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.StringForArray item;
@@ -115,14 +115,14 @@ public sealed class DataBuilder : TypeModel
                         // Elements are never merged into existing entries.
                         item = Read((Data.StringForArray)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list79.Add(item);
-                    } while (reader.TryReadFieldHeader(num2));
-                    newArr78 = new Data.StringForArray[oldLen78 + list79.Count];
-                    if (oldLen78 != 0) oldArr78.CopyTo(newArr78, 0);
-                    list79.CopyTo(newArr78, oldLen78);
-                    // newArr78 is never null at this point, so the array is always replaced with
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.StringForArray[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    // newArr is never null at this point, so the array is always replaced with
                     // the combined copy.
-                    if(newArr78 != null) obj.packageNameArray = newArr78;
+                    if(newArr != null) obj.packageNameArray = newArr;
                 }
                 break;
             case 3:
@@ -131,14 +131,14 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DailyPuzzleCondition(), reader);
-                string s80;
+                string dailyPuzzleName;
                 // The field is assigned only when ReadString returns a non-null value.
-                if((s80 = reader.ReadString()) != null) obj.dailyPuzzleName = s80;
+                if((dailyPuzzleName = reader.ReadString()) != null) obj.dailyPuzzleName = dailyPuzzleName;
                 break;
             case 5:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DailyPuzzleCondition(), reader);
-                string s81;
-                if((s81 = reader.ReadString()) != null) obj.dailyPuzzleDescription = s81;
+                string dailyPuzzleDescription;
+                if((dailyPuzzleDescription = reader.ReadString()) != null) obj.dailyPuzzleDescription = dailyPuzzleDescription;
                 break;
             }
         }
@@ -155,14 +155,14 @@ public sealed class DataBuilder : TypeModel
             ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             ProtoWriter.WriteInt32(obj.value, writer);
         }
-        int[] diff45 = obj.drawPointArray;
-        if(diff45 != null)
+        int[] drawPointArray = obj.drawPointArray;
+        if(drawPointArray != null)
         {
             int i;
-            for (i = 0; i < diff45.Length; ++i)
+            for (i = 0; i < drawPointArray.Length; ++i)
             {
                 int item;
-                item = diff45[i];
+                item = drawPointArray[i];
                 // Each element gets its own field header, which is the unpacked form. Zeros inside
                 // the array are still written, unlike the scalar fields.
                 ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
@@ -172,10 +172,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.DrawPoint Read(Data.DrawPoint obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.DrawPoint(), reader);
@@ -188,41 +188,41 @@ public sealed class DataBuilder : TypeModel
             case 2:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.DrawPoint(), reader);
-                    int[] oldArr80 = obj.drawPointArray, newArr80;
-                    int oldLen80 = oldArr80 == null ? 0 : oldArr80.Length;
-                    List<int> list81 = new List<int>();
+                    int[] oldArr = obj.drawPointArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<int> items = new List<int>();
                     // Both encodings are accepted. Unpacked varints arrive one per header, and a
                     // packed block arrives as a single length-delimited field, so data written
                     // either way reads back correctly.
                     if (reader.WireType != WireType.String)
                     {
-                        int num3 = reader.FieldNumber;
+                        int fieldNumber = reader.FieldNumber;
                         do
                         {
                             int item;
                             item = reader.ReadInt32();
-                            list81.Add(item);
-                        } while (reader.TryReadFieldHeader(num3));
+                            items.Add(item);
+                        } while (reader.TryReadFieldHeader(fieldNumber));
                     }
                     else
                     {
-                        SubItemToken token3 = ProtoReader.StartSubItem(reader);
+                        SubItemToken token = ProtoReader.StartSubItem(reader);
                         // Reads varints until the packed block's length is used up. An empty
                         // packed block adds nothing.
                         while (ProtoReader.HasSubValue(WireType.Variant, reader))
                         {
-                            int item2;
-                            item2 = reader.ReadInt32();
-                            list81.Add(item2);
+                            int item;
+                            item = reader.ReadInt32();
+                            items.Add(item);
                         }
-                        ProtoReader.EndSubItem(token3, reader);
+                        ProtoReader.EndSubItem(token, reader);
                     }
-                    newArr80 = new int[oldLen80 + list81.Count];
-                    if (oldLen80 != 0) oldArr80.CopyTo(newArr80, 0);
-                    list81.CopyTo(newArr80, oldLen80);
+                    newArr = new int[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
                     // The packed and unpacked branches both append after the existing points, in
                     // the same way the message arrays do.
-                    if(newArr80 != null) obj.drawPointArray = newArr80;
+                    if(newArr != null) obj.drawPointArray = newArr;
                 }
                 break;
             }
@@ -271,10 +271,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.EventNotification Read(Data.EventNotification obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
@@ -282,13 +282,13 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                string s82;
-                if((s82 = reader.ReadString()) != null) obj.uniqueKey = s82;
+                string uniqueKey;
+                if((uniqueKey = reader.ReadString()) != null) obj.uniqueKey = uniqueKey;
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                string s83;
-                if((s83 = reader.ReadString()) != null) obj.itemKey = s83;
+                string itemKey;
+                if((itemKey = reader.ReadString()) != null) obj.itemKey = itemKey;
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
@@ -296,18 +296,18 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                string s84;
-                if((s84 = reader.ReadString()) != null) obj.title = s84;
+                string title;
+                if((title = reader.ReadString()) != null) obj.title = title;
                 break;
             case 5:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                string s85;
-                if((s85 = reader.ReadString()) != null) obj.content = s85;
+                string content;
+                if((content = reader.ReadString()) != null) obj.content = content;
                 break;
             case 6:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                string s86;
-                if((s86 = reader.ReadString()) != null) obj.message = s86;
+                string message;
+                if((message = reader.ReadString()) != null) obj.message = message;
                 break;
             case 7:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
@@ -323,14 +323,14 @@ public sealed class DataBuilder : TypeModel
     private static void Write(Data.FormulaBalance obj, ProtoWriter writer)
     {
         if(obj.GetType() != typeof(Data.FormulaBalance)) ThrowUnexpectedSubtype(typeof(Data.FormulaBalance), obj.GetType());
-        Data.KeyValue[] diff60 = obj.keyValueArray;
-        if(diff60 != null)
+        Data.KeyValue[] keyValueArray = obj.keyValueArray;
+        if(keyValueArray != null)
         {
             int i;
-            for (i = 0; i < diff60.Length; ++i)
+            for (i = 0; i < keyValueArray.Length; ++i)
             {
                 Data.KeyValue item;
-                if ((item = diff60[i]) == null) continue;
+                if ((item = keyValueArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
@@ -340,10 +340,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.FormulaBalance Read(Data.FormulaBalance obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.FormulaBalance(), reader);
@@ -352,22 +352,22 @@ public sealed class DataBuilder : TypeModel
             case 1:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.FormulaBalance(), reader);
-                    Data.KeyValue[] oldArr88 = obj.keyValueArray, newArr88;
-                    int oldLen88 = oldArr88 == null ? 0 : oldArr88.Length;
-                    List<Data.KeyValue> list89 = new List<Data.KeyValue>();
-                    int num4 = reader.FieldNumber;
+                    Data.KeyValue[] oldArr = obj.keyValueArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.KeyValue> items = new List<Data.KeyValue>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.KeyValue item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.KeyValue)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list89.Add(item);
-                    } while (reader.TryReadFieldHeader(num4));
-                    newArr88 = new Data.KeyValue[oldLen88 + list89.Count];
-                    if (oldLen88 != 0) oldArr88.CopyTo(newArr88, 0);
-                    list89.CopyTo(newArr88, oldLen88);
-                    if(newArr88 != null) obj.keyValueArray = newArr88;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.KeyValue[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.keyValueArray = newArr;
                 }
                 break;
             }
@@ -388,10 +388,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.GameOption Read(Data.GameOption obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.GameOption(), reader);
@@ -399,8 +399,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 100:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.GameOption(), reader);
-                string s215;
-                if((s215 = reader.ReadString()) != null) obj.key = s215;
+                string key;
+                if((key = reader.ReadString()) != null) obj.key = key;
                 break;
             }
         }
@@ -425,10 +425,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.HintData Read(Data.HintData obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.HintData(), reader);
@@ -485,10 +485,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.KeyValue Read(Data.KeyValue obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
@@ -504,18 +504,18 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
-                string s177;
-                if((s177 = reader.ReadString()) != null) obj.description = s177;
+                string description;
+                if((description = reader.ReadString()) != null) obj.description = description;
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
-                string s178;
-                if((s178 = reader.ReadString()) != null) obj.pushTitle = s178;
+                string pushTitle;
+                if((pushTitle = reader.ReadString()) != null) obj.pushTitle = pushTitle;
                 break;
             case 5:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.KeyValue(), reader);
-                string s179;
-                if((s179 = reader.ReadString()) != null) obj.pushMessage = s179;
+                string pushMessage;
+                if((pushMessage = reader.ReadString()) != null) obj.pushMessage = pushMessage;
                 break;
             }
         }
@@ -549,42 +549,42 @@ public sealed class DataBuilder : TypeModel
         }
         // startPointArray and answerPointArray share the DrawPoint element type. They are kept
         // apart only by their field numbers, 7 and 8.
-        Data.DrawPoint[] diff135 = obj.startPointArray;
-        if(diff135 != null)
+        Data.DrawPoint[] startPointArray = obj.startPointArray;
+        if(startPointArray != null)
         {
             int i;
-            for (i = 0; i < diff135.Length; ++i)
+            for (i = 0; i < startPointArray.Length; ++i)
             {
                 Data.DrawPoint item;
-                if ((item = diff135[i]) == null) continue;
+                if ((item = startPointArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(7, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        Data.DrawPoint[] diff139 = obj.answerPointArray;
-        if(diff139 != null)
+        Data.DrawPoint[] answerPointArray = obj.answerPointArray;
+        if(answerPointArray != null)
         {
             int i;
-            for (i = 0; i < diff139.Length; ++i)
+            for (i = 0; i < answerPointArray.Length; ++i)
             {
                 Data.DrawPoint item;
-                if ((item = diff139[i]) == null) continue;
+                if ((item = answerPointArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(8, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        Data.HintData[] diff143 = obj.hintDataArray;
-        if(diff143 != null)
+        Data.HintData[] hintDataArray = obj.hintDataArray;
+        if(hintDataArray != null)
         {
             int i;
-            for (i = 0; i < diff143.Length; ++i)
+            for (i = 0; i < hintDataArray.Length; ++i)
             {
                 Data.HintData item;
-                if ((item = diff143[i]) == null) continue;
+                if ((item = hintDataArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(9, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
@@ -604,10 +604,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.Level Read(Data.Level obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
@@ -636,64 +636,64 @@ public sealed class DataBuilder : TypeModel
             case 7:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                    Data.DrawPoint[] oldArr150 = obj.startPointArray, newArr150;
-                    int oldLen150 = oldArr150 == null ? 0 : oldArr150.Length;
-                    List<Data.DrawPoint> list151 = new List<Data.DrawPoint>();
-                    int num6 = reader.FieldNumber;
+                    Data.DrawPoint[] oldArr = obj.startPointArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.DrawPoint> items = new List<Data.DrawPoint>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.DrawPoint item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.DrawPoint)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list151.Add(item);
-                    } while (reader.TryReadFieldHeader(num6));
-                    newArr150 = new Data.DrawPoint[oldLen150 + list151.Count];
-                    if (oldLen150 != 0) oldArr150.CopyTo(newArr150, 0);
-                    list151.CopyTo(newArr150, oldLen150);
-                    if(newArr150 != null) obj.startPointArray = newArr150;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.DrawPoint[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.startPointArray = newArr;
                 }
                 break;
             case 8:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                    Data.DrawPoint[] oldArr152 = obj.answerPointArray, newArr152;
-                    int oldLen152 = oldArr152 == null ? 0 : oldArr152.Length;
-                    List<Data.DrawPoint> list153 = new List<Data.DrawPoint>();
-                    int num7 = reader.FieldNumber;
+                    Data.DrawPoint[] oldArr = obj.answerPointArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.DrawPoint> items = new List<Data.DrawPoint>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.DrawPoint item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.DrawPoint)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list153.Add(item);
-                    } while (reader.TryReadFieldHeader(num7));
-                    newArr152 = new Data.DrawPoint[oldLen152 + list153.Count];
-                    if (oldLen152 != 0) oldArr152.CopyTo(newArr152, 0);
-                    list153.CopyTo(newArr152, oldLen152);
-                    if(newArr152 != null) obj.answerPointArray = newArr152;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.DrawPoint[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.answerPointArray = newArr;
                 }
                 break;
             case 9:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                    Data.HintData[] oldArr154 = obj.hintDataArray, newArr154;
-                    int oldLen154 = oldArr154 == null ? 0 : oldArr154.Length;
-                    List<Data.HintData> list155 = new List<Data.HintData>();
-                    int num8 = reader.FieldNumber;
+                    Data.HintData[] oldArr = obj.hintDataArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.HintData> items = new List<Data.HintData>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.HintData item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.HintData)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list155.Add(item);
-                    } while (reader.TryReadFieldHeader(num8));
-                    newArr154 = new Data.HintData[oldLen154 + list155.Count];
-                    if (oldLen154 != 0) oldArr154.CopyTo(newArr154, 0);
-                    list155.CopyTo(newArr154, oldLen154);
-                    if(newArr154 != null) obj.hintDataArray = newArr154;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.HintData[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.hintDataArray = newArr;
                 }
                 break;
             case 10:
@@ -702,8 +702,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 100:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Level(), reader);
-                string s156;
-                if((s156 = reader.ReadString()) != null) obj.key = s156;
+                string key;
+                if((key = reader.ReadString()) != null) obj.key = key;
                 break;
             }
         }
@@ -734,22 +734,22 @@ public sealed class DataBuilder : TypeModel
         }
         // A null unlockCondition writes nothing. A non-null one is written even if all its fields
         // are default, which gives an empty length-delimited block.
-        Data.PackageUnlockCondition diff99 = obj.unlockCondition;
-        if(diff99 != null)
+        Data.PackageUnlockCondition unlockCondition = obj.unlockCondition;
+        if(unlockCondition != null)
         {
             ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
-            SubItemToken token = ProtoWriter.StartSubItem(diff99, writer);
-            Write(diff99, writer);
+            SubItemToken token = ProtoWriter.StartSubItem(unlockCondition, writer);
+            Write(unlockCondition, writer);
             ProtoWriter.EndSubItem(token, writer);
         }
-        Data.Level[] diff100 = obj.levelArray;
-        if(diff100 != null)
+        Data.Level[] levelArray = obj.levelArray;
+        if(levelArray != null)
         {
             int i;
-            for (i = 0; i < diff100.Length; ++i)
+            for (i = 0; i < levelArray.Length; ++i)
             {
                 Data.Level item;
-                if ((item = diff100[i]) == null) continue;
+                if ((item = levelArray[i]) == null) continue;
                 // Levels use field 50, leaving the numbers between the scalar fields and 50
                 // unused.
                 ProtoWriter.WriteFieldHeader(50, WireType.String, writer);
@@ -766,10 +766,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.Package Read(Data.Package obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
@@ -777,8 +777,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                string s105;
-                if((s105 = reader.ReadString()) != null) obj.packageName = s105;
+                string packageName;
+                if((packageName = reader.ReadString()) != null) obj.packageName = packageName;
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
@@ -786,8 +786,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                string s106;
-                if((s106 = reader.ReadString()) != null) obj.description = s106;
+                string description;
+                if((description = reader.ReadString()) != null) obj.description = description;
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
@@ -798,40 +798,40 @@ public sealed class DataBuilder : TypeModel
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
                     // The existing unlockCondition is passed in, so a second occurrence of field 5
                     // merges into the first rather than replacing it.
-                    Data.PackageUnlockCondition val107 = obj.unlockCondition;
-                    SubItemToken token107 = ProtoReader.StartSubItem(reader);
-                    Data.PackageUnlockCondition newVal107 = Read(val107, reader);
-                    ProtoReader.EndSubItem(token107, reader);
+                    Data.PackageUnlockCondition oldVal = obj.unlockCondition;
+                    SubItemToken token = ProtoReader.StartSubItem(reader);
+                    Data.PackageUnlockCondition newVal = Read(oldVal, reader);
+                    ProtoReader.EndSubItem(token, reader);
                     // Read never returns null here, so the merged or new instance is always
                     // stored.
-                    if(newVal107 != null) obj.unlockCondition = newVal107;
+                    if(newVal != null) obj.unlockCondition = newVal;
                 }
                 break;
             case 50:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                    Data.Level[] oldArr108 = obj.levelArray, newArr108;
-                    int oldLen108 = oldArr108 == null ? 0 : oldArr108.Length;
-                    List<Data.Level> list109 = new List<Data.Level>();
-                    int num2 = reader.FieldNumber;
+                    Data.Level[] oldArr = obj.levelArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.Level> items = new List<Data.Level>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.Level item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.Level)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list109.Add(item);
-                    } while (reader.TryReadFieldHeader(num2));
-                    newArr108 = new Data.Level[oldLen108 + list109.Count];
-                    if (oldLen108 != 0) oldArr108.CopyTo(newArr108, 0);
-                    list109.CopyTo(newArr108, oldLen108);
-                    if(newArr108 != null) obj.levelArray = newArr108;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.Level[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.levelArray = newArr;
                 }
                 break;
             case 100:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Package(), reader);
-                string s110;
-                if((s110 = reader.ReadString()) != null) obj.key = s110;
+                string key;
+                if((key = reader.ReadString()) != null) obj.key = key;
                 break;
             }
         }
@@ -863,10 +863,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.PackageUnlockCondition Read(Data.PackageUnlockCondition obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
@@ -882,8 +882,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
-                string s82;
-                if((s82 = reader.ReadString()) != null) obj.unlockPackageName = s82;
+                string unlockPackageName;
+                if((unlockPackageName = reader.ReadString()) != null) obj.unlockPackageName = unlockPackageName;
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.PackageUnlockCondition(), reader);
@@ -900,80 +900,80 @@ public sealed class DataBuilder : TypeModel
         // Root is the top-level message. Each of its single sub-messages, 1, 3 and 4, is written
         // only when non-null, and each of its arrays, 2, 5, 6 and 7, is written element by
         // element.
-        Data.GameOption diff66 = obj.gameOption;
-        if(diff66 != null)
+        Data.GameOption gameOption = obj.gameOption;
+        if(gameOption != null)
         {
             ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
-            SubItemToken token = ProtoWriter.StartSubItem(diff66, writer);
-            Write(diff66, writer);
+            SubItemToken token = ProtoWriter.StartSubItem(gameOption, writer);
+            Write(gameOption, writer);
             ProtoWriter.EndSubItem(token, writer);
         }
-        Data.Package[] diff67 = obj.packageArray;
-        if(diff67 != null)
+        Data.Package[] packageArray = obj.packageArray;
+        if(packageArray != null)
         {
             int i;
-            for (i = 0; i < diff67.Length; ++i)
+            for (i = 0; i < packageArray.Length; ++i)
             {
                 Data.Package item;
-                if ((item = diff67[i]) == null) continue;
+                if ((item = packageArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        Data.FormulaBalance diff71 = obj.formulaBalance;
-        if(diff71 != null)
+        Data.FormulaBalance formulaBalance = obj.formulaBalance;
+        if(formulaBalance != null)
         {
             ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
-            SubItemToken token = ProtoWriter.StartSubItem(diff71, writer);
-            Write(diff71, writer);
+            SubItemToken token = ProtoWriter.StartSubItem(formulaBalance, writer);
+            Write(formulaBalance, writer);
             ProtoWriter.EndSubItem(token, writer);
         }
-        Data.SevenDayReward diff72 = obj.sevenDayReward;
-        if(diff72 != null)
+        Data.SevenDayReward sevenDayReward = obj.sevenDayReward;
+        if(sevenDayReward != null)
         {
             ProtoWriter.WriteFieldHeader(4, WireType.String, writer);
-            SubItemToken token = ProtoWriter.StartSubItem(diff72, writer);
-            Write(diff72, writer);
+            SubItemToken token = ProtoWriter.StartSubItem(sevenDayReward, writer);
+            Write(sevenDayReward, writer);
             ProtoWriter.EndSubItem(token, writer);
         }
-        Data.StorePopupItem[] diff73 = obj.storePopupItemArray;
-        if(diff73 != null)
+        Data.StorePopupItem[] storePopupItemArray = obj.storePopupItemArray;
+        if(storePopupItemArray != null)
         {
             int i;
-            for (i = 0; i < diff73.Length; ++i)
+            for (i = 0; i < storePopupItemArray.Length; ++i)
             {
                 Data.StorePopupItem item;
-                if ((item = diff73[i]) == null) continue;
+                if ((item = storePopupItemArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(5, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        Data.EventNotification[] diff77 = obj.eventNotificationArray;
-        if(diff77 != null)
+        Data.EventNotification[] eventNotificationArray = obj.eventNotificationArray;
+        if(eventNotificationArray != null)
         {
             int i;
-            for (i = 0; i < diff77.Length; ++i)
+            for (i = 0; i < eventNotificationArray.Length; ++i)
             {
                 Data.EventNotification item;
-                if ((item = diff77[i]) == null) continue;
+                if ((item = eventNotificationArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(6, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
                 ProtoWriter.EndSubItem(token, writer);
             }
         }
-        Data.DailyPuzzleCondition[] diff81 = obj.dailyPuzzle;
-        if(diff81 != null)
+        Data.DailyPuzzleCondition[] dailyPuzzle = obj.dailyPuzzle;
+        if(dailyPuzzle != null)
         {
             int i;
-            for (i = 0; i < diff81.Length; ++i)
+            for (i = 0; i < dailyPuzzle.Length; ++i)
             {
                 Data.DailyPuzzleCondition item;
-                if ((item = diff81[i]) == null) continue;
+                if ((item = dailyPuzzle[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(7, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
@@ -983,10 +983,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.Root Read(Data.Root obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
@@ -997,35 +997,35 @@ public sealed class DataBuilder : TypeModel
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
                     // Merges into any gameOption already present, in the same way as
                     // unlockCondition in Package.
-                    Data.GameOption val8 = obj.gameOption;
-                    SubItemToken token8 = ProtoReader.StartSubItem(reader);
-                    Data.GameOption newVal8 = Read(val8, reader);
-                    ProtoReader.EndSubItem(token8, reader);
-                    if(newVal8 != null) obj.gameOption = newVal8;
+                    Data.GameOption oldVal = obj.gameOption;
+                    SubItemToken token = ProtoReader.StartSubItem(reader);
+                    Data.GameOption newVal = Read(oldVal, reader);
+                    ProtoReader.EndSubItem(token, reader);
+                    if(newVal != null) obj.gameOption = newVal;
                 }
                 break;
             case 2:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
-                    Data.Package[] oldArr10 = obj.packageArray, newArr10;
-                    int oldLen10 = oldArr10 == null ? 0 : oldArr10.Length;
-                    List<Data.Package> list11 = new List<Data.Package>();
+                    Data.Package[] oldArr = obj.packageArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.Package> items = new List<Data.Package>();
                     // Packages at the root append to any existing packageArray. Deserializing
                     // twice into the same Root therefore doubles the packages instead of replacing
                     // them.
-                    int num8 = reader.FieldNumber;
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.Package item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.Package)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list11.Add(item);
-                    } while (reader.TryReadFieldHeader(num8));
-                    newArr10 = new Data.Package[oldLen10 + list11.Count];
-                    if (oldLen10 != 0) oldArr10.CopyTo(newArr10, 0);
-                    list11.CopyTo(newArr10, oldLen10);
-                    if(newArr10 != null) obj.packageArray = newArr10;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.Package[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.packageArray = newArr;
                 }
                 break;
             case 3:
@@ -1033,11 +1033,11 @@ public sealed class DataBuilder : TypeModel
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
                     // formulaBalance is merged, not replaced. Its keyValueArray therefore grows
                     // with each occurrence of field 3.
-                    Data.FormulaBalance val12 = obj.formulaBalance;
-                    SubItemToken token12 = ProtoReader.StartSubItem(reader);
-                    Data.FormulaBalance newVal12 = Read(val12, reader);
-                    ProtoReader.EndSubItem(token12, reader);
-                    if(newVal12 != null) obj.formulaBalance = newVal12;
+                    Data.FormulaBalance oldVal = obj.formulaBalance;
+                    SubItemToken token = ProtoReader.StartSubItem(reader);
+                    Data.FormulaBalance newVal = Read(oldVal, reader);
+                    ProtoReader.EndSubItem(token, reader);
+                    if(newVal != null) obj.formulaBalance = newVal;
                 }
                 break;
             case 4:
@@ -1045,74 +1045,74 @@ public sealed class DataBuilder : TypeModel
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
                     // sevenDayReward is merged in the same way, so its rewardArray entries
                     // accumulate.
-                    Data.SevenDayReward val14 = obj.sevenDayReward;
-                    SubItemToken token14 = ProtoReader.StartSubItem(reader);
-                    Data.SevenDayReward newVal14 = Read(val14, reader);
-                    ProtoReader.EndSubItem(token14, reader);
-                    if(newVal14 != null) obj.sevenDayReward = newVal14;
+                    Data.SevenDayReward oldVal = obj.sevenDayReward;
+                    SubItemToken token = ProtoReader.StartSubItem(reader);
+                    Data.SevenDayReward newVal = Read(oldVal, reader);
+                    ProtoReader.EndSubItem(token, reader);
+                    if(newVal != null) obj.sevenDayReward = newVal;
                 }
                 break;
             case 5:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
-                    Data.StorePopupItem[] oldArr16 = obj.storePopupItemArray, newArr16;
-                    int oldLen16 = oldArr16 == null ? 0 : oldArr16.Length;
-                    List<Data.StorePopupItem> list17 = new List<Data.StorePopupItem>();
-                    int num9 = reader.FieldNumber;
+                    Data.StorePopupItem[] oldArr = obj.storePopupItemArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.StorePopupItem> items = new List<Data.StorePopupItem>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.StorePopupItem item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.StorePopupItem)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list17.Add(item);
-                    } while (reader.TryReadFieldHeader(num9));
-                    newArr16 = new Data.StorePopupItem[oldLen16 + list17.Count];
-                    if (oldLen16 != 0) oldArr16.CopyTo(newArr16, 0);
-                    list17.CopyTo(newArr16, oldLen16);
-                    if(newArr16 != null) obj.storePopupItemArray = newArr16;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.StorePopupItem[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.storePopupItemArray = newArr;
                 }
                 break;
             case 6:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
-                    Data.EventNotification[] oldArr18 = obj.eventNotificationArray, newArr18;
-                    int oldLen18 = oldArr18 == null ? 0 : oldArr18.Length;
-                    List<Data.EventNotification> list19 = new List<Data.EventNotification>();
-                    int num10 = reader.FieldNumber;
+                    Data.EventNotification[] oldArr = obj.eventNotificationArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.EventNotification> items = new List<Data.EventNotification>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.EventNotification item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.EventNotification)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list19.Add(item);
-                    } while (reader.TryReadFieldHeader(num10));
-                    newArr18 = new Data.EventNotification[oldLen18 + list19.Count];
-                    if (oldLen18 != 0) oldArr18.CopyTo(newArr18, 0);
-                    list19.CopyTo(newArr18, oldLen18);
-                    if(newArr18 != null) obj.eventNotificationArray = newArr18;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.EventNotification[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.eventNotificationArray = newArr;
                 }
                 break;
             case 7:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.Root(), reader);
-                    Data.DailyPuzzleCondition[] oldArr20 = obj.dailyPuzzle, newArr20;
-                    int oldLen20 = oldArr20 == null ? 0 : oldArr20.Length;
-                    List<Data.DailyPuzzleCondition> list21 = new List<Data.DailyPuzzleCondition>();
-                    int num11 = reader.FieldNumber;
+                    Data.DailyPuzzleCondition[] oldArr = obj.dailyPuzzle, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.DailyPuzzleCondition> items = new List<Data.DailyPuzzleCondition>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.DailyPuzzleCondition item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.DailyPuzzleCondition)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list21.Add(item);
-                    } while (reader.TryReadFieldHeader(num11));
-                    newArr20 = new Data.DailyPuzzleCondition[oldLen20 + list21.Count];
-                    if (oldLen20 != 0) oldArr20.CopyTo(newArr20, 0);
-                    list21.CopyTo(newArr20, oldLen20);
-                    if(newArr20 != null) obj.dailyPuzzle = newArr20;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.DailyPuzzleCondition[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.dailyPuzzle = newArr;
                 }
                 break;
             }
@@ -1125,14 +1125,14 @@ public sealed class DataBuilder : TypeModel
         if(obj.GetType() != typeof(Data.SevenDayReward)) ThrowUnexpectedSubtype(typeof(Data.SevenDayReward), obj.GetType());
         // The number of days is whatever the array holds. This code does not limit the array to
         // seven entries.
-        Data.SevenDayRewardPerDay[] diff178 = obj.rewardArray;
-        if(diff178 != null)
+        Data.SevenDayRewardPerDay[] rewardArray = obj.rewardArray;
+        if(rewardArray != null)
         {
             int i;
-            for (i = 0; i < diff178.Length; ++i)
+            for (i = 0; i < rewardArray.Length; ++i)
             {
                 Data.SevenDayRewardPerDay item;
-                if ((item = diff178[i]) == null) continue;
+                if ((item = rewardArray[i]) == null) continue;
                 ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
                 SubItemToken token = ProtoWriter.StartSubItem(item, writer);
                 Write(item, writer);
@@ -1142,10 +1142,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.SevenDayReward Read(Data.SevenDayReward obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayReward(), reader);
@@ -1154,22 +1154,22 @@ public sealed class DataBuilder : TypeModel
             case 1:
                 {
                     if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayReward(), reader);
-                    Data.SevenDayRewardPerDay[] oldArr182 = obj.rewardArray, newArr182;
-                    int oldLen182 = oldArr182 == null ? 0 : oldArr182.Length;
-                    List<Data.SevenDayRewardPerDay> list183 = new List<Data.SevenDayRewardPerDay>();
-                    int num7 = reader.FieldNumber;
+                    Data.SevenDayRewardPerDay[] oldArr = obj.rewardArray, newArr;
+                    int oldLen = oldArr == null ? 0 : oldArr.Length;
+                    List<Data.SevenDayRewardPerDay> items = new List<Data.SevenDayRewardPerDay>();
+                    int fieldNumber = reader.FieldNumber;
                     do
                     {
                         Data.SevenDayRewardPerDay item;
                         SubItemToken token = ProtoReader.StartSubItem(reader);
                         item = Read((Data.SevenDayRewardPerDay)null, reader);
                         ProtoReader.EndSubItem(token, reader);
-                        list183.Add(item);
-                    } while (reader.TryReadFieldHeader(num7));
-                    newArr182 = new Data.SevenDayRewardPerDay[oldLen182 + list183.Count];
-                    if (oldLen182 != 0) oldArr182.CopyTo(newArr182, 0);
-                    list183.CopyTo(newArr182, oldLen182);
-                    if(newArr182 != null) obj.rewardArray = newArr182;
+                        items.Add(item);
+                    } while (reader.TryReadFieldHeader(fieldNumber));
+                    newArr = new Data.SevenDayRewardPerDay[oldLen + items.Count];
+                    if (oldLen != 0) oldArr.CopyTo(newArr, 0);
+                    items.CopyTo(newArr, oldLen);
+                    if(newArr != null) obj.rewardArray = newArr;
                 }
                 break;
             }
@@ -1207,10 +1207,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.SevenDayRewardPerDay Read(Data.SevenDayRewardPerDay obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
@@ -1218,8 +1218,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
-                string s189;
-                if((s189 = reader.ReadString()) != null) obj.itemKey = s189;
+                string itemKey;
+                if((itemKey = reader.ReadString()) != null) obj.itemKey = itemKey;
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
@@ -1227,18 +1227,18 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
-                string s190;
-                if((s190 = reader.ReadString()) != null) obj.description = s190;
+                string description;
+                if((description = reader.ReadString()) != null) obj.description = description;
                 break;
             case 4:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
-                string s191;
-                if((s191 = reader.ReadString()) != null) obj.pushTitle = s191;
+                string pushTitle;
+                if((pushTitle = reader.ReadString()) != null) obj.pushTitle = pushTitle;
                 break;
             case 5:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.SevenDayRewardPerDay(), reader);
-                string s192;
-                if((s192 = reader.ReadString()) != null) obj.pushMessage = s192;
+                string pushMessage;
+                if((pushMessage = reader.ReadString()) != null) obj.pushMessage = pushMessage;
                 break;
             }
         }
@@ -1265,10 +1265,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.StorePopupItem Read(Data.StorePopupItem obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
@@ -1276,8 +1276,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
-                string s201;
-                if((s201 = reader.ReadString()) != null) obj.itemKey = s201;
+                string itemKey;
+                if((itemKey = reader.ReadString()) != null) obj.itemKey = itemKey;
                 break;
             case 2:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
@@ -1285,8 +1285,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 3:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StorePopupItem(), reader);
-                string s202;
-                if((s202 = reader.ReadString()) != null) obj.displayName = s202;
+                string displayName;
+                if((displayName = reader.ReadString()) != null) obj.displayName = displayName;
                 break;
             }
         }
@@ -1304,10 +1304,10 @@ public sealed class DataBuilder : TypeModel
     }
     private static Data.StringForArray Read(Data.StringForArray obj, ProtoReader reader)
     {
-        int num;
-        while ((num = reader.ReadFieldHeader()) > 0)
+        int field;
+        while ((field = reader.ReadFieldHeader()) > 0)
         {
-            switch (num)
+            switch (field)
             {
             default:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StringForArray(), reader);
@@ -1315,8 +1315,8 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 1:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.StringForArray(), reader);
-                string s27;
-                if((s27 = reader.ReadString()) != null) obj.str = s27;
+                string str;
+                if((str = reader.ReadString()) != null) obj.str = str;
                 break;
             }
         }
