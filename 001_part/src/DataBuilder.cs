@@ -311,8 +311,6 @@ public sealed class DataBuilder : TypeModel
                 break;
             case 7:
                 if (obj == null) ProtoReader.NoteObject(obj = new Data.EventNotification(), reader);
-                // This is the only bool read without an explicit cast. The result is the same as
-                // in the other bool reads.
                 obj.isAndroid = reader.ReadBoolean();
                 break;
             }
