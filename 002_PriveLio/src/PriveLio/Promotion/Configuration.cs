@@ -37,9 +37,9 @@ namespace PriveLio.Promotion
 		/// </summary>
 		private bool GetVersionChanged()
 		{
-			string @string = PlayerPrefs.GetString("CurrentVersion", "1.0.0");
+			string savedVersion = PlayerPrefs.GetString("CurrentVersion", "1.0.0");
 			string bundleVersion = NativeInterface.GetBundleVersion();
-			if (@string != bundleVersion)
+			if (savedVersion != bundleVersion)
 			{
 				return true;
 			}
@@ -165,7 +165,7 @@ namespace PriveLio.Promotion
 					Debugger.Assert(false, "Configuration.LoadZoneList zone is null or empty!!");
 					return;
 				}
-				List<InterstitialZone> list = (zoneList = new List<InterstitialZone>(array));
+				zoneList = new List<InterstitialZone>(array);
 			}
 			catch (JsonDeserializationException ex)
 			{
@@ -192,7 +192,7 @@ namespace PriveLio.Promotion
 				// Caching the bundled text lets the next launch with the same version take the
 				// prefs path.
 				PlayerPrefs.SetString("InterstitialZone", textAsset.text);
-				List<InterstitialZone> list = (zoneList = new List<InterstitialZone>(array));
+				zoneList = new List<InterstitialZone>(array);
 			}
 			catch (JsonDeserializationException ex)
 			{
@@ -240,12 +240,11 @@ namespace PriveLio.Promotion
 			Configuration configuration = new Configuration();
 			try
 			{
-				Dictionary<string, object> dictionary = JsonReader.Deserialize<Dictionary<string, object>>(json);
-				Dictionary<string, object>[] array = dictionary["order"] as Dictionary<string, object>[];
-				Dictionary<string, object>[] array2 = array;
-				foreach (Dictionary<string, object> dictionary2 in array2)
+				Dictionary<string, object> root = JsonReader.Deserialize<Dictionary<string, object>>(json);
+				Dictionary<string, object>[] orderEntries = root["order"] as Dictionary<string, object>[];
+				foreach (Dictionary<string, object> entry in orderEntries)
 				{
-					Order item = new Order((string)dictionary2["adNetwork"], (string)dictionary2["adType"], (string)dictionary2["primaryKey"], (string)dictionary2["familyKey"]);
+					Order item = new Order((string)entry["adNetwork"], (string)entry["adType"], (string)entry["primaryKey"], (string)entry["familyKey"]);
 					configuration.order.Add(item);
 				}
 			}
@@ -280,16 +279,16 @@ namespace PriveLio.Promotion
 		public InterstitialZone GetZoneByCondition(string zone, bool isEnter)
 		{
 			InterstitialZone.WHEN status = (InterstitialZone.WHEN)((!isEnter) ? 2 : 1);
-			bool flag = false;
-			foreach (InterstitialZone zone2 in zoneList)
+			bool nameFound = false;
+			foreach (InterstitialZone candidate in zoneList)
 			{
-				if (zone2.Name == zone)
+				if (candidate.Name == zone)
 				{
-					flag = true;
+					nameFound = true;
 				}
-				if (zone2.IsStatusMatch(zone, status))
+				if (candidate.IsStatusMatch(zone, status))
 				{
-					return zone2;
+					return candidate;
 				}
 			}
 			return null;
@@ -303,11 +302,11 @@ namespace PriveLio.Promotion
 		public List<Order> GetOrdersByFilter(AdManager.AdType typeFilter, string networkFilter = null)
 		{
 			List<Order> list = new List<Order>();
-			foreach (Order item2 in order)
+			foreach (Order candidate in order)
 			{
-				if (item2.adType == typeFilter && (networkFilter == null || item2.adNetwork == networkFilter))
+				if (candidate.adType == typeFilter && (networkFilter == null || candidate.adNetwork == networkFilter))
 				{
-					list.Add(item2);
+					list.Add(candidate);
 				}
 			}
 			if (list.Count == 0)
@@ -332,29 +331,29 @@ namespace PriveLio.Promotion
 			{
 				return "Error: order is null";
 			}
-			bool flag = true;
-			bool flag2 = true;
-			bool flag3 = true;
-			string empty = string.Empty;
-			empty = "admob";
+			bool bannerOk = true;
+			bool interstitialOk = true;
+			bool videoOk = true;
+			string network = string.Empty;
+			network = "admob";
 			foreach (Order item in order)
 			{
-				if (item.adType == AdManager.AdType.BANNER && item.adNetwork != empty)
+				if (item.adType == AdManager.AdType.BANNER && item.adNetwork != network)
 				{
-					flag = false;
+					bannerOk = false;
 				}
-				if (item.adType == AdManager.AdType.INTERSTITIAL && item.adNetwork != empty)
+				if (item.adType == AdManager.AdType.INTERSTITIAL && item.adNetwork != network)
 				{
-					flag2 = false;
+					interstitialOk = false;
 				}
-				if (item.adType == AdManager.AdType.VIDEO && item.adNetwork != empty)
+				if (item.adType == AdManager.AdType.VIDEO && item.adNetwork != network)
 				{
-					flag3 = false;
+					videoOk = false;
 				}
 			}
-			if (!flag || !flag2 || !flag3)
+			if (!bannerOk || !interstitialOk || !videoOk)
 			{
-				return "Error: " + empty + " is not exist!";
+				return "Error: " + network + " is not exist!";
 			}
 			return "success";
 		}
