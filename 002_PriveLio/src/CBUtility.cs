@@ -944,7 +944,7 @@ public static class CBUtility
     {
         float height = AdManager.GetBannerHeightInPixel();
         float scale = height / Screen.height;
-        float result = ((RectTransform)canvas.GetComponent<RectTransform>()).sizeDelta.y;
+        float result = canvas.GetComponent<RectTransform>().sizeDelta.y;
 
         result *= scale;
         return result;
