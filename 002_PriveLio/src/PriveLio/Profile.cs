@@ -199,8 +199,8 @@ namespace PriveLio
                     }
                     else
                     {
-                        var system = System.Guid.NewGuid();
-                        _UUID = system.ToString() + "_GUID";
+                        var guid = System.Guid.NewGuid();
+                        _UUID = guid.ToString() + "_GUID";
 
                         PlayerPrefs.SetString("UUID", _UUID);
                         PlayerPrefs.Save();
@@ -372,8 +372,7 @@ namespace PriveLio
             get
             {
                 // Returns "initial" until a stage has been started.
-                string stageName = PlayerPrefs.GetString("DWATT.LastStage", "initial");
-                return stageName;
+                return PlayerPrefs.GetString("DWATT.LastStage", "initial");
             }
             set
             {
