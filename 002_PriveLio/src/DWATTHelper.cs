@@ -390,9 +390,7 @@ public class DWATTHelper : MonoBehaviour
 
         if (saved_queue != "")
         {
-            string[] saved_queue_arr = saved_queue.Split('|');
-
-            return saved_queue_arr[0];
+            return saved_queue.Split('|')[0];
         }
 
         return null;
