@@ -243,11 +243,11 @@ public class RemoteConfigDataModel
         FirebaseStorage storage = FirebaseStorage.DefaultInstance;
         // The Storage object is located by AndroidURL, not DataURL, and GetReferenceFromUrl
         // expects a full Storage URL.
-        StorageReference xlsx_ref = storage.GetReferenceFromUrl(FirebaseRemoteConfig.GetValue("AndroidURL").StringValue);
+        StorageReference file_ref = storage.GetReferenceFromUrl(FirebaseRemoteConfig.GetValue("AndroidURL").StringValue);
 
         // The progress callback only logs byte counts, and CancellationToken.None means nothing
         // here can cancel the transfer.
-        Task task = xlsx_ref.GetFileAsync(local_url,
+        Task task = file_ref.GetFileAsync(local_url,
             new StorageProgress<DownloadState>(state => {
                 UnityEngine.Debug.Log(
                   String.Format("Progress : {0} of {1} bytes transferred.",
