@@ -164,7 +164,7 @@ namespace PriveLio.Promotion {
             }
         }
 
-		private void OnAdLoaded(object sender, EventArgs parm) {
+		private void OnAdLoaded(object sender, EventArgs args) {
 
             // The constructor always sets networkInConfig to admob, so the name comes from
             // MediationAdapterClassName, or unknown when that is empty.
@@ -192,7 +192,7 @@ namespace PriveLio.Promotion {
             
 		}
 
-        private void OnAdFailedToLoad(object sender, AdFailedToLoadEventArgs parm)
+        private void OnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
         {
             // Destroy detaches the handlers and drops the failed ad, so the retry starts from a
             // new InterstitialAd.
@@ -200,7 +200,7 @@ namespace PriveLio.Promotion {
 
             Platform.SafeCallback( admanagerCallback.OnAdLoad, false );
             
-            Debugger.Log("AdMobInterstitialImpl] Interstitial.LResult : " + parm.Message);
+            Debugger.Log("AdMobInterstitialImpl] Interstitial.LResult : " + args.Message);
 
             // Each failure schedules another Load after 30 seconds, so retries continue until a
             // load succeeds.
@@ -210,7 +210,7 @@ namespace PriveLio.Promotion {
             }, 30f );
         }
 
-        private void OnAdOpening(object sender, EventArgs parm)
+        private void OnAdOpening(object sender, EventArgs args)
         {
             Debugger.Log("AdMobInterstitialImpl] OnAdOpening");
 
@@ -229,7 +229,7 @@ namespace PriveLio.Promotion {
         }
 
 
-		void OnAdClosed(object sender, EventArgs parm) {
+		void OnAdClosed(object sender, EventArgs args) {
             Debugger.Log("AdMobInterstitialImpl] OnAdClosed");
             Debugger.Log(this.GetType().Name + "] Interstitial.Close clicked : " + didClicked );
 
@@ -266,7 +266,7 @@ namespace PriveLio.Promotion {
 			});
         }
 
-		void OnAdLeavingApplication(object sender, EventArgs parm) {
+		void OnAdLeavingApplication(object sender, EventArgs args) {
 			Debugger.Log("AdMobInterstitialImpl] OnAdLeavingApplication");
 			didClicked = true;
 		}
