@@ -25,10 +25,10 @@ namespace PriveLio
 		public static bool IsRewardDay()
 		{
 			DateTime savedDateTime = new DateTime();
-			bool b = DateTime.TryParse(PlayerPrefs.GetString("PriveLioDailyRewardDateTime"), out savedDateTime);
+			bool parsed = DateTime.TryParse(PlayerPrefs.GetString("PriveLioDailyRewardDateTime"), out savedDateTime);
 
 			// 처음에는 무조건 보상날
-			if (b == false)
+			if (parsed == false)
 				return true;
 
 			DateTime rewardedDateTime = savedDateTime.AddDays(1);
@@ -86,8 +86,8 @@ namespace PriveLio
 
 		public static int GetRewardDay()
 		{
-			bool b = IsRewardDay();
-			Debugger.Assert(b, "DailyReward.GetRewardDay : IsRewardDay false");
+			bool isRewardDay = IsRewardDay();
+			Debugger.Assert(isRewardDay, "DailyReward.GetRewardDay : IsRewardDay false");
 
 			int rewardDay = -1;
 
@@ -105,9 +105,9 @@ namespace PriveLio
 
 			for (int i = 1; i <= DailyReward.limit; ++i)
 			{
-				int v = PlayerPrefs.GetInt("PriveLioDailyReward" + i, 0);
+				int mark = PlayerPrefs.GetInt("PriveLioDailyReward" + i, 0);
 
-				if (v == 0)
+				if (mark == 0)
 				{
 					rewardDay = i;
 					break;	
@@ -130,19 +130,19 @@ namespace PriveLio
 			int rewardDay = -1;
 
 			DateTime savedDateTime = new DateTime();
-			bool b = DateTime.TryParse(PlayerPrefs.GetString("PriveLioDailyRewardDateTime"), out savedDateTime);
+			bool parsed = DateTime.TryParse(PlayerPrefs.GetString("PriveLioDailyRewardDateTime"), out savedDateTime);
 
 			DateTime nowDateTime = DateTime.Now;
 
-			if (b == false)
+			if (parsed == false)
 				rewardDay = 1;
 			else
 			{
 				for (int i = 1; i <= DailyReward.limit; ++i)
 				{
-					int v = PlayerPrefs.GetInt("PriveLioDailyReward" + i, 0);
+					int mark = PlayerPrefs.GetInt("PriveLioDailyReward" + i, 0);
 
-					if (v > 0)
+					if (mark > 0)
 						rewardDay = i;
 				}
 
