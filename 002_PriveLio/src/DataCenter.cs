@@ -69,8 +69,7 @@ public static class DataCenter
 					return new PushTargetDay();
 				}
 
-				var result = JsonUtility.FromJson<PushTargetDay>(raw);
-				return result;
+				return JsonUtility.FromJson<PushTargetDay>(raw);
 			}
 		}
 
