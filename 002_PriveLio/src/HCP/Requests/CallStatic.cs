@@ -34,12 +34,12 @@ namespace HCP.Requests
             for (int paramIndex = 0 ; paramIndex < paramInfos.Length; paramIndex++)
             {
                 string key = string.Concat("p", paramIndex+1);
-                string str = Data[key];
+                string argument = Data[key];
                 ParameterInfo paramInfo = paramInfos[paramIndex];
 
                 if (paramInfo.ParameterType == typeof(string))
                 {
-                    parameters[paramIndex] = str;
+                    parameters[paramIndex] = argument;
                 }
                 else
                 {
