@@ -10,9 +10,8 @@ namespace PriveLio
 			foreach (System.Collections.Generic.KeyValuePair<string, string> pair in dic) {
 				param += pair.Key + "=" + pair.Value + "&";
 			}
-			string str1 = param.Length > 0 ? param.Substring(0,param.Length - 1) : param;
-			string str2 = UnityEngine.WWW.EscapeURL(Encryptor.Encrypt(str1));
-			return str2;
+			string query = param.Length > 0 ? param.Substring(0,param.Length - 1) : param;
+			return UnityEngine.WWW.EscapeURL(Encryptor.Encrypt(query));
 		}
 	}
 }
