@@ -441,11 +441,11 @@ public class AdManagerV3 : AdManager {
 			return;
 		}
 
-		var order = Config.GetZoneByCondition(zone, isEnter);
+		var interstitialZone = Config.GetZoneByCondition(zone, isEnter);
 		Platform.SafeCallback(OnPrevShow, AdType.INTERSTITIAL);
 		TaskManager.DoSecondsAfter(() => {
 			ShowInterstitialAd(zone, onClose);
-		}, order.Delay);
+		}, interstitialZone.Delay);
 	} // end of ShowInterstitial
 
 	IEnumerator SetCurrentInstanceNull() {
