@@ -22,10 +22,10 @@ namespace HCP.Requests
                 case "banner":
                     Banner banner = Banner.Create(Network, Key1, true);
                     banner.Initialize();
-                    banner.Load(s =>
+                    banner.Load(loaded =>
                     {
-                        Debug.Log("banner load : " + s);
-                        if (s)
+                        Debug.Log("banner load : " + loaded);
+                        if (loaded)
                         {
                             banner.Show();
                         }
@@ -40,9 +40,9 @@ namespace HCP.Requests
                         if (lres && !shown)
                         {
                             shown = true;
-                            inter.Show( "appium", null, r =>
+                            inter.Show( "appium", null, clicked =>
                             {
-                                Debug.Log("interstitial show : " + Network + " click:" + r);
+                                Debug.Log("interstitial show : " + Network + " click:" + clicked);
                             });
                         }
                     });
