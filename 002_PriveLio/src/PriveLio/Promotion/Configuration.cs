@@ -262,7 +262,7 @@ namespace PriveLio.Promotion
 		{
 			// isEnter true maps to WHEN value 1 and false to 2; a zone matches when IsStatusMatch
 			// accepts both the name and that value.
-			InterstitialZone.WHEN status = (InterstitialZone.WHEN)((!isEnter) ? 2 : 1);
+			InterstitialZone.WHEN status = (!isEnter) ? InterstitialZone.WHEN.EXIT : InterstitialZone.WHEN.ENTER;
 			foreach (InterstitialZone zone in zoneList)
 			{
 				if (zone.IsStatusMatch(zoneName, status))
@@ -278,7 +278,7 @@ namespace PriveLio.Promotion
 		/// </summary>
 		public InterstitialZone GetZoneByCondition(string zone, bool isEnter)
 		{
-			InterstitialZone.WHEN status = (InterstitialZone.WHEN)((!isEnter) ? 2 : 1);
+			InterstitialZone.WHEN status = (!isEnter) ? InterstitialZone.WHEN.EXIT : InterstitialZone.WHEN.ENTER;
 			bool nameFound = false;
 			foreach (InterstitialZone candidate in zoneList)
 			{
