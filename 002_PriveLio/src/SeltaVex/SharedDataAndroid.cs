@@ -21,8 +21,8 @@ namespace SeltaVex
 				// publisher write, runs at most once per process.
 				if(sharedObject == null)
 				{
-					AndroidJavaClass ajc_o = new AndroidJavaClass("com.privelio.common.SharedData");
-					sharedObject = ajc_o.CallStatic<AndroidJavaObject>("getInstance");
+					AndroidJavaClass sharedDataClass = new AndroidJavaClass("com.privelio.common.SharedData");
+					sharedObject = sharedDataClass.CallStatic<AndroidJavaObject>("getInstance");
 					
 					AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 					AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
