@@ -268,8 +268,7 @@ namespace PriveLio.MultiPlayer
 				binForm.Binder = new MessageTypeBinder();
 				memStream.Write(arrBytes, offset, arrBytes.Length - offset);
 				memStream.Seek(0, SeekOrigin.Begin);
-				var obj = (object)binForm.Deserialize(memStream);
-				return obj;
+				return binForm.Deserialize(memStream);
 			}
 		}
 		// A message from the opponent may hold only this game's own types, primitives and strings.
