@@ -151,10 +151,10 @@ public class Cursor : CachedMonoBehaviour
 		__cursorShadowDot = DotObject.GetOrCreateItem("cursorShadowDot", rtfmCursorDotParent);
 		__cursorShadowDot.ActiveObject = false;
 		__cursorShadowDot.ShowEmptyDot();
-		Image component = __cursorShadowDot.objDotEmpty.GetComponent<Image>();
-		Color color = component.color;
+		Image emptyDotImage = __cursorShadowDot.objDotEmpty.GetComponent<Image>();
+		Color color = emptyDotImage.color;
 		color.a = 0.3f;
-		component.color = color;
+		emptyDotImage.color = color;
 	}
 
 	public void SetScreenScaleElement()
@@ -278,13 +278,13 @@ public class Cursor : CachedMonoBehaviour
 		CBUtility.SetActiveOptimizely(objXMark2, false);
 		cursorDot.ActiveObject = true;
 		cursorShadowDot.ActiveObject = true;
-		Vector3 vector = CBUtility.SetZ(__playSceneCamera.ScreenToWorldPoint(current), 0f);
-		DrawCursorDot(vector);
-		CalcBottomAndTop(dragStartedLine.dot1.dotObject.TfmCached.position, vector, out var bottom, out var top);
+		Vector3 cursorPos = CBUtility.SetZ(__playSceneCamera.ScreenToWorldPoint(current), 0f);
+		DrawCursorDot(cursorPos);
+		CalcBottomAndTop(dragStartedLine.dot1.dotObject.TfmCached.position, cursorPos, out var bottom, out var top);
 		currentLineRenderer1.positionCount = 2;
 		currentLineRenderer1.SetPosition(0, CBUtility.SetZ(top, 0f));
 		currentLineRenderer1.SetPosition(1, CBUtility.SetZ(bottom, 0f));
-		CalcBottomAndTop(dragStartedLine.dot2.dotObject.TfmCached.position, vector, out bottom, out top);
+		CalcBottomAndTop(dragStartedLine.dot2.dotObject.TfmCached.position, cursorPos, out bottom, out top);
 		currentLineRenderer2.positionCount = 2;
 		currentLineRenderer2.SetPosition(0, CBUtility.SetZ(top, 0f));
 		currentLineRenderer2.SetPosition(1, CBUtility.SetZ(bottom, 0f));
@@ -303,7 +303,7 @@ public class Cursor : CachedMonoBehaviour
 			shadowLineRenderer2.SetPosition(0, CBUtility.SetZ(dragStartedLine.dot2.dotObject.TfmCached.position, 0f));
 			shadowLineRenderer2.SetPosition(1, CBUtility.SetZ(target.dotObject.TfmCached.position, 0f));
 			DrawCursorShadowDot(CBUtility.SetZ(target.dotObject.TfmCached.position, 0f));
-			SetXMarkByVirtualCalculation(target, vector);
+			SetXMarkByVirtualCalculation(target, cursorPos);
 		}
 	}
 
@@ -375,82 +375,81 @@ public class Cursor : CachedMonoBehaviour
 
 	private float CalculateCrossLength(Dot dot1, Dot dot2, Vector2 target)
 	{
-		float num = dot1.dotObject.TfmCached.position.x;
-		float num2 = dot2.dotObject.TfmCached.position.x;
-		float num3 = dot1.dotObject.TfmCached.position.y;
-		float num4 = dot2.dotObject.TfmCached.position.y;
-		float num5 = num3 - num4;
-		float num6 = num2 - num;
-		float num7 = num * num4 - num2 * num3;
-		if (Mathf.Abs(num5) < 0.0001f && Mathf.Abs(num6) < 0.0001f)
+		float x1 = dot1.dotObject.TfmCached.position.x;
+		float x2 = dot2.dotObject.TfmCached.position.x;
+		float y1 = dot1.dotObject.TfmCached.position.y;
+		float y2 = dot2.dotObject.TfmCached.position.y;
+		float coefA = y1 - y2;
+		float coefB = x2 - x1;
+		float coefC = x1 * y2 - x2 * y1;
+		if (Mathf.Abs(coefA) < 0.0001f && Mathf.Abs(coefB) < 0.0001f)
 		{
-			num5 += 0.1f;
+			coefA += 0.1f;
 		}
-		float num8 = Mathf.Abs(num5 * target.x + num6 * target.y + num7) / Mathf.Sqrt(num5 * num5 + num6 * num6);
-		return num8;
+		return Mathf.Abs(coefA * target.x + coefB * target.y + coefC) / Mathf.Sqrt(coefA * coefA + coefB * coefB);
 	}
 
 	[Mark(Mark.MarkType.CURSOR_STEP_2)]
 	private void BuildSequence(Sequence sequence, Dot dot1, Dot dot2, Vector2 target)
 	{
-		int num = 0;
-		Vector2 vector = dot1.dotObject.TfmCached.position;
-		Vector2 vector2 = dot2.dotObject.TfmCached.position;
-		Vector2 v = new Vector2(vector.x + vector2.x, vector.y + vector2.y);
-		v *= 0.5f;
-		float num2 = CalculateCrossLength(dot1, dot2, target) * Constants.PlayScene.CursorTangleTangle.MULTIPLIER_LENGTH;
-		if (num2 > Constants.PlayScene.CursorTangleTangle.MAX_LENGTH)
+		int step = 0;
+		Vector2 pos1 = dot1.dotObject.TfmCached.position;
+		Vector2 pos2 = dot2.dotObject.TfmCached.position;
+		Vector2 mid = new Vector2(pos1.x + pos2.x, pos1.y + pos2.y);
+		mid *= 0.5f;
+		float length = CalculateCrossLength(dot1, dot2, target) * Constants.PlayScene.CursorTangleTangle.MULTIPLIER_LENGTH;
+		if (length > Constants.PlayScene.CursorTangleTangle.MAX_LENGTH)
 		{
-			num2 = Constants.PlayScene.CursorTangleTangle.MAX_LENGTH;
+			length = Constants.PlayScene.CursorTangleTangle.MAX_LENGTH;
 		}
 		else
 		{
-			num2 = Mathf.Clamp(num2, 0.1f, Constants.PlayScene.CursorTangleTangle.MAX_LENGTH);
+			length = Mathf.Clamp(length, 0.1f, Constants.PlayScene.CursorTangleTangle.MAX_LENGTH);
 		}
-		Vector2 vector3 = CBUtility.Rotate(vector - vector2, 90f);
-		if (Vector2.Dot(vector3, target - v) >= 0f)
+		Vector2 offset = CBUtility.Rotate(pos1 - pos2, 90f);
+		if (Vector2.Dot(offset, target - mid) >= 0f)
 		{
-			vector3 *= -1f;
+			offset *= -1f;
 		}
-		vector3 = vector3.normalized * num2;
-		float num3 = Constants.PlayScene.CursorTangleTangle.START_DURATION * Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
-		float num4 = Constants.PlayScene.CursorTangleTangle.START_DURATION;
+		offset = offset.normalized * length;
+		float duration = Constants.PlayScene.CursorTangleTangle.START_DURATION * Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
+		float insertTime = Constants.PlayScene.CursorTangleTangle.START_DURATION;
 		Vector3 endValue = new Vector3();
-		while (vector3.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDARY_OF_TRANSITION && num < 50)
+		while (offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDARY_OF_TRANSITION && step < 50)
 		{
-			endValue.x = v.x + vector3.x;
-			endValue.y = v.y + vector3.y;
+			endValue.x = mid.x + offset.x;
+			endValue.y = mid.y + offset.y;
 			endValue.z = WorldPosZ;
 			TweenParms parms = new TweenParms().Prop("position", endValue).Ease(EaseType.Linear).OnUpdate(UpdateCurvedLine);
-			sequence.Insert(num4, HOTween.To(rtfmSpringDestination, num3, parms));
-			float num5 = num2 -= Constants.PlayScene.CursorTangleTangle.SUBTRACTOR_LENGTH;
-			vector3 = vector3.normalized * (0f - num2);
-			num3 *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
-			num4 += num3;
-			num++;
-			if (num5 <= 0f)
+			sequence.Insert(insertTime, HOTween.To(rtfmSpringDestination, duration, parms));
+			float remaining = length -= Constants.PlayScene.CursorTangleTangle.SUBTRACTOR_LENGTH;
+			offset = offset.normalized * (0f - length);
+			duration *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
+			insertTime += duration;
+			step++;
+			if (remaining <= 0f)
 			{
-				num2 = Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END;
+				length = Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END;
 				break;
 			}
 		}
-		for (num = 0; vector3.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END && num < 50; num++)
+		for (step = 0; offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END && step < 50; step++)
 		{
-			endValue.x = v.x + vector3.x;
-			endValue.y = v.y + vector3.y;
+			endValue.x = mid.x + offset.x;
+			endValue.y = mid.y + offset.y;
 			endValue.z = WorldPosZ;
 			TweenParms parms2 = new TweenParms().Prop("position", endValue).Ease(EaseType.Linear).OnUpdate(UpdateCurvedLine);
-			sequence.Insert(num4, HOTween.To(rtfmSpringDestination, num3, parms2));
-			num2 *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_LENGTH;
-			vector3 = vector3.normalized * (0f - num2);
-			num3 *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
-			num4 += num3;
+			sequence.Insert(insertTime, HOTween.To(rtfmSpringDestination, duration, parms2));
+			length *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_LENGTH;
+			offset = offset.normalized * (0f - length);
+			duration *= Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
+			insertTime += duration;
 		}
-		endValue.x = v.x;
-		endValue.y = v.y;
+		endValue.x = mid.x;
+		endValue.y = mid.y;
 		endValue.z = WorldPosZ;
 		TweenParms parms3 = new TweenParms().Prop("position", endValue).Ease(EaseType.Linear).OnUpdate(UpdateCurvedLine);
-		sequence.Insert(num4, HOTween.To(rtfmSpringDestination, num3, parms3));
+		sequence.Insert(insertTime, HOTween.To(rtfmSpringDestination, duration, parms3));
 	}
 
 	[Mark(Mark.MarkType.CURSOR_STEP_2)]
@@ -469,23 +468,23 @@ public class Cursor : CachedMonoBehaviour
 		}
 		else
 		{
-			bool flag = list.Contains(1);
-			bool flag2 = list.Contains(2);
-			CBUtility.SetActiveOptimizely(objXMark1, flag);
-			CBUtility.SetActiveOptimizely(objXMark2, flag2);
-			if (!__triggeredShowingXMark && (flag || flag2))
+			bool showXMark1 = list.Contains(1);
+			bool showXMark2 = list.Contains(2);
+			CBUtility.SetActiveOptimizely(objXMark1, showXMark1);
+			CBUtility.SetActiveOptimizely(objXMark2, showXMark2);
+			if (!__triggeredShowingXMark && (showXMark1 || showXMark2))
 			{
 				__triggeredShowingXMark = true;
 				SingletonMonoBehaviour<EventCallbackManager>.Instance.DoFirstShowingXMarkEvent();
 			}
-			Vector3 vector = CBUtility.SetZ(dragStartedLine.dot1.dotObject.TfmCached.position, 0f);
-			vector += cursorPos;
-			vector *= 0.5f;
-			tfmXMark1.position = vector;
-			Vector3 vector2 = CBUtility.SetZ(dragStartedLine.dot2.dotObject.TfmCached.position, 0f);
-			vector2 += cursorPos;
-			vector2 *= 0.5f;
-			tfmXMark2.position = vector2;
+			Vector3 xMark1Pos = CBUtility.SetZ(dragStartedLine.dot1.dotObject.TfmCached.position, 0f);
+			xMark1Pos += cursorPos;
+			xMark1Pos *= 0.5f;
+			tfmXMark1.position = xMark1Pos;
+			Vector3 xMark2Pos = CBUtility.SetZ(dragStartedLine.dot2.dotObject.TfmCached.position, 0f);
+			xMark2Pos += cursorPos;
+			xMark2Pos *= 0.5f;
+			tfmXMark2.position = xMark2Pos;
 		}
 	}
 
