@@ -85,19 +85,19 @@ public class PuzzleCtrl : MonoBehaviour
 
     private void HideHint(PointerEventData eventData)
     {
-        PlaySceneHandler component = base.GetComponentInParent<PlaySceneHandler>();
-        if (component != null)
+        PlaySceneHandler playSceneHandler = base.GetComponentInParent<PlaySceneHandler>();
+        if (playSceneHandler != null)
         {
-            component.HideHint();
+            playSceneHandler.HideHint();
         }
     }
 
     private void ShowHintAgain(PointerEventData eventData)
     {
-        PlaySceneHandler component = base.GetComponentInParent<PlaySceneHandler>();
-        if (component != null && !component.isEnabledClickHint)
+        PlaySceneHandler playSceneHandler = base.GetComponentInParent<PlaySceneHandler>();
+        if (playSceneHandler != null && !playSceneHandler.isEnabledClickHint)
         {
-            component.ShowHintAgain();
+            playSceneHandler.ShowHintAgain();
         }
     }
 
@@ -226,46 +226,46 @@ public class PuzzleCtrl : MonoBehaviour
 
     protected virtual void CreateDotObject(Dot[,] dotArray2d)
     {
-        int num = dotArray2d.GetLength(0);
-        int num2 = dotArray2d.GetLength(1);
-        float num3 = 95f;
-        if (num > 5)
+        int rowCount = dotArray2d.GetLength(0);
+        int columnCount = dotArray2d.GetLength(1);
+        float cellHeight = 95f;
+        if (rowCount > 5)
         {
-            num3 = 475f / num;
+            cellHeight = 475f / rowCount;
         }
-        float num4 = 95f;
-        if (num2 > 5)
+        float cellWidth = 95f;
+        if (columnCount > 5)
         {
-            num4 = 475f / (float)num2;
+            cellWidth = 475f / columnCount;
         }
 
-        this.grid.constraintCount = num2;
-        this.grid.cellSize = new Vector2(num4, num3);
+        this.grid.constraintCount = columnCount;
+        this.grid.cellSize = new Vector2(cellWidth, cellHeight);
         this.grid.spacing = Vector2.zero;
 
         if (fixedDotGrid != null)
         {
-            this.fixedDotGrid.constraintCount = num2;
-            this.fixedDotGrid.cellSize = new Vector2(num4, num3);
+            this.fixedDotGrid.constraintCount = columnCount;
+            this.fixedDotGrid.cellSize = new Vector2(cellWidth, cellHeight);
             this.fixedDotGrid.spacing = Vector2.zero;
         }
 
         int siblingIndex = 0;
         int dotFromInventoryInSingleColorMode = DataCenter.inventory.GetDotFromInventoryInSingleColorMode();
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < rowCount; i++)
         {
-            for (int j = 0; j < num2; j++)
+            for (int j = 0; j < columnCount; j++)
             {
                 DotObject item;
 
-                item = DotObject.GetOrCreateItem(string.Format("DotObject[{0}] ( [{1},{2}] )", i * num2 + j, j, i), this.rtfmGrid);
+                item = DotObject.GetOrCreateItem(string.Format("DotObject[{0}] ( [{1},{2}] )", i * columnCount + j, j, i), this.rtfmGrid);
                 item.TfmCached.SetSiblingIndex(siblingIndex);
                 ++siblingIndex;
                 dotArray2d[i, j].dotObject = item;
                 item.dot = dotArray2d[i, j];
 
-                item = DotObject.GetOrCreateItem(string.Format("DotObject[{0}] ( [{1},{2}] )", i * num2 + j, j, i), this.rtfmFixedDotGrid);
+                item = DotObject.GetOrCreateItem(string.Format("DotObject[{0}] ( [{1},{2}] )", i * columnCount + j, j, i), this.rtfmFixedDotGrid);
                 dotArray2d[i, j].fixedDotObject = item;
                 item.dot = dotArray2d[i, j];
                 item.SetItemInfo(dotFromInventoryInSingleColorMode);
@@ -621,12 +621,12 @@ public class PuzzleCtrl : MonoBehaviour
 
     protected void TweenDot(Image sprDot)
     {
-        Color prop = sprDot.color;
-        Color color2 = sprDot.color;
-        prop.a = 0f;
-        color2.a = 1f;
-        sprDot.color = prop;
-        this.refreshTweenSequence.Insert(0f, HOTween.To(sprDot, 0.3f, new TweenParms().Prop("color", color2)));
+        Color fromColor = sprDot.color;
+        Color toColor = sprDot.color;
+        fromColor.a = 0f;
+        toColor.a = 1f;
+        sprDot.color = fromColor;
+        this.refreshTweenSequence.Insert(0f, HOTween.To(sprDot, 0.3f, new TweenParms().Prop("color", toColor)));
     }
 
     protected void TweenLine(LineObject lineObject, Vector3 destination)
@@ -896,22 +896,22 @@ public class PuzzleCtrl : MonoBehaviour
     {
         Dot dot = from.dot1;
         Dot dot2 = from.dot2;
-        Vector2 vector = new Vector2((float)(dot.x + dot2.x) * 0.5f, (float)(dot.y + dot2.y) * 0.5f);
-        Vector2 b = new Vector2((float)to.x, (float)to.y);
-        return Vector2.Distance(vector, b);
+        Vector2 mid = new Vector2((dot.x + dot2.x) * 0.5f, (dot.y + dot2.y) * 0.5f);
+        Vector2 toPos = new Vector2(to.x, to.y);
+        return Vector2.Distance(mid, toPos);
     }
 
     public static float CalcMoveArea(Line from, Dot to)
     {
-        float x = (float)from.dot1.x;
-        float x2 = (float)from.dot2.x;
-        float x3 = (float)to.x;
-        float y = (float)from.dot1.y;
-        float y2 = (float)from.dot2.y;
-        float y3 = (float)to.y;
-        float num = x * y2 + x2 * y3 + x3 * y;
-        num -= x * y3 + x3 * y2 + x2 * y;
-        return 0.5f * Mathf.Abs(num);
+        float x = from.dot1.x;
+        float x2 = from.dot2.x;
+        float x3 = to.x;
+        float y = from.dot1.y;
+        float y2 = from.dot2.y;
+        float y3 = to.y;
+        float doubleArea = x * y2 + x2 * y3 + x3 * y;
+        doubleArea -= x * y3 + x3 * y2 + x2 * y;
+        return 0.5f * Mathf.Abs(doubleArea);
     }
 
     public virtual GameObject UndoEffect
