@@ -23,8 +23,8 @@ public class HintShadow : CachedMonoBehaviour
 		lineObject2.ShowShadowLine();
 		dotObject = DotObject.GetOrCreateItem("hintShadowDot", tfmParent);
 		dotObject.ShowFixedDot();
-		Image component = dotObject.objFixed.GetComponent<Image>();
-		component.color = new Color(1f, 1f, 1f, 0.5f);
+		Image fixedDotImage = dotObject.objFixed.GetComponent<Image>();
+		fixedDotImage.color = new Color(1f, 1f, 1f, 0.5f);
 		dotObject.TfmCached.SetAsLastSibling();
 		__isInitialized = true;
 	}
