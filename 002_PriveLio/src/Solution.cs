@@ -65,9 +65,9 @@ public class Solution
 
     static bool IsSamePicture(Board board, List<Line> lineList, List<Line> otherList)
     {
-        List<Line> a = board.LoadAllSplitLineList(lineList);
-        List<Line> b = board.LoadAllSplitLineList(otherList);
-        return a.TrueForAll(line => b.Exists(line.IsMatch)) && b.TrueForAll(line => a.Exists(line.IsMatch));
+        List<Line> splitList = board.LoadAllSplitLineList(lineList);
+        List<Line> otherSplitList = board.LoadAllSplitLineList(otherList);
+        return splitList.TrueForAll(line => otherSplitList.Exists(line.IsMatch)) && otherSplitList.TrueForAll(line => splitList.Exists(line.IsMatch));
     }
 
     static Board Copy(Board board)
