@@ -54,9 +54,9 @@ public class LineObject : RecycledPrefab
         item.TfmCached.localRotation = Quaternion.Euler(0, 0, 0);
         item.TfmCached.localScale = Vector3.one;
 
-        Array.ForEach(item.objItemArray, (arr) =>
+        Array.ForEach(item.objItemArray, (objItem) =>
         {
-            RectTransform rtfm = arr.GetComponent<RectTransform>();
+            RectTransform rtfm = objItem.GetComponent<RectTransform>();
             rtfm.sizeDelta = new Vector2(30, 20);
         });
 
