@@ -329,7 +329,7 @@ public class Cursor : CachedMonoBehaviour
 
 	private bool CalcBottomAndTop(Vector3 pos1, Vector3 pos2, out Vector3 bottom, out Vector3 top)
 	{
-		if (Mathf.Abs(pos1.y - pos2.y) < 0.0001f)
+		if (Mathf.Abs(pos1.y - pos2.y) < Constants.Math.EPSILON)
 		{
 			if (pos1.x < pos2.x)
 			{
@@ -382,7 +382,7 @@ public class Cursor : CachedMonoBehaviour
 		float coefA = y1 - y2;
 		float coefB = x2 - x1;
 		float coefC = x1 * y2 - x2 * y1;
-		if (Mathf.Abs(coefA) < 0.0001f && Mathf.Abs(coefB) < 0.0001f)
+		if (Mathf.Abs(coefA) < Constants.Math.EPSILON && Mathf.Abs(coefB) < Constants.Math.EPSILON)
 		{
 			coefA += 0.1f;
 		}
@@ -415,7 +415,7 @@ public class Cursor : CachedMonoBehaviour
 		float duration = Constants.PlayScene.CursorTangleTangle.START_DURATION * Constants.PlayScene.CursorTangleTangle.MULTIPLIER_DURATION;
 		float insertTime = Constants.PlayScene.CursorTangleTangle.START_DURATION;
 		Vector3 endValue = new Vector3();
-		while (offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDARY_OF_TRANSITION && step < 50)
+		while (offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDARY_OF_TRANSITION && step < Constants.PlayScene.CursorTangleTangle.LIMIT_CALC_COUNT)
 		{
 			endValue.x = mid.x + offset.x;
 			endValue.y = mid.y + offset.y;
@@ -433,7 +433,7 @@ public class Cursor : CachedMonoBehaviour
 				break;
 			}
 		}
-		for (step = 0; offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END && step < 50; step++)
+		for (step = 0; offset.magnitude > Constants.PlayScene.CursorTangleTangle.BOUNDDARY_OF_END && step < Constants.PlayScene.CursorTangleTangle.LIMIT_CALC_COUNT; step++)
 		{
 			endValue.x = mid.x + offset.x;
 			endValue.y = mid.y + offset.y;

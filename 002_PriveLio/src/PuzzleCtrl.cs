@@ -846,7 +846,7 @@ public class PuzzleCtrl : MonoBehaviour
         float size = CalcDistanceForCursor(pos2, pos1);
 
         //If the size of line is zero, then just return distance from line1 to input.
-        if (Mathf.Abs(size) < 0.0001f)
+        if (Mathf.Abs(size) < Constants.Math.EPSILON)
         {
             return CalcDistanceForCursor(pos1, input);
         }
