@@ -144,8 +144,8 @@ public class PlaySceneHandler : UGUIScene
 		if (DefineHelper.IsEditor && Input.GetKeyDown(KeyCode.H))
 		{
 			
-			int i =  PreCalculateHintDataIndex();
-			lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, i + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
+			int currentHintDataIndex =  PreCalculateHintDataIndex();
+			lastHintIndexPossibleToShow = Mathf.Max(lastHintIndexPossibleToShow, currentHintDataIndex + Constants.PlayScene.SHOW_HINT_NUMBER - 1);
 			lastHintIndexPossibleToShow = Mathf.Clamp(lastHintIndexPossibleToShow, 0, puzzleCtrl.solution.hintDataList.Count - 1);
 			ProcessUseHint(true);
 
@@ -410,8 +410,8 @@ public class PlaySceneHandler : UGUIScene
 	{
 		if (puzzleCtrl.board.loadedLevel.IsTwoColor())
 		{
-			SetBoardColor(0, false);
-			SetDotColor(0, false);
+			SetBoardColor(Constants.BoardColor.DEFAULT, false);
+			SetDotColor(Constants.DotColor.DEFAULT, false);
 
 			List<int> colorIndexList = puzzleCtrl.board.loadedLevel.GetColorIndexList();
 			if (ingameLineSelectRoot != null)
@@ -468,9 +468,9 @@ public class PlaySceneHandler : UGUIScene
 				puzzleCtrl.cursor.colorIndex = randomColorIndex;
 				puzzleCtrl.cursor.UpdateLineColor();
 				randomColorIndex += 1;
-				if (randomColorIndex > 5)
+				if (randomColorIndex > Constants.LineColor.RANDOM_COLOR_MAX)
 				{
-					randomColorIndex = 1;
+					randomColorIndex = Constants.LineColor.RANDOM_COLOR_MIN;
 				}
 			}
 
