@@ -162,8 +162,8 @@ public class Cursor : CachedMonoBehaviour
 		if (!__setScale)
 		{
 			__setScale = true;
-			PlaySceneHandler componentInParent = GetComponentInParent<PlaySceneHandler>();
-			rtfmCursorDotParent.localScale = componentInParent.centerScalerArray[0].rtfmCenterArray[0].localScale;
+			PlaySceneHandler playSceneHandler = GetComponentInParent<PlaySceneHandler>();
+			rtfmCursorDotParent.localScale = playSceneHandler.centerScalerArray[0].rtfmCenterArray[0].localScale;
 			LineObject lineObject = null;
 			if (__puzzleCtrl.board.allLineList.Count > 0)
 			{
@@ -175,9 +175,9 @@ public class Cursor : CachedMonoBehaviour
 			}
 			if (lineObject != null)
 			{
-				float y = lineObject.RtfmItemArray[0].sizeDelta.y;
-				y *= lineObject.RtfmItemArray[0].lossyScale.y;
-				Constants.PlayScene.LINE_LOSSY_SCALE_WIDTH = y;
+				float lineWidth = lineObject.RtfmItemArray[0].sizeDelta.y;
+				lineWidth *= lineObject.RtfmItemArray[0].lossyScale.y;
+				Constants.PlayScene.LINE_LOSSY_SCALE_WIDTH = lineWidth;
 			}
 			currentLineRenderer1.startWidth = Constants.PlayScene.LINE_LOSSY_SCALE_WIDTH;
 			currentLineRenderer1.endWidth = Constants.PlayScene.LINE_LOSSY_SCALE_WIDTH;
