@@ -8,10 +8,10 @@ public class Line
     public Dot dot1;
     public Dot dot2;
 
-    public Line(int colorIndex, Dot param1, Dot param2, Board board)
+    public Line(int colorIndex, Dot dot1, Dot dot2, Board board)
     {
-        this.dot1 = param1;
-        this.dot2 = param2;
+        this.dot1 = dot1;
+        this.dot2 = dot2;
         this.color = colorIndex;
     }
 

@@ -46,9 +46,9 @@ public class LineObject : RecycledPrefab
     }
     #endregion
 
-    public static LineObject GetOrCreateItem(int flag, string alias, Transform tfmParent)
+    public static LineObject GetOrCreateItem(int pool, string alias, Transform tfmParent)
     {
-        string key = ITEM_KEY + flag;
+        string key = ITEM_KEY + pool;
         LineObject item = PrefabRoot.GetItem(key, alias, tfmParent) as LineObject;
 
         item.TfmCached.localRotation = Quaternion.Euler(0, 0, 0);
