@@ -20,8 +20,8 @@ public class AchievementReporter
 			PlayerPrefsHelper.floatValue[dataKey] = 0f;
 		}
 
-		var currentProgress = Array.FindIndex(SocialPlatformBase.achievements, item => item.id.ToLower().Equals(appleAchievementKey));
-		if (currentProgress < 0)
+		var achievementIndex = Array.FindIndex(SocialPlatformBase.achievements, item => item.id.ToLower().Equals(appleAchievementKey));
+		if (achievementIndex < 0)
 		{
 			Debugger.Assert(false, "can't find achievement");
 			return;
@@ -71,8 +71,8 @@ public class AchievementReporter
 			PlayerPrefsHelper.floatValue[dataKey] = 0f;
 		}
 
-		var currentProgress = Array.FindIndex(SocialPlatformBase.achievements, item => item.id.ToLower().Equals(appleAchievementKey));
-		if (currentProgress < 0)
+		var achievementIndex = Array.FindIndex(SocialPlatformBase.achievements, item => item.id.ToLower().Equals(appleAchievementKey));
+		if (achievementIndex < 0)
 		{
 			Debugger.Assert(false, "can't find achievement");
 			return;

@@ -78,10 +78,10 @@ public class ChristmasEvent
 		var targetPackage = DataContainer<Root>.Data.FindPackage(ChristmasEvent.PACKAGE_NAME);
 		var todayPuzzleIndex = GetTodayEventIndex();
 
-		var levelIndex01 = targetPackage.levelArray[(todayPuzzleIndex * 2)];
-		var levelIndex02 = targetPackage.levelArray[(todayPuzzleIndex * 2) + 1];
+		var firstLevel = targetPackage.levelArray[(todayPuzzleIndex * 2)];
+		var secondLevel = targetPackage.levelArray[(todayPuzzleIndex * 2) + 1];
 
-		return levelIndex01.record.isCleared && levelIndex02.record.isCleared;
+		return firstLevel.record.isCleared && secondLevel.record.isCleared;
 	}
 
 	public bool IsAllClear()

@@ -21,8 +21,8 @@ public class LeaderboardReporter
 			PlayerPrefsHelper.intValue[dataKey] = 0;
 		}
 
-		var currentProgress = Array.FindIndex(SocialPlatformBase.leaderboards, item => item.id.ToLower().Equals(appleAchievementKey));
-		if (currentProgress < 0)
+		var leaderboardIndex = Array.FindIndex(SocialPlatformBase.leaderboards, item => item.id.ToLower().Equals(appleAchievementKey));
+		if (leaderboardIndex < 0)
 		{
 			Debugger.Assert(false, "can't find achievement");
 			return;
