@@ -37,7 +37,7 @@ public class SpecialOfferPopupHandler : UGUIPopup
 
     public static bool IsAvailableToday()
     {
-        int count = 3 - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
+        int count = RewardedInAppBinder.LIMIT_VIDEO_COUNT - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
         return count > 0;
     }
 
@@ -120,7 +120,7 @@ public class SpecialOfferPopupHandler : UGUIPopup
     void SetContent()
     {
         SetSeasonalSetting();
-        var count = 3 - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
+        var count = RewardedInAppBinder.LIMIT_VIDEO_COUNT - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
         count = count < 0 ? 0 : count;
         bool hasReward = IsAvailableToday();
         lblRemainVideoCount0.gameObject.SetActiveOptimizely(hasReward);
@@ -129,7 +129,7 @@ public class SpecialOfferPopupHandler : UGUIPopup
         for (int i = 0; i < sprGaugeArray.Length; i++)
         {
             bool enoughCount = DataCenter.rewardedItemBinder.InappRewardContext.attendedDays > i;
-            bool temporary = DataCenter.rewardedItemBinder.InappRewardContext.attendedDays > i-1 && DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount >= 3;
+            bool temporary = DataCenter.rewardedItemBinder.InappRewardContext.attendedDays > i-1 && DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount >= RewardedInAppBinder.LIMIT_VIDEO_COUNT;
             var gauge = sprGaugeArray[i];
             gauge.color = new Color(1, 1, 1, (enoughCount || temporary) ? 1 : 0);
         }

@@ -51,7 +51,7 @@ public class SpecialOfferWatchMorePopupHandler : UGUIPopup
 
     void Set()
     {
-        var count = 3 - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
+        var count = RewardedInAppBinder.LIMIT_VIDEO_COUNT - DataCenter.rewardedItemBinder.InappRewardContext.todayShowVideoCount;
         Debugger.Assert(count > -1);
         count = count < 0 ? 0 : count;
         var isGaugeAvailable = count > 0;
