@@ -20,7 +20,7 @@ public class RuntimePrefabLoader : CachedMonoBehaviour {
 
 	private void Initialize() {
 		__isInitialized = true;
-		objTarget = Instantiate(objSource, TfmCached) as GameObject;
+		objTarget = Instantiate(objSource, TfmCached);
 		Transform trf = objTarget.transform;
 		trf.localPosition = pos;
 		trf.localRotation = Quaternion.Euler(rot);

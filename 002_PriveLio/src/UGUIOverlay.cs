@@ -9,7 +9,7 @@ public abstract class UGUIOverlay : UGUIViewController {
 		Prepare();
 
 		if(!SingletonMonoBehaviour<UGUIRoot>.Instance.overlayCache.ContainsKey(name)) {
-			var loadedOveraly = UnityEngine.Object.Instantiate(Resources.Load<UGUIOverlay>("Overlay/" + name),  SingletonMonoBehaviour<UGUIRoot>.Instance.tfmOverlayParent) as UGUIOverlay;
+			var loadedOveraly = UnityEngine.Object.Instantiate(Resources.Load<UGUIOverlay>("Overlay/" + name),  SingletonMonoBehaviour<UGUIRoot>.Instance.tfmOverlayParent);
 			loadedOveraly.name = name;
 			SingletonMonoBehaviour<UGUIRoot>.Instance.overlayCache.Add(name, loadedOveraly);
 		}

@@ -39,7 +39,7 @@ public abstract class UGUIPopup : UGUIViewController {
 		LogManager.Log( new ContentViewLogCreator(name) ); 
 		Debugger.Log("ContentView:" + name, "[DEBUG]", true);
 		if(!SingletonMonoBehaviour<UGUIRoot>.Instance.popupCache.ContainsKey(name)) {
-			var loadedPopup = UnityEngine.Object.Instantiate(Resources.Load<UGUIPopup>("Popup/" + name),  SingletonMonoBehaviour<UGUIRoot>.Instance.tfmPopupParent) as UGUIPopup;
+			var loadedPopup = UnityEngine.Object.Instantiate(Resources.Load<UGUIPopup>("Popup/" + name),  SingletonMonoBehaviour<UGUIRoot>.Instance.tfmPopupParent);
 			loadedPopup.name = name;
 			SingletonMonoBehaviour<UGUIRoot>.Instance.popupCache.Add(name, loadedPopup);
 		}
