@@ -29,14 +29,14 @@ public abstract class UGUIScene : UGUIViewController
 		if (SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache.ContainsKey(name) == false)
 		{
 			var original = Resources.Load<UGUIScene>("Scene/" + name);
-			var content = (UGUIScene)GameObject.Instantiate(original, SingletonMonoBehaviour<UGUIRoot>.Instance.tfmSceneParent);
+			var content = GameObject.Instantiate(original, SingletonMonoBehaviour<UGUIRoot>.Instance.tfmSceneParent);
 			content.name = name;
-			SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache.Add(name, content as UGUIScene);
+			SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache.Add(name, content);
 		}
 
 		Debugger.Assert(SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache.ContainsKey(name), "'" + name + "' scene not found.");		
-		UGUIScene scene = SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache[name] as UGUIScene;
-		var result = scene.Open(parameter, onClose) as bool? ?? false;
+		UGUIScene scene = SingletonMonoBehaviour<UGUIRoot>.Instance.sceneCache[name];
+		var result = scene.Open(parameter, onClose);
 
 		return result;
 	}
