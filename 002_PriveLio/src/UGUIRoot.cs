@@ -88,8 +88,8 @@ public class UGUIRoot : SingletonMonoBehaviour<UGUIRoot>
     [ContextMenu("Set Initial State")]
     public void HideAllCanvasAndSetPosition()
     {
-        UGUIViewController[] array = transform.GetComponentsInChildren<UGUIViewController>(true);
-        CBUtility.SafeArrayForEach<UGUIViewController>(array, (ctrl) =>
+        UGUIViewController[] ctrlArray = transform.GetComponentsInChildren<UGUIViewController>(true);
+        CBUtility.SafeArrayForEach<UGUIViewController>(ctrlArray, (ctrl) =>
         {
             if (ctrl == alwaysOnHandler) return;
             ctrl.ActiveObject = false;
@@ -118,8 +118,8 @@ public class UGUIRoot : SingletonMonoBehaviour<UGUIRoot>
     [ContextMenu("Show View Controller")]
     public void ShowAllCanvasAndSetPosition()
     {
-        UGUIViewController[] array = transform.GetComponentsInChildren<UGUIViewController>(true);
-        CBUtility.SafeArrayForEach<UGUIViewController>(array, (ctrl) =>
+        UGUIViewController[] ctrlArray = transform.GetComponentsInChildren<UGUIViewController>(true);
+        CBUtility.SafeArrayForEach<UGUIViewController>(ctrlArray, (ctrl) =>
         {
             if (ctrl == alwaysOnHandler) return;
             ctrl.ActiveObject = true;
