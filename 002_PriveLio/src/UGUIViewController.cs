@@ -252,12 +252,12 @@ public abstract class UGUIViewController : UGUIHandler
         Stack<UGUIViewController> tempStack = new Stack<UGUIViewController>();
         while (canvasViewStack.Count > 0)
         {
-            UGUIViewController ask = canvasViewStack.Pop();
-            if (ask == this)
+            UGUIViewController popped = canvasViewStack.Pop();
+            if (popped == this)
             {
                 break;
             }
-            tempStack.Push(ask);
+            tempStack.Push(popped);
         }
         while (tempStack.Count > 0)
         {
