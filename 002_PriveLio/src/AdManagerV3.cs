@@ -409,7 +409,7 @@ public class AdManagerV3 : AdManager {
 				break;
 			}
 		}
-		return null as T;
+		return null;
 	}
 
 
