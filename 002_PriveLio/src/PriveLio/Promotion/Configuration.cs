@@ -334,8 +334,7 @@ namespace PriveLio.Promotion
 			bool bannerOk = true;
 			bool interstitialOk = true;
 			bool videoOk = true;
-			string network = string.Empty;
-			network = "admob";
+			string network = "admob";
 			foreach (Order item in order)
 			{
 				if (item.adType == AdManager.AdType.BANNER && item.adNetwork != network)
